@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class ActivateChildrenByTime : MonoBehaviour
+{
+	public enum ActivationMode
+	{
+		ActivateWhileWithin,
+		DeactivateWhileWithin
+	}
+
+	public ActivationMode Mode;
+
+	public float FromTime;
+
+	public float ToTime;
+
+	private bool m_isWithin;
+
+	private bool isWithin
+	{
+		set
+		{
+			if (m_isWithin != value)
+			{
+				m_isWithin = value;
+				SetActive(value);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Checks every frame, but the setter toggles the children only when the state changes.
+	/// </summary>
+	private void LateUpdate()
+	{
+		isWithin = TimeCycler.DayTime.Between(FromTime, ToTime);
+	}
+
+	private void SetActive(bool isWithin)
+	{
+		// In DeactivateWhileWithin mode the active flag is inverted.
+		bool flag = ((Mode != ActivationMode.ActivateWhileWithin) ? (!isWithin) : isWithin);
+		for (int i = 0; i < base.transform.childCount; i++)
+		{
+			base.transform.GetChild(i).gameObject.SetActive(flag);
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Queues a one-off high-priority bark on a CanBark object entering this trigger, optionally only
+/// one named NPC.
+/// </summary>
+public class BarkOnEnter : MonoBehaviour
+{
+    public string OnlyNpc;
+    public string Say = "Rabble, rabble!";
+
+    public string RequireBoolToken;
+
+    void OnTriggerEnter (Collider col)
+    {
+
+        if (col.GetComponent<CanBark>() == null)
+        {
+            return;
+        }
+
+        if (!string.IsNullOrEmpty(OnlyNpc) && col.gameObject.name != OnlyNpc)
+        {
+            return;
+        }
+
+        // RequireBoolToken must be non-empty; GetBool reads its first character.
+        if (!Tokens.GetBool(RequireBoolToken)) { 
+            return;
+        }
+
+        col.GetComponent<CanBark>().SimpleAddBark(Say);
+
+    }
+}

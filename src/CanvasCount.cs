@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CanvasCount : MonoBehaviour
+{
+	public TextMesh CanvasCountText;
+}

@@ -1,0 +1,8 @@
+public class GiveSchematicOnInteract : UnityEngine.MonoBehaviour {
+	public string schematic;
+
+	void OnInteract()
+	{
+		Inventory.GiveSchematic(schematic, true);
+	}
+}

@@ -1,0 +1,12 @@
+/*
+ * Axis lock choice: none, horizontal or vertical.
+ */
+namespace InControl
+{
+	public enum LockAxis
+	{
+		None,
+		Horizontal,
+		Vertical
+	}
+}

@@ -1,0 +1,11 @@
+/*
+ * Two touch measurement units: percent and pixels.
+ */
+namespace InControl
+{
+	public enum TouchUnitType
+	{
+		Percent,
+		Pixels
+	}
+}

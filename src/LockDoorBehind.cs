@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members and does nothing.
+/// </summary>
+public class LockDoorBehind : MonoBehaviour
+{
+	
+}

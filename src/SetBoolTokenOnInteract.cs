@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets the named bool token to the chosen value when the object receives the OnInteract message.
+/// </summary>
+public class SetBoolTokenOnInteract : MonoBehaviour {
+
+    public bool Value;
+    public string Token;
+
+    void OnInteract()
+    {
+        Quarirex.Tokens.SetBool(Token, Value);
+    }
+}

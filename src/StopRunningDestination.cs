@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StopRunningDestination : MonoBehaviour
+{
+    void OnArrive(NpcMotor motor)
+    {
+        motor.Running = false;
+    }
+}
