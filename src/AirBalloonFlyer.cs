@@ -21,7 +21,7 @@ public class AirBalloonFlyer : MonoBehaviour
 	private void OnEnable()
 	{
 		Placement = null;
-		Painting[] paintings = PaintingManager.Paintings;
+		Painting[] paintings = PaintingManager.Paintings.ToArray();
 		foreach (Painting painting in paintings)
 		{
 			if (painting.PaintingObjects != null && painting.PaintingObjects.Length != 0 && painting.PaintingObjects[0] == "is_flyer")

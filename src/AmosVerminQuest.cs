@@ -6,7 +6,6 @@
  * schedule, while Update grants the FamilyReunited achievement.
  */
 using UnityEngine;
-using NPCConversation;
 using Steamworks;
 
 public class AmosVerminQuest : MonoBehaviour

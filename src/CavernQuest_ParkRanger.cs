@@ -12,7 +12,7 @@ public class CavernQuest_ParkRanger : MonoBehaviour
 		var viktor = NpcMotor.GetNpc("Park Ranger");
 		if (viktor != null)
 		{
-			var canSpeak = viktor.GetComponent<NPCConversation.CanSpeak>();
+			var canSpeak = viktor.GetComponent<CanSpeak>();
 			if (canSpeak != null)
 			{
 				canSpeak.Speak();

@@ -53,7 +53,7 @@ public class CavernQuest_Samira : MonoBehaviour
         var Samira = NpcMotor.GetNpc("Samira");
         if (Samira != null)
         {
-            var canSpeak = Samira.GetComponent<NPCConversation.CanSpeak>();
+            var canSpeak = Samira.GetComponent<CanSpeak>();
             if (canSpeak != null)
             {
                 canSpeak.Speak();

@@ -37,7 +37,7 @@ public class CommissionSlot : MonoBehaviour
 			this.FullfilledText.gameObject.SetActive(commission.GetQualifyingPaintings(null).Count > 0);
 			this.Price.text = commission.Price.ToString();
 		}
-		else if (commission.state == PaintingCommissions.CommissionState.Available)
+		else if (commission.state == PaintingCommissions.CommissionState.Unaccepted)
 		{
 			this.Button.text.text = Localization.GetTranslation("accept");
 			this.Button.purpose = MultiPurposeButton.Purpose.CommissionAccept;
@@ -46,11 +46,11 @@ public class CommissionSlot : MonoBehaviour
 			this.FullfilledText.gameObject.SetActive(false);
 			this.Price.text = commission.Price.ToString();
 		}
-		else if (commission.state == PaintingCommissions.CommissionState.Accepted && menuType == PaintingCommissions.MenuType.ShowAvailableCommissions)
+		else if (commission.state == PaintingCommissions.CommissionState.Accepted && menuType == PaintingCommissions.MenuType.StoreBook)
 		{
 			this.Button.gameObject.SetActive(false);
 			this.GreyedText.text = Localization.GetTranslation("accepted");
-			if (menuType == PaintingCommissions.MenuType.ShowAvailableCommissions)
+			if (menuType == PaintingCommissions.MenuType.StoreBook)
 			{
 				this.GreyedText.gameObject.SetActive(true);
 			}

@@ -43,7 +43,10 @@ public class CritterTrap : MonoBehaviour {
 		if(myState.State == "ripe") {
 			myState.State = string.Empty;
 		}
-		Bait = myState.State;
+		// "trapped" is a sprung trap, which holds no bait: a load shuts the door again.
+		Trapped = myState.State == "trapped";
+		Door.SetBool("Trapped", Trapped);
+		Bait = Trapped ? string.Empty : myState.State;
 	}
 
 	void OnInteract() {

@@ -150,7 +150,7 @@ public class DialogueInterpreter : MonoBehaviour {
         var timeofday = new DateTime().AddDays(TimeCycler.DayTime);
         string timeString = timeofday.ToShortTimeString();
         if (PlayerPrefs.GetString("Language")=="English") {
-            timeString.Insert(4, "<size=28>");
+            timeString = timeString.Insert(4, "<size=28>");
         } else {
             // Non-English languages always get a fixed 24-hour format, e.g. 18:00, rather than the
             // culture's short time.

@@ -71,7 +71,7 @@ public class EsPlayerPrefs : MonoBehaviour
         // place would not reach the profile.
         ColorGradingModel.Settings b = ppb.profile.colorGrading.settings;
         // Maps 0..100 linearly onto -1.5..2.5 exposure; the default 50 gives 0.5.
-        b.basic.postExposure = PlayerPrefs.GetInt("Brightness").Remap(0.0f, 100.0f, -1.5f, 2.5f);
+        b.basic.postExposure = ((float)PlayerPrefs.GetInt("Brightness")).Remap(0.0f, 100.0f, -1.5f, 2.5f);
         Player.cam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings = b;
 
         // AA

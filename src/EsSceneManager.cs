@@ -24,7 +24,7 @@ public class EsSceneManager : MonoBehaviour
 
     Vector2 loadBarStart = new Vector2(533, 0);
     Vector2 loadBarEnd = new Vector2(533, 55);
-    Queue<float> LoadingProgressQueue = new Queue<float>(400);
+    Queue<float> LoadingProgressQueue = new Queue<float>(new float[400]);
     float movingAvgProgress;
 
     string[] LoadingHintIds = new string[] {
@@ -164,8 +164,7 @@ public class EsSceneManager : MonoBehaviour
             // Loaded areas count as fully done, so finished areas don't pull the average down.
             float progress = counter > 0 ? avgProgress / counter : 0;
             LoadingProgressQueue.Enqueue(progress);
-            LoadingProgressQueue.Dequeue();
-            movingAvgProgress += progress;
+            movingAvgProgress += progress - LoadingProgressQueue.Dequeue();
             timer += Time.unscaledDeltaTime;
 
             // The bar eases toward 0.7 over 5 seconds whatever the real progress; after 5 seconds

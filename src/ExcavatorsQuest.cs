@@ -53,6 +53,7 @@ public class ExcavatorsQuest : MonoBehaviour
         EsEvents.AddEvent("ExcavatorsQuest.EnterCave", EnterCave);
         EsEvents.AddEvent("ExcavatorsQuest.PostDream", PostDreamState);
         EsEvents.AddEvent("ExcavatorsQuest.LilianaComplete", LilianaQuestComplete);
+        EsEvents.AddEvent("ExcavatorsQuest.SpookyWakeUp", () => { StartCoroutine(SpookyWakeUpCo()); });
     }
 
     void Start()
@@ -173,19 +174,19 @@ public class ExcavatorsQuest : MonoBehaviour
         lilianaNPC.InitializeFromSchedule();
         lilianaNPC.Running = true;
 
-        meiraNPC.TeleportNpc(meiraCaveTrance.position, meiraCaveTrance.forward, true);
+        meiraNPC.TeleportNpc(meiraCaveTrance.position, meiraCaveTrance.position + meiraCaveTrance.forward, true);
         meiraNPC.SetSchedule("SCHD Meira Midnight");
         meiraNPC.RefreshSchedule();
 
-        fedirNPC.TeleportNpc(fedirCaveExt.position, fedirCaveExt.forward, true);
+        fedirNPC.TeleportNpc(fedirCaveExt.position, fedirCaveExt.position + fedirCaveExt.forward, true);
         fedirNPC.SetSchedule("SCHD Fedir Midnight");
         fedirNPC.InitializeFromSchedule();
         fedirNPC.animator.SetFloat("Walk Anim Speed", 1.12f);
 
         QuestLog.Log("ExcavatorsQuestTitle", "ExcavatorsQuestLog2");
 
-        lilianaNPC.transform.GetComponent<NPCConversation.CanSpeak>().Conversation = "CONV Liliana Midnight";
-        fedirNPC.transform.GetComponent<NPCConversation.CanSpeak>().Conversation = "CONV Fedir Midnight";
+        lilianaNPC.transform.GetComponent<CanSpeak>().Conversation = "CONV Liliana Midnight";
+        fedirNPC.transform.GetComponent<CanSpeak>().Conversation = "CONV Fedir Midnight";
         meiraNPC.interactive.enabled = false;
 
         Tokens.SetBool("excQuest_lilianaBark", true);
@@ -265,7 +266,7 @@ public class ExcavatorsQuest : MonoBehaviour
     {
         lilianaNPC.SetSchedule("SCHD Liliana Post Dream");
         lilianaNPC.InitializeFromSchedule();
-        lilianaNPC.transform.GetComponent<NPCConversation.CanSpeak>().Conversation = "CONV Liliana QuestComplete";
+        lilianaNPC.transform.GetComponent<CanSpeak>().Conversation = "CONV Liliana QuestComplete";
         // Running is cleared at once, so Liliana walks when she starts approaching the player 4 s
         // later.
         EsInvoke.ScaledInvoke(() => { lilianaNPC.Behaviour = NpcMotor.BEHAVIOUR.ApproachPlayer; }, 4f);
@@ -274,8 +275,8 @@ public class ExcavatorsQuest : MonoBehaviour
         fedirNPC.interactive.enabled = true;
         meiraNPC.interactive.enabled = true;
 
-        fedirNPC.transform.GetComponent<NPCConversation.CanSpeak>().Conversation = "CONV Fedir QuestComplete";
-        meiraNPC.transform.GetComponent<NPCConversation.CanSpeak>().Conversation = "CONV Meira QuestComplete";
+        fedirNPC.transform.GetComponent<CanSpeak>().Conversation = "CONV Fedir QuestComplete";
+        meiraNPC.transform.GetComponent<CanSpeak>().Conversation = "CONV Meira QuestComplete";
         fedirNPC.SetSchedule("SCHD Fedir QuestComplete");
         meiraNPC.SetSchedule("SCHD Meira QuestComplete");
         fedirNPC.InitializeFromSchedule();

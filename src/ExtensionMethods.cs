@@ -220,7 +220,7 @@ public static class ExtensionMethods
         mf.transform.position += diff;
     }
 
-    public static void DestroyMultiple(IEnumerable<GameObject> toDie)
+    public static void DestroyMultiple(this IEnumerable<GameObject> toDie)
     {
         foreach (var obj in toDie)
         {
@@ -230,7 +230,7 @@ public static class ExtensionMethods
 
     }
 
-    public static void DestroyMultiple<T>(IEnumerable<T> toDie) where T : Component
+    public static void DestroyMultiple<T>(this IEnumerable<T> toDie) where T : Component
     {
         foreach (var obj in toDie)
         {
@@ -603,9 +603,9 @@ public static class ExtensionMethods
     public static float RemapToZeroOneHermit(this float value, float from, float to)
     {
         float v = ((value - from) / (to - from));
-        Mathfx.Hermite(0, 1, v);
-        // The returned value is the linear position of `value` between `from` and `to`, clamped to
-        // 0–1. For example, 15 between 10 and 20 gives 0.5.
+        v = Mathfx.Hermite(0, 1, Mathf.Clamp01(v));
+        // The returned value is the Hermite-eased position of `value` between `from` and `to`,
+        // clamped to 0–1. For example, 15 between 10 and 20 gives 0.5.
         return Mathf.Clamp01(v);
     }
 

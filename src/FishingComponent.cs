@@ -202,7 +202,7 @@ public class FishingComponent : MonoBehaviour
 		{
 			string title = Localization.GetTranslation("OutOfBaitType");
 			string body = Localization.GetTranslation("OutOfBaitTypeBody");
-			DialogueInterpreter.OpenModalWindow(title, body, DialogueInterpreter.ModalType.OkCancel, "Close", "Okay", null, null, null, false, null);
+			DialogueInterpreter.OpenModalWindow(title, body, 24, "Close", "Okay", null, null, null, false, null);
 			StopFishing();
 			return;
 		}
@@ -589,7 +589,7 @@ public class FishingComponent : MonoBehaviour
 				int fishCaught = 0;
 				// The online counter is read, incremented and written back; StoreStats runs even
 				// if the read failed.
-				bool success = Steamworks.SteamUserStats.GetStat("FishCaught", ref fishCaught);
+				bool success = Steamworks.SteamUserStats.GetStat("FishCaught", out fishCaught);
 
 				if (success)
 				{

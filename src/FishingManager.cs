@@ -79,8 +79,7 @@ public class FishingManager : AFishingManager
 
     /// <summary>
     /// The radius test uses area pivots, but the ranking uses the nearest collider point, so a
-    /// large area can win over one whose pivot is closer. Distances are measured from the player,
-    /// not from the position argument.
+    /// large area can win over one whose pivot is closer. Distances are measured from `position`.
     /// </summary>
     public override FishingArea GetClosestArea(Vector3 position, float radius)
     {
@@ -92,12 +91,12 @@ public class FishingManager : AFishingManager
         {
             if (fishing_areas[i] == null) { continue; }
 
-            float dist = Vector3.SqrMagnitude(fishing_areas[i].transform.position - Player.charController.transform.position);
+            float dist = Vector3.SqrMagnitude(fishing_areas[i].transform.position - position);
             // Squared distances are compared, so radius 4 means r2 = 16.
             if (dist > r2) { continue; }
 
-            Vector3 closest_point = fishing_areas[i].GetCollider().ClosestPoint(Player.charController.transform.position);
-            float point_dist = Vector3.SqrMagnitude(closest_point - Player.charController.transform.position);
+            Vector3 closest_point = fishing_areas[i].GetCollider().ClosestPoint(position);
+            float point_dist = Vector3.SqrMagnitude(closest_point - position);
             if (point_dist < closest_distance)
             {
                 closest_area = fishing_areas[i];

@@ -1,6 +1,6 @@
 /*
  * Checks the inventory each frame once two quest flags are set. It writes one journal entry when
- * the player holds at least 5 Roots and another when they hold at least 1 Stick.
+ * the player holds at least 5 Roots and another when they hold at least 1 BlackThistle.
  */
 using UnityEngine;
 
@@ -27,7 +27,7 @@ public class FortuneTeller_GatherItems : MonoBehaviour
 
         if (Tokens.GetBool("q_fortune_accepted_thistle_picking") && !thistleQuestLogUpdated)
         {
-            var thistles = Inventory.GetItem("Stick");
+            var thistles = Inventory.GetItem("BlackThistle");
             if (thistles != null && thistles.amount >= 1)
             {
                 QuestLog.Log("FortuneTellerTitle", "FortuneTellerLog5");

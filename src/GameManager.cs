@@ -89,7 +89,7 @@ public class GameManager : MonoBehaviour {
 
                 foreach (var n in FindObjectsOfType<NpcMotor>())
                 {
-                    if (n.Behaviour == RunMode.PerformSchedule)
+                    if (n.Behaviour == NpcMotor.BEHAVIOUR.FollowSchedule)
                     {
                         n.InitializeFromSchedule();
                     }

@@ -3,7 +3,6 @@
  * after that Zahra speaks.
  */
 using UnityEngine;
-using NPCConversation;
 
 public class HelpApothecaryQuest_Zahra : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DialogueSystem;
 
 public class LightPuzzleBeamController : MonoBehaviour {
 

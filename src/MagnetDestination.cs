@@ -31,7 +31,7 @@ public class MagnetDestination : MonoBehaviour
     /// </summary>
     void Update()
     {
-        if ( motor == null || motor.Behaviour != NpcMotor.BEHAVIOUR.NORMAL || Vector3.Distance(motorTrans.position, transform.position) > 3f )
+        if ( motor == null || motor.Behaviour != NpcMotor.BEHAVIOUR.FollowSchedule || Vector3.Distance(motorTrans.position, transform.position) > 3f )
         {
             OnDepart(motor);
             return;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using static IxviVel;
+using IxviVel;
 
 public class ModifyTodWhileNear : MonoBehaviour {
 

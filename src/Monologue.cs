@@ -96,7 +96,7 @@ public class Monologue : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.GetComponent<Player>() != null)
+        if (other.GetComponent<Player>() == null)
         {
             return;
         }

@@ -8,7 +8,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.EventSystems;
-using SimpleJSON;
 
 public class OptionsMenu : MonoBehaviour
 {
@@ -188,7 +187,7 @@ public class OptionsMenu : MonoBehaviour
 
 		// Either choice ends in FinishClose, directly or after ApplyPrefs has written the entries'
 		// values.
-		DialogueInterpreter.OpenModalWindow(title, mess, ModalWindowMood.MehOkay, busy, engaged, FinishClose, ApplyPrefs, null);
+		DialogueInterpreter.OpenModalWindow(title, mess, 24, busy, engaged, FinishClose, ApplyPrefs, null);
 	}
 
 	void Update()

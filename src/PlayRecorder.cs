@@ -115,7 +115,7 @@ public class PlayRecorder : MonoBehaviour
         {
             // Deferred one frame so the scene's other objects have started before the save is
             // applied.
-            EsInvoke.NextFrame(() => SaveLoad.Load(JsonUtility.FromJson<SaveLoad.SaveData>(File.ReadAllText(LoadGamePath)), true));
+            EsInvoke.NextFrame(() => SaveLoad.Load(JsonUtility.FromJson<Quarirex.SaveLoad.SaveData>(File.ReadAllText(LoadGamePath)), true));
         }
 
         if (Mode == MODE.Playback)

@@ -54,9 +54,9 @@ public class Raft : MonoBehaviour
     {
         _rigidbody = GetComponent<Rigidbody>();
 
-        // The key adds the instance ID, so rafts with the same name don't collide in the
-        // dictionary.
-        Raft.Rafts.Add(gameObject.name + GetInstanceID(), this);
+        // Keyed by the object's name, the name RaftDestination.NameOfRaftObject gives; a later
+        // raft of the same name replaces an earlier one.
+        Raft.Rafts[gameObject.name] = this;
     }
 
     public void Mount()

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using Quarirex;
 using Quarirex.SaveLoad;
 using InControl;
@@ -111,4 +113,102 @@ public partial class SaveLoadUi : MonoBehaviour
         }
     }
     static DateTime GetSaveDate(SaveFile sf) { return sf.data.GetDateTime(); }
+
+    /// <summary>
+    /// Fills FileList with one file button per save in the save folder (its *.BIN files), newest
+    /// first. A button's stringId is the file name without ".BIN", which LoadFromDisk takes back.
+    /// Files that cannot be read as a save are left out.
+    /// </summary>
+    static void PopulateFileList()
+    {
+        // Buttons left from an earlier opening go first, from the end as in Close.
+        while (instance.FileButtons.Count > 0)
+        {
+            int i = instance.FileButtons.Count - 1;
+            Destroy(instance.FileButtons[i]);
+            instance.FileButtons.RemoveAt(i);
+        }
+
+        List<SaveFile> saves = new List<SaveFile>();
+        string saveDir = Application.persistentDataPath;
+        if (Directory.Exists(saveDir))
+        {
+            foreach (string path in Directory.GetFiles(saveDir, "*.BIN"))
+            {
+                // The pattern may match other cases of the extension; saves are written as .BIN.
+                if (Path.GetExtension(path) != ".BIN") { continue; }
+                SaveData data = ReadSave(path);
+                if (data == null) { continue; }
+                saves.Add(new SaveFile(Path.GetFileNameWithoutExtension(path), data));
+            }
+        }
+
+        saves.Sort((a, b) => SortDate(b).CompareTo(SortDate(a)));
+
+        float y = 0f;
+        foreach (SaveFile save in saves)
+        {
+            GameObject button = Instantiate(instance.FileButtonPrefab, instance.FileList.transform, false);
+            button.SetActive(true);
+
+            MultiPurposeButton fileButton = button.GetComponent<MultiPurposeButton>();
+            string title = save.data.SaveName + "  " + save.data.GetString("SaveType");
+            string details = FormatDate(save) + "  " + save.data.GetCompletionPercentage() + "%";
+            if (fileButton != null)
+            {
+                fileButton.purpose = MultiPurposeButton.Purpose.FileButton;
+                fileButton.stringId = save.fileName;
+                if (fileButton.text != null) { fileButton.text.text = title; }
+                if (fileButton.amount != null) { fileButton.amount.text = details; }
+            }
+            if (fileButton == null || fileButton.text == null)
+            {
+                Text label = button.GetComponentInChildren<Text>();
+                if (label != null) { label.text = title + "  " + details; }
+            }
+
+            // Stacked top to bottom in list order.
+            RectTransform rect = button.GetComponent<RectTransform>();
+            if (rect != null)
+            {
+                float height = rect.sizeDelta.y > 0f ? rect.sizeDelta.y : 40f;
+                rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, -y - height * 0.5f);
+                y += height;
+            }
+
+            instance.FileButtons.Add(button);
+        }
+    }
+
+    static SaveData ReadSave(string path)
+    {
+        try
+        {
+            using (FileStream file = File.Open(path, FileMode.Open, FileAccess.Read))
+            {
+                return new BinaryFormatter().Deserialize(file) as SaveData;
+            }
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning("Skipping unreadable save " + path + ": " + e.Message);
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// The save's date, or the oldest possible date when the save holds none that parses, so it
+    /// sorts last.
+    /// </summary>
+    static DateTime SortDate(SaveFile sf)
+    {
+        try { return GetSaveDate(sf); }
+        catch (Exception) { return DateTime.MinValue; }
+    }
+
+    static string FormatDate(SaveFile sf)
+    {
+        DateTime date = SortDate(sf);
+        return date == DateTime.MinValue ? string.Empty : date.ToString("yyyy-MM-dd HH:mm");
+    }
 }

@@ -1,16 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public interface ISequence
-{
-    string SequenceId { get; }
-
-    void Play();
-    void Arm();
-    void Unarm();
-    void OnSequenceFinish();
-}
-
 /// <summary>
 /// Static registry of every sequence in the scene and the ids of the armed ones, which are saved
 /// and restored.

@@ -10,6 +10,6 @@ public class SetBoolTokenOnInteract : MonoBehaviour {
 
     void OnInteract()
     {
-        Quarirex.Tokens.SetBool(Token, Value);
+        Tokens.SetBool(Token, Value);
     }
 }

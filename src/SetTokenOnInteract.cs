@@ -10,6 +10,6 @@ public class SetTokenOnInteract : MonoBehaviour {
 
     private void OnInteract()
     {
-        Quarirex.Tokens.SetBool(Token, Value);
+        Tokens.SetBool(Token, Value);
     }
 }

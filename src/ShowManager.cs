@@ -1,6 +1,5 @@
 using UnityEngine;
 using Quarirex;
-using DialogueDW;
 
 public class ShowManager : MonoBehaviour {
 

@@ -101,6 +101,6 @@ public class SilverDreamTea : MonoBehaviour {
 
         Destroy(gameObject);
 
-        AudioManager.EnterIndoors(instant: true);
+        AudioManager.EnterIndoors(true);
     }
 }

@@ -220,7 +220,7 @@ public class SimpleConsole : MonoBehaviour
         }
         
         // Suggestions from EsAutocomplete that contain '(' are skipped and never offered.
-        foreach (var value in EsAutocomplete.GetAutocompletes(s))
+        foreach (var value in EsAutocomplete.GetAutocompletes(s, 0))
         {
             if (value.Contains('('))
             {

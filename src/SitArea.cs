@@ -1,8 +1,6 @@
 using UnityEngine;
 using Quarirex;
 using System.Collections;
-using DialogueDW;
-using Inspirare;
 using InControl;
 
 public class SitArea : MonoBehaviour {

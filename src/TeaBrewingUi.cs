@@ -172,9 +172,8 @@ public class TeaBrewingUi : MonoBehaviour
 
     public static MultiPurposeButton GetBottomItem()
     {
-        // This is the first unused slot, one past the last shown item, and throws when every
-        // button is in use.
-        return instance.itemList[itemListCount];
+        // The last shown item; the first slot when none is shown.
+        return instance.itemList[Mathf.Max(itemListCount - 1, 0)];
     }
 
     public static MultiPurposeButton GetTopItem()

@@ -90,7 +90,7 @@ public class TeaController : MonoBehaviour {
   /// A null or empty name clears the effect; a name not found in Teas logs an error and leaves the
   /// current effect unchanged.
   /// </summary>
-  public static void SetTeaByString( string tea, bool fromLoad ) {
+  public static void SetTeaByString( string tea = null, bool fromLoad = false ) {
     if(string.IsNullOrEmpty(tea)) {
       instance.SetTea(null, fromLoad);
     } else {
@@ -110,7 +110,7 @@ public class TeaController : MonoBehaviour {
   void SetTea( Tea tea, bool fromLoad ) {
 		// Stops any blend in progress so two coroutines never write the profile at once.
 		StopAllCoroutines();
-    TeaTimer = -1000;
+    if(!fromLoad) TeaTimer = -1000;
     // Only a fresh drink sets the name, deadlines, HUD puck and glow; a load reuses what is
     // already stored.
     if(!fromLoad && (tea != null)) {

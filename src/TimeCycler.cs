@@ -130,8 +130,9 @@ public class TimeCycler : MonoBehaviour
         yield return new WaitForSeconds(3f);
 
         // This token ends the sleep early: the clock is not changed, and PlayerLock is left on
-        // here.
+        // here for ExcavatorsQuest's wake-up to clear; the sound faded out above comes back.
         if (Tokens.GetBool("excavator_interrupt_next_sleep")) {
+            TweenManager.Tween("master vol", AudioManager.instance, f => AudioManager.MasterVolume = f, 0f, 1f, 3f);
             EsEvents.InvokeEvent("ExcavatorsQuest.SpookyWakeUp");
             yield break;
         }

@@ -51,6 +51,17 @@ namespace Quarirex
                 return worth + 4;
             }
         }
+
+        /// <summary>
+        /// The item types under the names the bait pickers use. Baits are the consumables, as in
+        /// the inventory's bait deposit mode: FooxitarEggs for the critter trap, the consumables
+        /// that fish take for the rod.
+        /// </summary>
+        public static class Type
+        {
+            public const ItemType BAIT = ItemType.consumable;
+            public const ItemType CTBait = ItemType.consumable;
+        }
     }
 
     /// <summary>

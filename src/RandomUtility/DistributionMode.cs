@@ -1,9 +1,10 @@
 /*
- * Two sources for random distributions: a curve or a list.
+ * Three sources for random distributions: a curve, a list, or plain uniform draws between the min
+ * and max values (Random).
  */
 namespace RandomUtility
 {
     public enum DistributionMode {
-        Curve, List
+        Curve, List, Random
     }
 }

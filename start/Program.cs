@@ -1,0 +1,117 @@
+// The host's part of the engine for this game: it sets the data and save folders, registers the
+// builders of the first scenes, loads the first scene, runs the stand-in's frame loop and hands
+// typed lines to the game as a player's keyboard and mouse.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Start
+{
+    public static class Program
+    {
+        public const float FrameTime = 1f / 60f;
+
+        public static int Main(string[] args)
+        {
+            string save = args.Length > 0 ? args[0]
+                : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-start");
+            Boot(FindDataFolder(), save);
+            Console.WriteLine("Type a line for the focused field, or /key <KeyCode>, /click <object name>, /wait <seconds>.");
+            RunSeconds(8);
+            string line;
+            while (!Application.StandInQuitRequested && (line = Console.ReadLine()) != null)
+            {
+                HandleLine(line);
+                RunSeconds(1);
+            }
+            PlayerPrefs.Save();
+            return 0;
+        }
+
+        /// <summary>The data folder that ships beside start/ in the repository.</summary>
+        public static string FindDataFolder()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+                if (File.Exists(Path.Combine(dir.FullName, "data", "LocalizationTable.txt")))
+                    return Path.Combine(dir.FullName, "data");
+            return Path.GetFullPath("data");
+        }
+
+        public static void Boot(string dataPath, string persistentPath)
+        {
+            EngineLoop.Reset();
+            Directory.CreateDirectory(persistentPath);
+            Application.StandInSetPaths(dataPath, persistentPath);
+            Scenes.Register();
+            SceneManager.LoadScene("Logo");
+        }
+
+        public static void RunSeconds(float seconds)
+        {
+            for (float t = 0; t < seconds && !Application.StandInQuitRequested; t += FrameTime)
+                EngineLoop.Frame(FrameTime);
+        }
+
+        public static void HandleLine(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "/key":
+                    if (Enum.TryParse(arg, true, out KeyCode key)) Input.StandInPress(key);
+                    else Console.WriteLine("no such key: " + arg);
+                    break;
+                case "/click":
+                    Click(arg);
+                    break;
+                case "/wait":
+                    if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float s)) RunSeconds(s);
+                    break;
+                default:
+                    Type(line);
+                    break;
+            }
+        }
+
+        /// <summary>Clicks an active UI object by name, as the EventSystem would.</summary>
+        public static bool Click(string name)
+        {
+            var target = UnityEngine.Object.FindObjectsOfType<Transform>()
+                .Select(t => t.gameObject)
+                .FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            if (target == null)
+            {
+                Console.WriteLine("nothing to click named " + name);
+                return false;
+            }
+            // The game's buttons select themselves under the pointer and act on the mouse button.
+            var data = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
+            Input.StandInSetMouseButton(0, true);
+            EngineLoop.Frame(FrameTime);
+            Input.StandInSetMouseButton(0, false);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerExitHandler);
+            return true;
+        }
+
+        /// <summary>Types a line into the focused InputField and presses Return.</summary>
+        public static bool Type(string text)
+        {
+            var field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.isFocused);
+            if (field == null)
+            {
+                Console.WriteLine("no field has focus");
+                return false;
+            }
+            field.text = text;
+            Input.StandInPress(KeyCode.Return);
+            field.onEndEdit.Invoke(field.text);
+            return true;
+        }
+    }
+}

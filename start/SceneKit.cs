@@ -1,0 +1,88 @@
+// Building blocks for the host's scene builders: objects, components, and the references a scene
+// file would hold in the components' serialized fields.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Start
+{
+    public static class SceneKit
+    {
+        public static GameObject Obj(string name, Transform parent = null, bool ui = false, bool active = true)
+        {
+            var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            go.SetActive(active);
+            return go;
+        }
+
+        public static T Add<T>(string name, Transform parent = null, bool ui = false) where T : Component
+            => Obj(name, parent, ui).AddComponent<T>();
+
+        public static GameObject Asset(GameObject go) => EngineLoop.MakeAsset(go);
+
+        static bool IsUi(Type t) => t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro" || t == typeof(RectTransform);
+
+        /// <summary>
+        /// Fills the null object references of a component's serialized fields, as the scene file
+        /// would: a scene object of a game type when one exists, else a new child holding it.
+        /// GameObject fields get an inactive child (a panel the code opens).
+        /// </summary>
+        public static void Fill(Component c, int depth = 1)
+        {
+            var type = c.GetType();
+            bool ui = c.transform is RectTransform;
+            for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.GetCustomAttribute<HideInInspector>() != null) continue;
+                    var ft = f.FieldType;
+                    if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || f.GetValue(c) as UnityEngine.Object != null) continue;
+                    object value = Make(ft, f.Name, c.transform, ui, depth);
+                    if (value != null) f.SetValue(c, value);
+                }
+            }
+        }
+
+        static object Make(Type ft, string name, Transform parent, bool ui, int depth)
+        {
+            if (ft == typeof(GameObject)) return Obj(name, parent, ui, false);
+            if (ft == typeof(Transform)) return Obj(name, parent, ui).transform;
+            if (ft == typeof(RectTransform)) return Obj(name, parent, true).transform;
+            if (typeof(Component).IsAssignableFrom(ft))
+            {
+                if (ft.IsAbstract) return null;
+                bool game = ft.Assembly != typeof(GameObject).Assembly;
+                if (game)
+                {
+                    var existing = UnityEngine.Object.FindObjectsOfType(ft, true).FirstOrDefault();
+                    if (existing != null) return existing;
+                }
+                var go = Obj(name, parent, ui || IsUi(ft));
+                var comp = go.GetComponent(ft) ?? go.AddComponent(ft);
+                if (game && depth > 0) Fill(comp, depth - 1);
+                return comp;
+            }
+            if (ft.IsAbstract) return null;
+            // Assets (materials, textures, clips, profiles ...): a blank one.
+            if (ft == typeof(ScriptableObject) || ft.IsSubclassOf(typeof(ScriptableObject))) return ScriptableObject.CreateInstance(ft);
+            var ctor = ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            if (ctor == null) return null;
+            var asset = (UnityEngine.Object)ctor.Invoke(null);
+            asset.name = name;
+            return asset;
+        }
+
+        /// <summary>Fills every game component under a root (see Fill).</summary>
+        public static void FillAll(GameObject root, int depth = 1)
+        {
+            foreach (var mb in root.GetComponentsInChildren<MonoBehaviour>(true).ToList())
+                if (mb.GetType().Assembly != typeof(GameObject).Assembly) Fill(mb, depth);
+        }
+    }
+}
