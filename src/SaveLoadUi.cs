@@ -145,10 +145,18 @@ public partial class SaveLoadUi : MonoBehaviour
 
         saves.Sort((a, b) => SortDate(b).CompareTo(SortDate(a)));
 
+        if (instance.FileButtonPrefab == null)
+        {
+            Debug.LogError("SaveLoadUi has no FileButtonPrefab; no saves listed.");
+            return;
+        }
+        // Without a FileList the buttons go straight under this screen.
+        Transform fileList = instance.FileList != null ? instance.FileList.transform : instance.transform;
+
         float y = 0f;
         foreach (SaveFile save in saves)
         {
-            GameObject button = Instantiate(instance.FileButtonPrefab, instance.FileList.transform, false);
+            GameObject button = Instantiate(instance.FileButtonPrefab, fileList, false);
             button.SetActive(true);
 
             MultiPurposeButton fileButton = button.GetComponent<MultiPurposeButton>();

@@ -20,13 +20,16 @@ namespace Start
             string save = args.Length > 0 ? args[0]
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-start");
             Boot(FindDataFolder(), save);
-            Console.WriteLine("Type a line for the focused field, or /key <KeyCode>, /click <object name>, /wait <seconds>.");
-            RunSeconds(8);
+            Console.WriteLine("Type a line for the focused field, or /key <KeyCode>, /click [object name], /wait <seconds>.");
+            // The logo, then the first load behind the loading screen, until it asks for a click.
+            RunSeconds(18);
+            ShowScreen();
             string line;
             while (!Application.StandInQuitRequested && (line = Console.ReadLine()) != null)
             {
                 HandleLine(line);
                 RunSeconds(1);
+                ShowScreen();
             }
             PlayerPrefs.Save();
             return 0;
@@ -78,9 +81,31 @@ namespace Start
             }
         }
 
+        static string lastScreen = "";
+
+        /// <summary>Prints what the UI shows (the texts and the buttons one can click) when it changed.</summary>
+        public static void ShowScreen()
+        {
+            var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text) && t.GetComponentInParent<EsButton.IButton>() == null)
+                .Select(t => t.text.Trim());
+            var buttons = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b is EsButton.IButton && b.isActiveAndEnabled)
+                .Select(b => "[" + b.name + "]");
+            string screen = string.Join(" | ", texts) + Environment.NewLine + "  buttons: " + string.Join(" ", buttons);
+            if (screen == lastScreen) return;
+            lastScreen = screen;
+            Console.WriteLine("screen: " + screen);
+        }
+
         /// <summary>Clicks an active UI object by name, as the EventSystem would.</summary>
         public static bool Click(string name)
         {
+            if (name == "")
+            {
+                Input.StandInSetMouseButton(0, true);
+                EngineLoop.Frame(FrameTime);
+                Input.StandInSetMouseButton(0, false);
+                return true;
+            }
             var target = UnityEngine.Object.FindObjectsOfType<Transform>()
                 .Select(t => t.gameObject)
                 .FirstOrDefault(g => g.name == name && g.activeInHierarchy);
@@ -89,10 +114,11 @@ namespace Start
                 Console.WriteLine("nothing to click named " + name);
                 return false;
             }
-            // The game's buttons select themselves under the pointer and act on the mouse button.
+            // The pointer enters the object, the mouse button goes down and the EventSystem clicks it.
             var data = new PointerEventData(EventSystem.current);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
             Input.StandInSetMouseButton(0, true);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
             EngineLoop.Frame(FrameTime);
             Input.StandInSetMouseButton(0, false);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerExitHandler);
@@ -110,7 +136,6 @@ namespace Start
             }
             field.text = text;
             Input.StandInPress(KeyCode.Return);
-            field.onEndEdit.Invoke(field.text);
             return true;
         }
     }

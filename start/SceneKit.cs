@@ -8,6 +8,25 @@ using UnityEngine;
 
 namespace Start
 {
+    /// <summary>
+    /// What the scene's UI buttons hold beside the game's button scripts: a click from the
+    /// EventSystem uses the button (the onClick call the scene wires in the editor).
+    /// </summary>
+    public class ClickUse : MonoBehaviour, UnityEngine.EventSystems.IPointerClickHandler
+    {
+        public void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData) => GetComponent<EsButton.IButton>()?.Use();
+    }
+
+    /// <summary>
+    /// An InputField's value-changed call, wired by method name as the scene holds it, so that a
+    /// copy made from a prefab calls its own receiver.
+    /// </summary>
+    public class ValueChangedCall : MonoBehaviour
+    {
+        public string Method;
+        void Awake() => GetComponent<UnityEngine.UI.InputField>().onValueChanged.AddListener(_ => SendMessageUpwards(Method));
+    }
+
     public static class SceneKit
     {
         public static GameObject Obj(string name, Transform parent = null, bool ui = false, bool active = true)
@@ -42,11 +61,31 @@ namespace Start
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (f.GetCustomAttribute<HideInInspector>() != null) continue;
                     var ft = f.FieldType;
-                    if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) || f.GetValue(c) as UnityEngine.Object != null) continue;
+                    if (!typeof(UnityEngine.Object).IsAssignableFrom(ft))
+                    {
+                        if (f.GetValue(c) == null) f.SetValue(c, Default(ft, 0));
+                        continue;
+                    }
+                    if (f.GetValue(c) as UnityEngine.Object != null) continue;
                     object value = Make(ft, f.Name, c.transform, ui, depth);
                     if (value != null) f.SetValue(c, value);
                 }
             }
+        }
+
+        /// <summary>What a scene file holds for an unset serialized value: "", empty lists, new data objects.</summary>
+        static object Default(Type ft, int depth)
+        {
+            if (ft == typeof(string)) return "";
+            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (depth > 5 || ft.IsAbstract || ft.IsInterface || typeof(Delegate).IsAssignableFrom(ft) || !ft.IsSerializable
+                || ft.GetConstructor(Type.EmptyTypes) == null) return null;
+            var o = Activator.CreateInstance(ft);
+            foreach (var f in ft.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                if (!f.IsInitOnly && !f.IsNotSerialized && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null)
+                    f.SetValue(o, Default(f.FieldType, depth + 1));
+            return o;
         }
 
         static object Make(Type ft, string name, Transform parent, bool ui, int depth)
@@ -81,6 +120,8 @@ namespace Start
         /// <summary>Fills every game component under a root (see Fill).</summary>
         public static void FillAll(GameObject root, int depth = 1)
         {
+            foreach (var button in root.GetComponentsInChildren<EsButton.IButton>(true))
+                if (((Component)button).GetComponent<ClickUse>() == null) ((Component)button).gameObject.AddComponent<ClickUse>();
             foreach (var mb in root.GetComponentsInChildren<MonoBehaviour>(true).ToList())
                 if (mb.GetType().Assembly != typeof(GameObject).Assembly) Fill(mb, depth);
         }

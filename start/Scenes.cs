@@ -1,6 +1,7 @@
 // The host's builders of the game's first scenes ("Logo" and "Main"): the objects those scenes
 // hold, with the fields the game's code reads. Engine scenes are not written; art is blank.
 using System.Collections.Generic;
+using System.Linq;
 using IxviVel;
 using Quarirex;
 using UnityEngine;
@@ -61,9 +62,18 @@ namespace Start
             gm.SaveLoadUi.FileButtonPrefab = Asset(Button("FileButton", null, MultiPurposeButton.Purpose.FileButton).gameObject);
             gm.SaveLoadUi.gameObject.SetActive(false);
 
+            gm.inventoryUi = BuildInventory(ct);
+
             var managers = Obj("Managers").transform;
+            var sprites = Add<Sprites>("Sprites", managers);
+            var names = new HashSet<string> { "question_icon" };
+            foreach (var item in Inventory.Items) names.Add(item.sprite);
+            sprites.sprites = names.Select(Blank).ToArray();
+            var music = Add<MusicManager>("MusicManager", managers);
+            music.MusicSource = Asset(Add<AudioSource>("MusicSource").gameObject);
+            music.JingleSource = Asset(Add<AudioSource>("JingleSource").gameObject);
             var input = Add<EsInput>("EsInput", managers);
-            input.ConsoleObject = BuildConsole(ct);
+            input.ConsoleObject = BuildConsole();
             Add<UiInput>("UiInput", managers);
             Add<EsPlayerPrefs>("EsPlayerPrefs", managers);
             Add<Tokens>("Tokens", managers);
@@ -73,8 +83,9 @@ namespace Start
             saveLoad.VersionTextAsset = Resources.Load<TextAsset>("Version");
             Add<EsSceneManager>("EsSceneManager", managers);
             Add<Localization>("Localization", managers);
-            Add<AudioManager>("AudioManager", managers);
-            Add<MusicManager>("MusicManager", managers);
+            var audio = Add<AudioManager>("AudioManager", managers);
+            var source = Asset(Add<AudioSource>("SoundSource").gameObject);
+            audio.Sounds = SoundNames.Select(n => new AudioManager.SoundItem { name = n, source = source, clips = new[] { Resources.Load<AudioClip>(n) } }).ToArray();
             Add<ConversationManager>("ConversationManager", managers);
             Add<BarkManager>("BarkManager", managers);
             Add<StormManager>("StormManager", managers);
@@ -102,6 +113,42 @@ namespace Start
             return b;
         }
 
+        /// <summary>The sounds the game's code plays by name.</summary>
+        static readonly string[] SoundNames = { "BicycleStart", "Brew", "CloseDoor", "Coinage", "Creak", "CreepyWhisperBell",
+            "CritterWaterStep", "Dive", "Earthquake", "Grab", "ImpactCloth", "LargeSplash", "LineSnap", "Menu_Close", "Menu_Open",
+            "Menu_Recipe", "Munch", "OpenDoor", "Plop", "PressurePlateOff", "PressurePlateOn", "PressurePlateOpen", "Punch", "Sip",
+            "Skittle", "SkittleSmall", "SleepySong", "StoneLanding", "String_Snap", "Thunder", "Tick", "Tick2", "TinySplash",
+            "TreeFall", "TryDoor", "UnderwaterLanding", "VialFill", "WaterStep", "WoodSnap", "ZipLineAttach", "button_click1",
+            "button_soft1", "zip attach", "QuestComplete", "QuestUpdate", "Schematic", "Topic" };
+
+        static Sprite Blank(string name)
+        {
+            var sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        static InventoryUi BuildInventory(Transform canvas)
+        {
+            var inv = Add<InventoryUi>("InventoryUi", canvas, true);
+            inv.ItemScroller = (RectTransform)Obj("ItemScroller", inv.transform, true).transform;
+            inv.itemList = Enumerable.Range(0, 13).Select(i => Button("Item" + i, inv.ItemScroller, MultiPurposeButton.Purpose.Item)).ToArray();
+            inv.schematicList = Enumerable.Range(0, 8).Select(i => Button("Schematic" + i, inv.transform, MultiPurposeButton.Purpose.Schematic)).ToArray();
+            inv.Tabs = new[] { "consumable", "material", "equipment", "everything", "book" }.Select(tab =>
+            {
+                var b = Button("Tab-" + tab, inv.transform, MultiPurposeButton.Purpose.None);
+                b.stringId = tab;
+                return b;
+            }).ToArray();
+            inv.contextBox = Add<ContextBox>("ContextBox", inv.transform, true);
+            inv.contextBox.ingredientPanels = Enumerable.Range(0, 4).Select(i => Obj("Ingredient" + i, inv.contextBox.transform, true)).ToArray();
+            inv.contextBox.ingredientIcons = inv.contextBox.ingredientPanels.Select(p => Add<Image>("Icon", p.transform, true)).ToArray();
+            inv.contextBox.ingredientLabels = inv.contextBox.ingredientPanels.Select(p => Add<Text>("Label", p.transform, true)).ToArray();
+            inv.contextBox.ingredientText = inv.contextBox.ingredientPanels.Select(p => Add<Text>("Amount", p.transform, true)).ToArray();
+            inv.gameObject.SetActive(false);
+            return inv;
+        }
+
         static MainMenuContainer BuildMainMenu(Transform canvas)
         {
             var menu = Obj("MainMenu", canvas, true, false);
@@ -120,12 +167,12 @@ namespace Start
             return container;
         }
 
-        static GameObject BuildConsole(Transform canvas)
+        static GameObject BuildConsole()
         {
-            var go = Obj("Console", canvas, true, false);
+            var go = Obj("Console", null, true);
             var console = go.AddComponent<SimpleConsole>();
             console.field = Add<InputField>("ConsoleField", go.transform, true);
-            console.field.onValueChanged.AddListener(_ => console.OnValueChanged());
+            console.field.gameObject.AddComponent<ValueChangedCall>().Method = "OnValueChanged";
             var rows = new List<Image>();
             for (int i = 0; i < 6; i++)
             {
@@ -134,18 +181,38 @@ namespace Start
                 rows.Add(row);
             }
             console.AutoCompletes = rows.ToArray();
-            return go;
+            console.LogLine = Add<Text>("LogLine", go.transform, true);
+            return Asset(go);
         }
 
         static void BuildTime(Transform managers)
         {
             var time = Obj("Time", managers);
             var cycler = time.AddComponent<DayCycler>();
-            foreach (var tod in new[] { ("Night", 0f), ("Sunrise", 0.25f), ("Day", 0.35f), ("Late Afternoon", 0.6f), ("Sunset End", 0.75f), ("Nightfall", 0.85f) })
-                cycler.TodEntries.Add(new TimeOfDay(tod.Item1, tod.Item2, new List<TodValue>()));
+            cycler.CurrentTod = Tod("New Tod", 0f, 0f, Color.black);
+            cycler.TodEntries.Add(Tod("Midnight", 0f, -90f, new Color(0.05f, 0.05f, 0.15f)));
+            cycler.TodEntries.Add(Tod("Sunrise", 0.25f, 0f, new Color(1f, 0.6f, 0.4f)));
+            cycler.TodEntries.Add(Tod("Day", 0.35f, 45f, Color.white));
+            cycler.TodEntries.Add(Tod("Late Afternoon", 0.6f, 60f, new Color(1f, 0.9f, 0.7f)));
+            cycler.TodEntries.Add(Tod("Sunset End", 0.75f, 180f, new Color(0.6f, 0.3f, 0.3f)));
+            cycler.TodEntries.Add(Tod("Nightfall", 0.85f, 200f, new Color(0.1f, 0.1f, 0.2f)));
             var clock = time.AddComponent<TimeCycler>();
             clock.DayCurve = AnimationCurve.Linear(0, 0, 1, 1);
             time.AddComponent<TodEvents>();
+        }
+
+        static readonly string[] TodLinks = { "Sun Color", "Sun Direction", "Horizon Color", "Zenith Color", "Fog Color",
+            "Fog Inscattering", "Cloud Color", "Moon Color", "Planet Light Direction", "Planet Light Color", "Ambient Color" };
+
+        /// <summary>A time-of-day entry holding every value DayCycler links.</summary>
+        static TimeOfDay Tod(string name, float time, float sunAngle, Color light)
+        {
+            var values = new List<TodValue>();
+            foreach (var link in TodLinks)
+                values.Add(link.EndsWith("Direction")
+                    ? new TodValue(link, LINKTYPE.VECTOR3, 0, new Vector3(sunAngle, 30, 0), Color.black)
+                    : new TodValue(link, LINKTYPE.COLOR, 0, Vector3.zero, light));
+            return new TimeOfDay(name, time, values);
         }
 
         static void BuildPlayer()
@@ -166,10 +233,11 @@ namespace Start
             var cam = Obj("Main Camera", head.transform);
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
-            cam.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            cam.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile = ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>();
             cam.AddComponent<SmoothMouseLook>();
             cam.AddComponent<DofSelect>();
-            Obj("Footsteps", player.transform).AddComponent<FootstepManager>();
+            var steps = Obj("Footsteps", player.transform).AddComponent<FootstepManager>();
+            steps.DefaultFootstep = new FootstepManager.FootstepType { StepSound = "WaterStep", LandingSound = "StoneLanding" };
             player.AddComponent<Player>();
             player.SetActive(true);
         }

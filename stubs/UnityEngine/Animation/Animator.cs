@@ -17,8 +17,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal int hash;
-        public int shortNameHash { get { return hash; } }
-        public float normalizedTime { get; internal set; }
         public bool IsName(string name)
         {
             if (name == null) return false;
@@ -71,10 +69,9 @@ namespace UnityEngine
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            _states[layer < 0 ? 0 : layer] = new AnimatorStateInfo { hash = stateNameHash, normalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime };
+            _states[layer < 0 ? 0 : layer] = new AnimatorStateInfo { hash = stateNameHash };
         }
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) { Play(stateName, layer, normalizedTimeOffset); }
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) { Play(stateHashName, layer, normalizedTimeOffset); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { AnimatorStateInfo s; _states.TryGetValue(layerIndex, out s); return s; }
 

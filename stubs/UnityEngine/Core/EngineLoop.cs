@@ -30,14 +30,14 @@ namespace UnityEngine
                 while (Time.BeginFixedStep())
                 {
                     SendAll("FixedUpdate");
-                    Physics.StandInFixedStep(Time.fixedDeltaTime);
+                    Guard(() => Physics.StandInFixedStep(Time.fixedDeltaTime));
                     Coroutines.Run(Coroutines.Phase.Fixed);
                 }
                 Time.EndFixedSteps();
                 SendAll("Update");
                 Coroutines.Run(Coroutines.Phase.Update);
                 Invokes.Run();
-                AI.NavMeshAgent.StandInStep(Time.deltaTime);
+                Guard(() => AI.NavMeshAgent.StandInStep(Time.deltaTime));
                 SendAll("LateUpdate");
                 Coroutines.Run(Coroutines.Phase.EndOfFrame);
                 RunDestroys();
@@ -46,6 +46,11 @@ namespace UnityEngine
                 Input.StandInFrameEnd();
             }
             finally { s_InFrame = false; }
+        }
+
+        static void Guard(Action a)
+        {
+            try { a(); } catch (Exception e) { Debug.LogException(e); }
         }
 
         public static void Reset()
@@ -95,11 +100,19 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> LiveObjects() => s_Objects.ToArray().Where(g => g.IsLive);
 
-        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        internal static List<Object> FindAll(Type type, bool includeInactive)
         {
-            var gos = s_Objects.ToArray().Where(g => !g.m_Destroyed && !g.IsAsset && (includeInactive || g.activeInHierarchy));
-            if (type == typeof(GameObject) || type == typeof(Object)) return gos.Cast<Object>();
-            return gos.SelectMany(g => g.m_Components).Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).Cast<Object>().ToList();
+            var result = new List<Object>();
+            bool goType = type == typeof(GameObject) || type == typeof(Object);
+            for (int i = 0; i < s_Objects.Count; i++)
+            {
+                var g = s_Objects[i];
+                if (g.m_Destroyed || (includeInactive ? g.IsAsset : !g.IsLive)) continue;
+                if (goType) { result.Add(g); continue; }
+                var cs = g.m_Components;
+                for (int j = 0; j < cs.Count; j++) if (!cs[j].m_Destroyed && type.IsInstanceOfType(cs[j])) result.Add(cs[j]);
+            }
+            return result;
         }
 
         internal static int RootIndex(Transform t)
@@ -195,9 +208,9 @@ namespace UnityEngine
                 bool any = false;
                 foreach (var mb in Sorted(s_PendingStart))
                 {
-                    if (mb.m_Destroyed) { s_PendingStart.Remove(mb); continue; }
+                    if (mb.m_Destroyed) { s_PendingStart.RemoveAll(x => ReferenceEquals(x, mb)); continue; }
                     if (!mb.isActiveAndEnabled) continue;
-                    s_PendingStart.Remove(mb);
+                    s_PendingStart.RemoveAll(x => ReferenceEquals(x, mb));
                     mb.m_Started = true;
                     any = true;
                     Send(mb, "Start");
@@ -257,12 +270,12 @@ namespace UnityEngine
             var mbs = comps.OfType<MonoBehaviour>().Concat(all.SelectMany(g => g.m_Components).OfType<MonoBehaviour>()).Where(m => !m.m_Destroyed).Distinct().ToList();
             foreach (var mb in mbs) Deactivate(mb);
             foreach (var mb in mbs) if (mb.m_Awoken && !mb.m_Destroyed) Send(mb, "OnDestroy");
-            foreach (var c in comps) { c.m_Destroyed = true; c.m_GameObject?.m_Components.Remove(c); }
+            foreach (var c in comps) { c.m_Destroyed = true; c.m_GameObject?.m_Components.RemoveAll(x => ReferenceEquals(x, c)); }
             var set = new HashSet<GameObject>(all);
             foreach (var g in all)
             {
                 var p = g.m_Transform.m_Parent;
-                if (p != null && !set.Contains(p.m_GameObject)) p.m_Children.Remove(g.m_Transform);
+                if (p != null && !set.Contains(p.m_GameObject)) p.m_Children.RemoveAll(x => ReferenceEquals(x, g.m_Transform));
                 g.m_Destroyed = true;
                 foreach (var c in g.m_Components) c.m_Destroyed = true;
             }

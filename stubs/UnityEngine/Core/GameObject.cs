@@ -47,7 +47,18 @@ namespace UnityEngine
             }
         }
         internal bool IsAsset => m_Transform.root.m_GameObject.m_IsAsset;
-        internal bool IsLive => !m_Destroyed && !IsAsset && activeInHierarchy;
+        internal bool IsLive
+        {
+            get
+            {
+                if (m_Destroyed) return false;
+                for (var t = m_Transform; ; t = t.m_Parent)
+                {
+                    if (!t.m_GameObject.m_ActiveSelf) return false;
+                    if (t.m_Parent == null) return !t.m_GameObject.m_IsAsset;
+                }
+            }
+        }
         public bool isStatic { get; set; }
         public string tag { get => m_Tag; set => m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         public int layer { get => m_Layer; set => m_Layer = value; }

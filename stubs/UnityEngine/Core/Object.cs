@@ -172,6 +172,20 @@ namespace UnityEngine
 
         static bool IsEngine(Type t) => t.Assembly == s_Engine;
 
+        static readonly Dictionary<Type, bool> s_Plain = new Dictionary<Type, bool>();
+        // A value type holding no references: its boxed copy is already a full copy.
+        static bool Plain(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum) return true;
+            if (!t.IsValueType) return false;
+            lock (s_Plain)
+            {
+                if (s_Plain.TryGetValue(t, out var p)) return p;
+                s_Plain[t] = false;
+                return s_Plain[t] = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).All(f => Plain(f.FieldType));
+            }
+        }
+
         static bool Serialized(FieldInfo f)
         {
             if (f.IsNotSerialized || f.IsInitOnly) return false;
@@ -208,7 +222,7 @@ namespace UnityEngine
             if (depth > 12) return engine ? v : Skip;
             if (t.IsValueType)
             {
-                if (IsEngine(t) && t.Namespace == "UnityEngine" && t.GetFields(Inst).All(x => x.FieldType.IsPrimitive)) return v;
+                if (Plain(t)) return v;
                 var box = CreateInstance(t);
                 CopyFields(v, box, t, null, memo, depth);
                 return box;
@@ -218,6 +232,7 @@ namespace UnityEngine
             if (t.IsArray)
             {
                 var a = (Array)v;
+                if (Plain(t.GetElementType()) || t.GetElementType() == typeof(string)) return memo[v] = a.Clone();
                 var na = Array.CreateInstance(t.GetElementType(), a.Length);
                 memo[v] = na;
                 for (int i = 0; i < a.Length; i++) { var x = CopyValue(a.GetValue(i), engine, memo, depth); if (x != Skip) na.SetValue(x, i); }

@@ -15,7 +15,7 @@ namespace UnityEngine
         Material[] _mats = new Material[0];
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        public bool isVisible { get { return true; } }
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
@@ -85,10 +85,10 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        Dictionary<int, float> _weights = new Dictionary<int, float>();
+        readonly Dictionary<int, float> _weights = new Dictionary<int, float>();
         public Mesh sharedMesh { get; set; }
         public float GetBlendShapeWeight(int index) { float w; return _weights.TryGetValue(index, out w) ? w : 0f; }
-        public void SetBlendShapeWeight(int index, float value) { _weights = new Dictionary<int, float>(_weights); _weights[index] = value; }
+        public void SetBlendShapeWeight(int index, float value) { _weights[index] = value; }
     }
 
     public sealed class MeshFilter : Component
@@ -106,21 +106,17 @@ namespace UnityEngine
             set { var p = new Vector3[Mathf.Max(0, value)]; System.Array.Copy(_positions, p, Mathf.Min(p.Length, _positions.Length)); _positions = p; }
         }
         public void SetPositions(Vector3[] positions) { var p = (Vector3[])_positions.Clone(); System.Array.Copy(positions, p, Mathf.Min(p.Length, positions.Length)); _positions = p; }
-        public Vector3 GetPosition(int index) { return _positions[index]; }
     }
 
     public struct LOD
     {
         public float screenRelativeTransitionHeight;
         public Renderer[] renderers;
-        public LOD(float screenRelativeTransitionHeight, Renderer[] renderers) { this.screenRelativeTransitionHeight = screenRelativeTransitionHeight; this.renderers = renderers; }
     }
 
     public class LODGroup : Component
     {
         LOD[] _lods = new LOD[0];
-        public int lodCount { get { return _lods.Length; } }
-        public LOD[] GetLODs() { return (LOD[])_lods.Clone(); }
         public void SetLODs(LOD[] lods) { _lods = (LOD[])lods.Clone(); }
         public void RecalculateBounds() { }
     }

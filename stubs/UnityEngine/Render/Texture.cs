@@ -155,15 +155,13 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        Sprite() { texture = new Texture2D(1, 1); rect = new Rect(0, 0, 1, 1); pivot = new Vector2(0.5f, 0.5f); pixelsPerUnit = 100f; }
+        Sprite() { texture = new Texture2D(1, 1); rect = new Rect(0, 0, 1, 1); }
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
         }
     }
 }

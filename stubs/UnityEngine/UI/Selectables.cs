@@ -50,6 +50,8 @@ namespace UnityEngine.UI
         }
     }
 
+    // The EventSystem hands keys to the selected field before the scripts' Update runs.
+    [DefaultExecutionOrder(-1000)]
     public class InputField : Selectable
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
@@ -106,7 +108,7 @@ namespace UnityEngine.UI
 
         // While focused, keys pressed after the frame it was focused in edit it: letters, digits and space type at the caret,
         // Backspace deletes, Return ends the edit, Escape reverts and ends it.
-        protected virtual void LateUpdate()
+        protected virtual void Update()
         {
             if (!m_Focused || Time.frameCount == m_FocusFrame) return;
             if (Input.GetKeyDown(KeyCode.Escape)) { SetText(m_OriginalText, true); DeactivateInputField(); return; }
