@@ -12,7 +12,7 @@ using static Start.SceneKit;
 
 namespace Start
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
@@ -47,7 +47,8 @@ namespace Start
             gm.hud.gameObject.AddComponent<Canvas>();
             gm.menu = Add<GuiMenu>("Menu", ct, true);
             gm.guiDia = Add<DialogueInterpreter>("DialogueUI", ct, true);
-            gm.guiDia.DialogueChoiceList = Add<ChoiceList>("DialogueChoiceList", gm.guiDia.transform, true);
+            // DrawNode shows and hides the choice list's parent: the list has a box of its own.
+            gm.guiDia.DialogueChoiceList = Add<ChoiceList>("DialogueChoiceList", Obj("ChoiceBox", gm.guiDia.transform, true).transform, true);
             gm.guiDia.genericCoiceList = Add<ChoiceList>("ChoiceList", gm.guiDia.transform, true);
             gm.guiDia.paintingCommissionsUi = Add<PaintingCommissions>("PaintingCommissions", ct, true);
 
@@ -97,6 +98,14 @@ namespace Start
 
             BuildPlayer();
             BuildWorld();
+            // What each job's objects add to the scene (one file each).
+            BuildSaveLoad(ct, managers);
+            BuildTalk(ct, managers);
+            BuildItems(ct, managers);
+            BuildPainting(ct, managers);
+            BuildTimeAndNpcs(ct, managers);
+            BuildMenus(ct, managers);
+            BuildPlayerWorld(ct, managers);
 
             foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects())
                 FillAll(root);
@@ -104,6 +113,14 @@ namespace Start
             ConversationManager.ImportConversations();
             BarkManager.ImportBarks();
         }
+
+        static partial void BuildSaveLoad(Transform canvas, Transform managers);
+        static partial void BuildTalk(Transform canvas, Transform managers);
+        static partial void BuildItems(Transform canvas, Transform managers);
+        static partial void BuildPainting(Transform canvas, Transform managers);
+        static partial void BuildTimeAndNpcs(Transform canvas, Transform managers);
+        static partial void BuildMenus(Transform canvas, Transform managers);
+        static partial void BuildPlayerWorld(Transform canvas, Transform managers);
 
         static MultiPurposeButton Button(string name, Transform parent, MultiPurposeButton.Purpose purpose)
         {

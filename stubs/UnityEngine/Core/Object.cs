@@ -123,7 +123,7 @@ namespace UnityEngine
                 var t = g.transform; var nt = ng.transform;
                 nt.m_LocalPosition = t.m_LocalPosition; nt.m_LocalRotation = t.m_LocalRotation; nt.m_LocalScale = t.m_LocalScale;
                 if (t is RectTransform rt) ((RectTransform)nt).CopyLayout(rt);
-                if (g != srcGo) { var np = (Transform)map[t.m_Parent]; nt.m_Parent = np; np.m_Children.Add(nt); }
+                if (!ReferenceEquals(g, srcGo)) { var np = (Transform)map[t.m_Parent]; nt.m_Parent = np; np.m_Children.Add(nt); }
                 foreach (var c in g.m_Components)
                 {
                     if (c is Transform) continue;
@@ -165,7 +165,7 @@ namespace UnityEngine
             lock (s_Fields)
             {
                 if (s_Fields.TryGetValue(t, out var f)) return f;
-                f = t.GetFields(Inst).Where(x => !x.IsLiteral && !x.IsInitOnly || x.DeclaringType.Assembly == s_Engine && !x.IsLiteral).ToArray();
+                f = t.GetFields(Inst).Where(x => !x.IsLiteral && (IsEngine(t) || Serialized(x))).ToArray();
                 return s_Fields[t] = f;
             }
         }
@@ -204,7 +204,6 @@ namespace UnityEngine
                 bool engine = IsEngine(t);
                 foreach (var f in Fields(t))
                 {
-                    if (!engine && !Serialized(f)) continue;
                     var v = CopyValue(f.GetValue(src), engine, memo, depth + 1);
                     if (v != Skip) f.SetValue(dst, v);
                 }
