@@ -19,7 +19,7 @@ public class BarkManager : MonoBehaviour
     /// <summary>
     /// Lazily finds the scene object if Awake has not yet run or the cached one was destroyed.
     /// </summary>
-    public static BarkManager instance { get { return m_instance ?? (m_instance = FindObjectOfType<BarkManager>()); } }
+    public static BarkManager instance { get { if (m_instance == null) m_instance = FindObjectOfType<BarkManager>(); return m_instance; } }
     public GameObject barkCanvas;
     public List<CanBark.BarkSet> BarkSets = new List<CanBark.BarkSet>();
     List<GameObject> Pool = new List<GameObject>();
@@ -142,7 +142,7 @@ public class BarkManager : MonoBehaviour
 
         barkGO.SetActive(true);
         string barkString = Localization.GetTranslation(bark.say);
-        barkGO.GetComponentInChildren<Text>().text = barkString;
+        barkGO.GetComponentInChildren<Text>(true).text = barkString;
 
         if (bark.myCanBark.npcMotor != null)
         {
@@ -199,7 +199,7 @@ public class BarkManager : MonoBehaviour
         // An empty conversation list throws here.
         string barkKey = barkConvo.conversation[barkConvo.currentStage];
         string barkString = Localization.GetTranslation(barkKey);
-        barkGO.GetComponentInChildren<Text>().text = barkString;
+        barkGO.GetComponentInChildren<Text>(true).text = barkString;
 
         // Turn off interactive prompts
         if (barkConvo.engageWithOther)
@@ -276,7 +276,7 @@ public class BarkManager : MonoBehaviour
         barkGO.SetActive(true);
         string barkKey = data.barkConvo.conversation[data.barkConvo.currentStage];
         string barkValue = Localization.GetTranslation(barkKey);
-        barkGO.GetComponentInChildren<Text>().text = barkValue;
+        barkGO.GetComponentInChildren<Text>(true).text = barkValue;
 
         float duration = EstimateHoldTime(barkValue);
 

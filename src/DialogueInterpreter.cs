@@ -128,6 +128,8 @@ public class DialogueInterpreter : MonoBehaviour {
 
         PaintingCommissions.instance = paintingCommissionsUi;
         RadialMenuToggle = false;
+        // A notice showing when the scene reloaded lost its FinishNotify with the old instance.
+        notifying = false;
     }
 
     public static void OpenRadialMenu() {

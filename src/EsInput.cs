@@ -68,6 +68,8 @@ public class EsInput : MonoBehaviour {
 		SaveLock 					= false;
 		Running						= false;
 		PauseMenuLock				= false;
+		InvLock						= false;
+		PlayerMenusLock				= false;
 		m_SmoothWalkMode			= false;
 		ConsoleOpen					= false;
 		m_CursorLock				= false;

@@ -299,13 +299,13 @@ public class Inventory : MonoBehaviour
                     DialogueInterpreter.OpenModalWindow("Create a Painting", "You currently have nothing to paint on. You need to acquire a canvas.", 24, "Close", "Okay", null, null, null, false);
                 break;
             case "Tent":
-                Player.construction.EnterConstructMode("Tent");
+                Player.construction.EnterConstructMode("Tent", true);
                 break;
             case "Raft":
-                Player.construction.EnterConstructMode("Raft");
+                Player.construction.EnterConstructMode("Raft", true);
                 break;
             case "ReedBoat":
-                Player.construction.EnterConstructMode("ReedBoat");
+                Player.construction.EnterConstructMode("ReedBoat", true);
                 break;
             case "Map":
                 Map.OpenMap();
@@ -369,7 +369,7 @@ public class Inventory : MonoBehaviour
 
                     break;
             case "Bicycle":
-                Player.construction.EnterConstructMode("Bicycle");
+                Player.construction.EnterConstructMode("Bicycle", true);
                 break;
             case "ScragTea":
                 TeaController.SetTeaByString("ScragTea");

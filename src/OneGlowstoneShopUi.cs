@@ -182,10 +182,10 @@ public class OneGlowstoneShopUi : MonoBehaviour
     /// </summary>
     public static MultiPurposeButton GetBottomItem()
     {
-        MultiPurposeButton lastButton = null;
+        // The first slot when none is shown.
+        MultiPurposeButton lastButton = instance.itemList[0];
         for (int i = 0; i < instance.itemList.Length; i++)
         {
-            // With no active buttons this returns null and the callers below will throw.
             if (!instance.itemList[i].gameObject.activeSelf) { break; }
             lastButton = instance.itemList[i];
         }

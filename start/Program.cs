@@ -19,8 +19,9 @@ namespace Start
         {
             string save = args.Length > 0 ? args[0]
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-start");
+            Echo = true;
             Boot(FindDataFolder(), save);
-            Console.WriteLine("Type a line for the focused field, or /key <KeyCode>, /click [object name], /wait <seconds>.");
+            Console.WriteLine("Type a line for the focused field (/type <text> without Return), or /key <KeyCode>, /click [object name], /hold <seconds> (mouse button), /look <dx> <dy> (mouse move), /wait <seconds>.");
             // The logo, then the first load behind the loading screen, until it asks for a click.
             RunSeconds(18);
             ShowScreen();
@@ -36,11 +37,14 @@ namespace Start
         }
 
         /// <summary>The data folder that ships beside start/ in the repository.</summary>
-        public static string FindDataFolder()
+        public static string FindDataFolder() => FindDataFolder(null);
+
+        static string FindDataFolder(string none, [System.Runtime.CompilerServices.CallerFilePath] string source = "")
         {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-                if (File.Exists(Path.Combine(dir.FullName, "data", "LocalizationTable.txt")))
-                    return Path.Combine(dir.FullName, "data");
+            foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), Path.GetDirectoryName(source) })
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                    if (File.Exists(Path.Combine(dir.FullName, "data", "LocalizationTable.txt")))
+                        return Path.Combine(dir.FullName, "data");
             return Path.GetFullPath("data");
         }
 
@@ -56,7 +60,10 @@ namespace Start
         public static void RunSeconds(float seconds)
         {
             for (float t = 0; t < seconds && !Application.StandInQuitRequested; t += FrameTime)
+            {
                 EngineLoop.Frame(FrameTime);
+                if (Echo) ShowScreen();
+            }
         }
 
         public static void HandleLine(string line)
@@ -72,6 +79,29 @@ namespace Start
                 case "/click":
                     Click(arg);
                     break;
+                case "/hold":
+                    if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float held))
+                    {
+                        Input.StandInSetMouseButton(0, true);
+                        RunSeconds(held);
+                        Input.StandInSetMouseButton(0, false);
+                    }
+                    break;
+                case "/look":
+                    var look = arg.Split(' ');
+                    if (look.Length == 2 && float.TryParse(look[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dx)
+                        && float.TryParse(look[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dy))
+                    {
+                        Input.StandInSetAxis("Look X", dx);
+                        Input.StandInSetAxis("Look Y", dy);
+                        EngineLoop.Frame(FrameTime);
+                        Input.StandInSetAxis("Look X", 0);
+                        Input.StandInSetAxis("Look Y", 0);
+                    }
+                    break;
+                case "/type":
+                    Type(arg, false);
+                    break;
                 case "/wait":
                     if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float s)) RunSeconds(s);
                     break;
@@ -81,19 +111,28 @@ namespace Start
             }
         }
 
+        /// <summary>The start prints the screen as it changes; tests leave it off.</summary>
+        public static bool Echo;
         static string lastScreen = "";
 
         /// <summary>Prints what the UI shows (the texts and the buttons one can click) when it changed.</summary>
         public static void ShowScreen()
         {
             var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text) && t.GetComponentInParent<EsButton.IButton>() == null)
-                .Select(t => t.text.Trim());
+                .Select(t => t.text.Trim())
+                .Concat(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text)).Select(t => t.text.Trim()));
             var buttons = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b is EsButton.IButton && b.isActiveAndEnabled)
-                .Select(b => "[" + b.name + "]");
+                .Select(b => "[" + b.name + Label(b) + "]");
             string screen = string.Join(" | ", texts) + Environment.NewLine + "  buttons: " + string.Join(" ", buttons);
             if (screen == lastScreen) return;
             lastScreen = screen;
             Console.WriteLine("screen: " + screen);
+        }
+
+        static string Label(Component button)
+        {
+            var text = button.GetComponentInChildren<Text>();
+            return text == null || string.IsNullOrWhiteSpace(text.text) || text.text == button.name ? "" : ": " + text.text.Trim();
         }
 
         /// <summary>Clicks an active UI object by name, as the EventSystem would.</summary>
@@ -125,8 +164,8 @@ namespace Start
             return true;
         }
 
-        /// <summary>Types a line into the focused InputField and presses Return.</summary>
-        public static bool Type(string text)
+        /// <summary>Types a line into the focused InputField and presses Return (or not).</summary>
+        public static bool Type(string text, bool enter = true)
         {
             var field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.isFocused);
             if (field == null)
@@ -135,7 +174,7 @@ namespace Start
                 return false;
             }
             field.text = text;
-            Input.StandInPress(KeyCode.Return);
+            if (enter) Input.StandInPress(KeyCode.Return);
             return true;
         }
     }

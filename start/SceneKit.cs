@@ -14,7 +14,11 @@ namespace Start
     /// </summary>
     public class ClickUse : MonoBehaviour, UnityEngine.EventSystems.IPointerClickHandler
     {
-        public void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData) => GetComponent<EsButton.IButton>()?.Use();
+        public void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
+        {
+            var button = GetComponent<EsButton.IButton>();
+            if (button is Behaviour b && b.isActiveAndEnabled) button.Use();
+        }
     }
 
     /// <summary>

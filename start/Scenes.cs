@@ -136,7 +136,7 @@ namespace Start
             "Menu_Recipe", "Munch", "OpenDoor", "Plop", "PressurePlateOff", "PressurePlateOn", "PressurePlateOpen", "Punch", "Sip",
             "Skittle", "SkittleSmall", "SleepySong", "StoneLanding", "String_Snap", "Thunder", "Tick", "Tick2", "TinySplash",
             "TreeFall", "TryDoor", "UnderwaterLanding", "VialFill", "WaterStep", "WoodSnap", "ZipLineAttach", "button_click1",
-            "button_soft1", "zip attach", "QuestComplete", "QuestUpdate", "Schematic", "Topic" };
+            "button_soft1", "zip attach", "QuestComplete", "QuestUpdate", "Schematic", "Topic", "Craft_Hard" };
 
         static Sprite Blank(string name)
         {
@@ -246,12 +246,13 @@ namespace Start
             player.AddComponent<Cold>();
             var head = Obj("Head", player.transform);
             head.transform.localPosition = new Vector3(0, 0.8f, 0);
-            head.AddComponent<BobController>();
+            // The look script turns the player and pitches the head, which holds the bob and the camera.
+            head.AddComponent<SmoothMouseLook>();
             var cam = Obj("Main Camera", head.transform);
+            head.AddComponent<BobController>().camTrans = cam.transform;
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             cam.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile = ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>();
-            cam.AddComponent<SmoothMouseLook>();
             cam.AddComponent<DofSelect>();
             var steps = Obj("Footsteps", player.transform).AddComponent<FootstepManager>();
             steps.DefaultFootstep = new FootstepManager.FootstepType { StepSound = "WaterStep", LandingSound = "StoneLanding" };

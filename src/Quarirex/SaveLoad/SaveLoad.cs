@@ -343,17 +343,27 @@ public class SaveLoad : MonoBehaviour
             path += ".BIN";
 
         SaveData saveData;
-        if (path.Contains(".BIN"))
+        try
         {
-            BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(path, FileMode.Open);
-            saveData = (SaveData)bf.Deserialize(file);
-            file.Close();
+            if (path.Contains(".BIN"))
+            {
+                BinaryFormatter bf = new BinaryFormatter();
+                using (FileStream file = File.Open(path, FileMode.Open))
+                    saveData = (SaveData)bf.Deserialize(file);
+            }
+            else
+            {
+                string dataAsJson = File.ReadAllText(path); // obsolete
+                saveData = JsonUtility.FromJson<SaveData>(dataAsJson); // obsolete
+            }
+            if (saveData == null) throw new InvalidDataException("no save data");
         }
-        else
+        catch (Exception e)
         {
-            string dataAsJson = File.ReadAllText(path); // obsolete
-            saveData = JsonUtility.FromJson<SaveData>(dataAsJson); // obsolete
+            // A save that can't be read is reported and nothing of it is loaded.
+            Debug.LogError("Could not load " + path + ": " + e.Message);
+            DialogueInterpreter.ThinkLocalized("cantload");
+            return;
         }
         GameManager.CloseMainMenu();
         Load(saveData);

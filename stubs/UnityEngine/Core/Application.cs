@@ -35,20 +35,16 @@ namespace UnityEngine
         static void Write(string prefix, object message) => Console.Out.WriteLine(prefix + (message ?? "Null"));
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogWarning(object message, Object context) => Write("Warning: ", message);
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
         public static void LogException(Exception exception) => Write("Exception: ", exception);
         public static void LogException(Exception exception, Object context) => Write("Exception: ", exception);
         public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
         public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed: ", message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
     }
 
     public struct Resolution
@@ -63,15 +59,13 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
-        public static float dpi => 96f;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[]
         {
             new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 }, new Resolution { width = 2560, height = 1440, refreshRate = 60 },
         };
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
     }
 
@@ -79,6 +73,12 @@ namespace UnityEngine
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
+        static CursorLockMode s_LockState;
+        // As in Unity, a locked cursor sits at the centre of the view (and is still there when unlocked).
+        public static CursorLockMode lockState
+        {
+            get { return s_LockState; }
+            set { s_LockState = value; if (value == CursorLockMode.Locked) Input.StandInSetMouse(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f)); }
+        }
     }
 }

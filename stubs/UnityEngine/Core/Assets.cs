@@ -119,7 +119,6 @@ namespace UnityEngine
             op.Complete();
             return op;
         }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     public static class PlayerPrefs

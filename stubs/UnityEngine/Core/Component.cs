@@ -17,7 +17,6 @@ namespace UnityEngine
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
         public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
@@ -68,7 +67,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_Awoken, m_Started, m_OnEnabled;
-        public bool useGUILayout { get; set; } = true;
 
         public static void print(object message) => Debug.Log(message);
 

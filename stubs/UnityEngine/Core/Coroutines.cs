@@ -52,7 +52,6 @@ namespace UnityEngine
         Action<AsyncOperation> m_Completed;
         public bool isDone { get; private set; }
         public float progress { get; private set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed
         {

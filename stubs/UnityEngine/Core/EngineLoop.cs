@@ -362,18 +362,15 @@ namespace UnityEngine
         static bool s_InFixed;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
+        const float maximumDeltaTime = 1f / 3f;
         public static int captureFramerate { get; set; }
         public static int frameCount { get; private set; }
         public static float time => s_InFixed ? s_FixedTime : s_Time;
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_Delta;
-        public static float fixedTime => s_FixedTime;
         public static float unscaledTime => s_Unscaled;
         public static float unscaledDeltaTime => s_UnscaledDelta;
         public static float realtimeSinceStartup => s_Unscaled;
         public static float timeSinceLevelLoad => s_Time - s_LevelLoad;
-        public static float smoothDeltaTime => s_Delta;
-        public static bool inFixedTimeStep => s_InFixed;
 
         internal static void BeginFrame(float dt)
         {

@@ -8,7 +8,6 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
 
     public sealed class GameObject : Object
     {
@@ -59,7 +58,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isStatic { get; set; }
         public string tag { get => m_Tag; set => m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         public int layer { get => m_Layer; set => m_Layer = value; }
         public Scene scene => IsAsset ? default(Scene) : new Scene(m_Transform.root.m_GameObject.m_Scene);
@@ -122,7 +120,6 @@ namespace UnityEngine
             foreach (var c in m_Components) if (c.GetType().Name == type && !c.m_Destroyed) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => Gather(typeof(T), 0, true).Cast<T>().ToArray();
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(Gather(typeof(T), 0, true).Cast<T>()); }
         public Component[] GetComponents(Type type) => Gather(type, 0, true).ToArray();

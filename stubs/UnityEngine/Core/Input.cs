@@ -93,7 +93,6 @@ namespace UnityEngine
         public static bool GetButtonUp(string buttonName) => s_BUp.Contains(buttonName) || Keys(buttonName, s_Up);
         public static float GetAxis(string axisName) => Axis(axisName);
         public static float GetAxisRaw(string axisName) => Axis(axisName);
-        public static string[] GetJoystickNames() => new string[0];
 
         static float Axis(string name)
         {

@@ -11,13 +11,12 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
-    [Serializable]
     public class Object
     {
         static int s_NextId;
-        [NonSerialized] internal int m_InstanceID = ++s_NextId;
-        [NonSerialized] internal bool m_Destroyed;
-        [NonSerialized] internal string m_Name = "";
+        internal int m_InstanceID = ++s_NextId;
+        internal bool m_Destroyed;
+        internal string m_Name = "";
 
         public string name
         {

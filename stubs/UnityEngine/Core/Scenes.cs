@@ -13,14 +13,12 @@ namespace UnityEngine.SceneManagement
         internal const int DontDestroyHandle = -1;
         readonly int m_Handle;
         internal Scene(int handle) { m_Handle = handle; }
+        internal int Handle => m_Handle;
         SceneManager.Info Data => SceneManager.Get(m_Handle);
-        public int handle => m_Handle;
         public string name => Data?.name;
-        public string path => Data == null ? null : "Assets/Scenes/" + Data.name + ".unity";
         public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data != null && Data.loaded;
         public bool IsValid() => Data != null;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             int h = m_Handle;
@@ -44,8 +42,6 @@ namespace UnityEngine.SceneManagement
         static Info s_Active;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         // ---- host calls (stand-in only) ----
         public static void StandInRegister(string name, Action build)
@@ -67,20 +63,10 @@ namespace UnityEngine.SceneManagement
 
         // ---- Unity API ----
         public static int sceneCount => s_Loaded.Count;
-        public static int sceneCountInBuildSettings => s_Builders.Count;
         public static Scene GetActiveScene() => new Scene(s_Active?.handle ?? 0);
-        public static bool SetActiveScene(Scene scene)
-        {
-            var i = Get(scene.handle);
-            if (i == null || i == s_DontDestroy) return false;
-            var old = GetActiveScene();
-            s_Active = i;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
         public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index].handle);
         public static Scene GetSceneByName(string name) => new Scene(s_Loaded.FirstOrDefault(i => i.name == name || i.name == System.IO.Path.GetFileNameWithoutExtension(name ?? ""))?.handle ?? 0);
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(s_Loaded.FirstOrDefault(i => i.buildIndex == buildIndex)?.handle ?? 0);
+        static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(s_Loaded.FirstOrDefault(i => i.buildIndex == buildIndex)?.handle ?? 0);
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
@@ -103,7 +89,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
-            var info = Get(scene.handle);
+            var info = Get(scene.Handle);
             if (info == null || info == s_DontDestroy || s_Loaded.Count <= 1) return null;
             var op = new AsyncOperation();
             s_Pending.Add(new KeyValuePair<Action, AsyncOperation>(() => Unload(info), op));
@@ -111,8 +97,8 @@ namespace UnityEngine.SceneManagement
         }
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
-            if (go == null || go.transform.parent != null || Get(scene.handle) == null) return;
-            go.m_Scene = scene.handle;
+            if (go == null || go.transform.parent != null || Get(scene.Handle) == null) return;
+            go.m_Scene = scene.Handle;
         }
 
         static string NameOf(int index)
@@ -131,11 +117,10 @@ namespace UnityEngine.SceneManagement
                 var old = s_Loaded.ToArray();
                 EngineLoop.DestroyScene(g => g.m_Scene != Scene.DontDestroyHandle);
                 s_Loaded.Clear();
-                foreach (var o in old) { o.loaded = false; sceneUnloaded?.Invoke(new Scene(o.handle)); }
+                foreach (var o in old) o.loaded = false;
             }
             var info = new Info { handle = ++s_NextHandle, buildIndex = index, name = name };
             s_Loaded.Add(info);
-            var prevActive = s_Active;
             if (mode == LoadSceneMode.Single || s_Active == null) s_Active = info;
             int prevBuilding = s_Building;
             s_Building = info.handle;
@@ -145,7 +130,6 @@ namespace UnityEngine.SceneManagement
             finally { s_Building = prevBuilding; info.loaded = true; EngineLoop.EndLoading(); }
             if (mode == LoadSceneMode.Single) Time.LevelLoaded();
             sceneLoaded?.Invoke(new Scene(info.handle), mode);
-            if (s_Active != prevActive) activeSceneChanged?.Invoke(new Scene(prevActive?.handle ?? 0), new Scene(s_Active.handle));
         }
 
         static void Unload(Info info)
@@ -156,7 +140,6 @@ namespace UnityEngine.SceneManagement
             s_Loaded.Remove(info);
             info.loaded = false;
             if (s_Active == info) s_Active = s_Loaded.FirstOrDefault();
-            sceneUnloaded?.Invoke(new Scene(h));
         }
 
         internal static void RunPending()

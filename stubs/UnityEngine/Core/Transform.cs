@@ -44,9 +44,6 @@ namespace UnityEngine
                 return m_Parent == null ? m : m_Parent.localToWorldMatrix * m;
             }
         }
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
         // ---- point / direction / vector conversion ----
         public Vector3 TransformPoint(Vector3 p)
@@ -133,7 +130,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -169,7 +165,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
         Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f), m_Pivot = new Vector2(0.5f, 0.5f);
         Vector2 m_SizeDelta = new Vector2(100f, 100f);
 
@@ -190,11 +185,6 @@ namespace UnityEngine
         {
             get { var r = AnchorRef; return new Vector2(m_LocalPosition.x - r.x, m_LocalPosition.y - r.y); }
             set { var r = AnchorRef; localPosition = new Vector3(value.x + r.x, value.y + r.y, m_LocalPosition.z); }
-        }
-        public Vector3 anchoredPosition3D
-        {
-            get { var a = anchoredPosition; return new Vector3(a.x, a.y, m_LocalPosition.z); }
-            set { anchoredPosition = new Vector2(value.x, value.y); localPosition = new Vector3(m_LocalPosition.x, m_LocalPosition.y, value.z); }
         }
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
         public Vector2 anchorMin { get => m_AnchorMin; set { var a = anchoredPosition; m_AnchorMin = value; anchoredPosition = a; } }
@@ -229,13 +219,7 @@ namespace UnityEngine
                 anchoredPosition += Vector2.Scale(o, m_Pivot);
             }
         }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var ps = ParentSize;
-            if (axis == Axis.Horizontal) m_SizeDelta.x = size - ps.x * (m_AnchorMax.x - m_AnchorMin.x);
-            else m_SizeDelta.y = size - ps.y * (m_AnchorMax.y - m_AnchorMin.y);
-        }
-        public void GetLocalCorners(Vector3[] fourCornersArray)
+        void GetLocalCorners(Vector3[] fourCornersArray)
         {
             var r = rect;
             fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);

@@ -137,7 +137,8 @@ namespace UnityEngine
             float angle = (float)Math.Acos(dot);
             float len = Mathf.MoveTowards(mc, mt, maxMagnitudeDelta);
             if (angle <= maxRadiansDelta || angle < 1e-6f) return dt * len;
-            Vector3 axis = dot < -0.99999f ? AnyPerpendicular(dc) : Cross(dc, dt).normalized;
+            // Opposite vectors turn about Unity's OrthoNormalVectorFast axis (vertical for a level vector).
+            Vector3 axis = dot < -0.99999f ? (Math.Abs(dc.z) > 0.70710678f ? new Vector3(0f, -dc.z, dc.y) : new Vector3(-dc.y, dc.x, 0f)).normalized : Cross(dc, dt).normalized;
             return Quaternion.AngleAxis(maxRadiansDelta * Mathf.Rad2Deg, axis) * dc * len;
         }
 
