@@ -352,8 +352,9 @@ public class InventoryUi : MonoBehaviour
 	// return the object that is closest to scroller bottom 
 	public static MultiPurposeButton GetBottomItem()
 	{
-		// The last shown item; the first slot when none is shown.
-		return instance.itemList[Mathf.Max(itemListCount - 1, 0)];
+		// Returns the first unused button past the last shown item, so itemList needs at least one
+		// more button than can be filled, or this indexes out of range when full.
+		return instance.itemList[itemListCount];
 	}
 
 	public static MultiPurposeButton GetTopItem()

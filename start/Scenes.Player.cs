@@ -96,6 +96,7 @@ namespace Start
             // Every interactive the scene holds shows the same icon.
             foreach (var it in Object.FindObjectsOfType<Interactive>(true))
                 if (it.IconPrefab == null) it.IconPrefab = pwIcon;
+            BuildMounts(managers, world);
         }
 
         /// <summary>

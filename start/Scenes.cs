@@ -149,7 +149,8 @@ namespace Start
         {
             var inv = Add<InventoryUi>("InventoryUi", canvas, true);
             inv.ItemScroller = (RectTransform)Obj("ItemScroller", inv.transform, true).transform;
-            inv.itemList = Enumerable.Range(0, 13).Select(i => Button("Item" + i, inv.ItemScroller, MultiPurposeButton.Purpose.Item)).ToArray();
+            // One button more than there are items: GetBottomItem reads the first unused one.
+            inv.itemList = Enumerable.Range(0, Inventory.Items.Length + 1).Select(i => Button("Item" + i, inv.ItemScroller, MultiPurposeButton.Purpose.Item)).ToArray();
             inv.schematicList = Enumerable.Range(0, 8).Select(i => Button("Schematic" + i, inv.transform, MultiPurposeButton.Purpose.Schematic)).ToArray();
             inv.Tabs = new[] { "consumable", "material", "equipment", "everything", "book" }.Select(tab =>
             {

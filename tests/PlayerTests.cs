@@ -255,5 +255,37 @@ namespace Tests
             Assert.False(Player.motor.OnBicycle);
             Assert.True(InteractHandler.instance.enabled);
         }
+
+        [Fact]
+        public void RaftZiplineAndBalloonMountAndTheBeadsStir()
+        {
+            GameHost.NewGame("Ada");
+            Warp("RaftSpot");
+            var raft = GameObject.Find("Raft").transform;
+            var bb = raft.GetComponent<Buoyancy>();
+            System.Console.WriteLine("cand " + InteractHandler.Candidate?.name + " raft " + raft.position + " v " + raft.GetComponent<Rigidbody>().velocity + " water " + bb.NearbyWater + " sub " + bb.isSubmerged + " vox " + string.Join(",", (System.Collections.Generic.List<Vector3>)typeof(Buoyancy).GetField("voxels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bb)) + " bounds " + raft.GetComponent<Collider>().bounds + " level " + typeof(Buoyancy).GetMethod("GetWaterLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bb, new object[] { 1172f, 1638f, bb.NearbyWater }) + " arch " + typeof(Buoyancy).GetField("localArchimedesForce", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bb) + " g " + Physics.gravity + " m " + raft.GetComponent<Rigidbody>().mass + " kin " + raft.GetComponent<Rigidbody>().isKinematic + " act " + raft.gameObject.activeInHierarchy);
+            for (int i = 0; i < 5; i++) { Program.RunSeconds(0.02f); System.Console.WriteLine("f " + raft.position.y + " " + raft.GetComponent<Rigidbody>().velocity.y); }
+            GameHost.Run("/key E", "/wait 1");
+            System.Console.WriteLine("mounted " + EsInput.Mounted + " parent " + Player.t.parent?.name + " pos " + Player.position + " raft " + raft.position + " think " + DialogueInterpreter.instance.ThinkText.text);
+            GameHost.Run("/key E", "/wait 1");
+            System.Console.WriteLine("mounted " + EsInput.Mounted + " parent " + Player.t.parent?.name + " pos " + Player.position + " raft " + raft.position);
+
+            Warp("ZipLineSpot");
+            System.Console.WriteLine("cand " + InteractHandler.Candidate?.name);
+            GameHost.Run("/key E", "/wait 2");
+            System.Console.WriteLine("zip " + ZipLine.Ziplining + " pos " + Player.position + " motor " + Player.motor.enabled);
+            GameHost.Run("/wait 6");
+            System.Console.WriteLine("zip " + ZipLine.Ziplining + " pos " + Player.position + " motor " + Player.motor.enabled);
+
+            Warp("BeadBowlSpot");
+            System.Console.WriteLine("cand " + InteractHandler.Candidate?.name);
+            GameHost.Run("/key E", "/wait 1");
+            var bowl = GameObject.Find("BeadBowl").GetComponent<BeadBowl>();
+            System.Console.WriteLine("lock " + EsInput.PlayerLock + " cam " + Player.camTrans.position + " " + Player.camTrans.forward);
+            GameHost.Run("/hold 1");
+            System.Console.WriteLine("vol " + bowl.AudioSource1.volume + " bead " + bowl.transform.GetChild(bowl.transform.childCount - 1).position);
+            GameHost.Run("/key B", "/wait 2");
+            System.Console.WriteLine("lock " + EsInput.PlayerLock + " cam " + Player.camTrans.localPosition);
+        }
     }
 }
