@@ -1,13 +1,50 @@
 // The scene's part for the mounts and the bead bowl, a row of stations at z 1640 reached with the
 // console's WarpToGameObject <name>Spot: a raft on a strip of river water (E mounts, E dismounts
-// ashore), a zipline whose wire runs 26 units down -z (E rides it to the end) and a bowl of beads
-// to stir (E, hold the mouse to pull, any key leaves).
+// ashore), a zipline whose wire runs 26 units down -z (E rides it to the end), the pilot's air
+// balloon (armed by the quest's PilotQuest.PrepareForJoyTakeoff and PilotQuest.JoyTakeoff events,
+// E boards it, its flight lands it 80 units away) and a bowl of beads to stir (E, hold the mouse to
+// pull, any key leaves).
 using System.Linq;
 using UnityEngine;
 using static Start.SceneKit;
 
 namespace Start
 {
+    /// <summary>
+    /// What the balloon's "Joy" animation clip does, which the stand-in does not play: on the
+    /// trigger it flies the balloon up and over to its landing place, where the clip's event calls
+    /// OnLandOrTakeoff.
+    /// </summary>
+    public class BalloonFlightClip : MonoBehaviour
+    {
+        public Animator Anim;
+        public Vector3 Landing;
+        public float Length = 20f;
+        public float Height = 30f;
+        bool flying;
+
+        void Update()
+        {
+            if (flying || !Anim.GetBool("Joy")) return;
+            Anim.ResetTrigger("Joy");
+            StartCoroutine(Fly());
+        }
+
+        System.Collections.IEnumerator Fly()
+        {
+            flying = true;
+            var from = transform.position;
+            for (float t = 0; t < Length; t += Time.deltaTime)
+            {
+                transform.position = Vector3.Lerp(from, Landing, t / Length) + Vector3.up * Mathfx.Hump(0, Height, t / Length);
+                yield return null;
+            }
+            transform.position = Landing;
+            flying = false;
+            SendMessage("OnLandOrTakeoff");
+        }
+    }
+
     public static partial class Scenes
     {
         static void BuildMounts(Transform managers, Transform world)
@@ -15,12 +52,7 @@ namespace Start
             MtRaft(world, new Vector3(1172f, 62f, 1640f));
             MtZipLine(world, new Vector3(1160f, 62f, 1640f));
             MtBeadBowl(world, new Vector3(1148f, 62f, 1640f));
-
-            // The zipline plays its detach sound by name: the manager learns it as it learns the rest.
-            var audio = managers.GetComponentInChildren<AudioManager>();
-            var first = audio.Sounds[0];
-            audio.Sounds = audio.Sounds.Concat(new[] { new AudioManager.SoundItem { name = "ZipLineDetach", source = first.source, clips = first.clips } }).ToArray();
-            audio.SendMessage("Awake");
+            MtBalloon(managers, world, new Vector3(1136f, 62f, 1640f));
         }
 
         /// <summary>A raft floating two units ahead of its spot, half on the water; it leaves the player ashore.</summary>
@@ -29,10 +61,10 @@ namespace Start
             PwSpot("Raft", world, playerPos);
             var water = Obj("River", world);
             water.layer = LayerMask.NameToLayer("Water");
-            water.transform.position = new Vector3(playerPos.x, 61f, playerPos.z - 7.25f);
+            water.transform.position = new Vector3(playerPos.x, 61f, playerPos.z - 6f);
             var box = water.AddComponent<BoxCollider>();
             box.isTrigger = true;
-            box.size = new Vector3(8f, 1f, 10.5f);
+            box.size = new Vector3(8f, 1f, 10f);
             water.AddComponent<WaterVolume>().WATERTYPE = WaterVolume.WaterType.River;
 
             var go = Obj("Raft", world, false, false);
@@ -73,7 +105,57 @@ namespace Start
             go.SetActive(true);
         }
 
-        /// <summary>A wide bowl of beads with the close-up camera 1.2 units above it, looking down.</summary>
+        /// <summary>
+        /// The balloon two units past its boarding point, the pilot beside it (who speaks once it has
+        /// landed) and the schedule that sends the pilot to it.
+        /// </summary>
+        static void MtBalloon(Transform managers, Transform world, Vector3 playerPos)
+        {
+            PwSpot("AirBalloon", world, playerPos);
+            var go = Obj("AirBalloon", world, false, false);
+            go.transform.position = new Vector3(playerPos.x, 61f, playerPos.z - 4f);
+            var balloon = go.AddComponent<AirBalloon>();
+            balloon.anim = go.AddComponent<Animator>();
+            balloon.InteractivePoint = Obj("BoardingPoint", go.transform, false, false);
+            balloon.InteractivePoint.transform.position = new Vector3(playerPos.x, 62.7f, playerPos.z - 2f);
+            var it = balloon.InteractivePoint.AddComponent<Interactive>();
+            it.IconPrefab = pwIcon;
+            it.IconPosition = Vector3.zero;
+            balloon.MountPoint = Obj("MountPoint", go.transform).transform;
+            balloon.MountPoint.localPosition = new Vector3(0, 1f, 0);
+            balloon.DismountPoint = Obj("DismountPoint", go.transform).transform;
+            balloon.DismountPoint.localPosition = new Vector3(0, 1f, 3f);
+            var helm = Obj("Helm", go.transform).transform;
+            helm.localPosition = new Vector3(0, 0f, -0.7f);
+            var clip = go.AddComponent<BalloonFlightClip>();
+            clip.Anim = balloon.anim;
+            clip.Landing = new Vector3(playerPos.x - 26f, 61f, playerPos.z + 20f);
+            go.SetActive(true);
+
+            var quest = managers.GetComponentInChildren<PilotQuest>();
+            quest.anim = balloon.anim;
+            quest.airBalloon = balloon;
+            quest.airBalloonTrans = go.transform;
+            quest.Helm = helm;
+
+            var agent = Asset(Add<UnityEngine.AI.NavMeshAgent>("PilotAgent").gameObject);
+            var pilot = Npc("Pilot", new Vector3(playerPos.x - 2f, 61f, playerPos.z - 3f), agent, pwIcon);
+            var speak = pilot.gameObject.AddComponent<CanSpeak>();
+            speak.NameTag = "Pilot";
+            speak.Conversation = "Pilot On The Mountain";
+            Obj("Pilot Takeoff", helm).AddComponent<NpcDestination>();
+            var schedule = ScriptableObject.CreateInstance<EsScheduler2.Schedule>();
+            schedule.name = "Pilot Takeoff";
+            schedule.tasks.Add(new EsScheduler2.Task { time = 0f, destinationId = "Pilot Takeoff" });
+            var manager = managers.GetComponentInChildren<ScheduleManager2>();
+            manager.Schedules.Add(schedule);
+            // The pilot, new since the player's part gave every NPC a schedule, gets one too.
+            PwStaySchedules(managers);
+            pilot.Behaviour = NpcMotor.BEHAVIOUR.FollowSchedule;
+            pilot.TaskTransitions = true;
+        }
+
+        /// <summary>A wide bowl of beads with the close-up camera 1.2 units above its side, looking down.</summary>
         static void MtBeadBowl(Transform world, Vector3 playerPos)
         {
             PwSpot("BeadBowl", world, playerPos);
@@ -85,7 +167,7 @@ namespace Start
             var bead = Obj("Bead");
             bead.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
             var beadBody = bead.AddComponent<Rigidbody>();
-            beadBody.mass = 0.05f;
+            beadBody.mass = 0.5f;
             beadBody.useGravity = false;
             var bowl = go.AddComponent<BeadBowl>();
             bowl.BeadPrefab = Asset(bead);
@@ -95,7 +177,7 @@ namespace Start
             bowl.BowlPhys = Obj("BowlPhys", go.transform).AddComponent<BoxCollider>();
             ((BoxCollider)bowl.BowlPhys).size = new Vector3(3f, 0.2f, 3f);
             bowl.PlayCam = Obj("PlayCam", go.transform).transform;
-            bowl.PlayCam.localPosition = new Vector3(0, 1.2f, 0);
+            bowl.PlayCam.localPosition = new Vector3(0.8f, 1.2f, 0);
             bowl.PlayCam.eulerAngles = new Vector3(90f, 180f, 0);
             bowl.AudioSource1 = Add<AudioSource>("BeadAudio1", go.transform);
             bowl.AudioSource2 = Add<AudioSource>("BeadAudio2", go.transform);

@@ -136,7 +136,7 @@ namespace Start
             "Menu_Recipe", "Munch", "OpenDoor", "Plop", "PressurePlateOff", "PressurePlateOn", "PressurePlateOpen", "Punch", "Sip",
             "Skittle", "SkittleSmall", "SleepySong", "StoneLanding", "String_Snap", "Thunder", "Tick", "Tick2", "TinySplash",
             "TreeFall", "TryDoor", "UnderwaterLanding", "VialFill", "WaterStep", "WoodSnap", "ZipLineAttach", "button_click1",
-            "button_soft1", "zip attach", "QuestComplete", "QuestUpdate", "Schematic", "Topic", "Craft_Hard" };
+            "button_soft1", "zip attach", "QuestComplete", "QuestUpdate", "Schematic", "Topic", "Craft_Hard", "ZipLineDetach" };
 
         static Sprite Blank(string name)
         {

@@ -257,35 +257,70 @@ namespace Tests
         }
 
         [Fact]
-        public void RaftZiplineAndBalloonMountAndTheBeadsStir()
+        public void RaftZiplineAndBalloonMountAndDismountAndTheBeadsStir()
         {
             GameHost.NewGame("Ada");
+            // E boards the raft at the river's edge, autorun pushes it out, E leaves it at its dismount point.
             Warp("RaftSpot");
             var raft = GameObject.Find("Raft").transform;
-            var bb = raft.GetComponent<Buoyancy>();
-            System.Console.WriteLine("cand " + InteractHandler.Candidate?.name + " raft " + raft.position + " v " + raft.GetComponent<Rigidbody>().velocity + " water " + bb.NearbyWater + " sub " + bb.isSubmerged + " vox " + string.Join(",", (System.Collections.Generic.List<Vector3>)typeof(Buoyancy).GetField("voxels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bb)) + " bounds " + raft.GetComponent<Collider>().bounds + " level " + typeof(Buoyancy).GetMethod("GetWaterLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bb, new object[] { 1172f, 1638f, bb.NearbyWater }) + " arch " + typeof(Buoyancy).GetField("localArchimedesForce", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bb) + " g " + Physics.gravity + " m " + raft.GetComponent<Rigidbody>().mass + " kin " + raft.GetComponent<Rigidbody>().isKinematic + " act " + raft.gameObject.activeInHierarchy);
-            for (int i = 0; i < 5; i++) { Program.RunSeconds(0.02f); System.Console.WriteLine("f " + raft.position.y + " " + raft.GetComponent<Rigidbody>().velocity.y); }
-            GameHost.Run("/key E", "/wait 1");
-            System.Console.WriteLine("mounted " + EsInput.Mounted + " parent " + Player.t.parent?.name + " pos " + Player.position + " raft " + raft.position + " think " + DialogueInterpreter.instance.ThinkText.text);
-            GameHost.Run("/key E", "/wait 1");
-            System.Console.WriteLine("mounted " + EsInput.Mounted + " parent " + Player.t.parent?.name + " pos " + Player.position + " raft " + raft.position);
+            GameHost.Run("/key E");
+            Assert.True(EsInput.Mounted);
+            Assert.Equal(raft, Player.t.parent);
+            GameHost.Run("/key R", "/wait 1", "/key R");
+            var z = raft.position.z;
+            Assert.True(z < 1637f);
+            GameHost.Run("/key E");
+            Assert.False(EsInput.Mounted);
+            Assert.Null(Player.t.parent);
+            Assert.True(Player.motor.enabled);
+            Assert.Equal(z + 2.5f, Player.position.z, 0);
 
+            // E hooks onto the zipline, which carries the player to the wire's end and lets go.
             Warp("ZipLineSpot");
-            System.Console.WriteLine("cand " + InteractHandler.Candidate?.name);
-            GameHost.Run("/key E", "/wait 2");
-            System.Console.WriteLine("zip " + ZipLine.Ziplining + " pos " + Player.position + " motor " + Player.motor.enabled);
-            GameHost.Run("/wait 6");
-            System.Console.WriteLine("zip " + ZipLine.Ziplining + " pos " + Player.position + " motor " + Player.motor.enabled);
+            GameHost.Run("/key E");
+            Assert.True(ZipLine.Ziplining);
+            Assert.False(Player.motor.enabled);
+            GameHost.Run("/wait 7");
+            Assert.False(ZipLine.Ziplining);
+            Assert.True(Player.motor.enabled);
+            Assert.Equal(1612f, Player.position.z, 0);
 
+            // The balloon cannot be boarded before the pilot's takeoff arms it; its flight lands it with the player.
+            Warp("AirBalloonSpot");
+            GameHost.Run("/key E");
+            Assert.False(EsInput.Mounted);
+            GameHost.Console("InvokeEsEvent PilotQuest.PrepareForJoyTakeoff", "InvokeEsEvent PilotQuest.JoyTakeoff");
+            GameHost.Run("/key E", "/wait 3");
+            Assert.True(EsInput.Mounted);
+            Assert.Equal("MountPoint", Player.t.parent.name);
+            Assert.True(Player.position.y > 70f);
+            GameHost.Run("/wait 20");
+            Assert.False(EsInput.Mounted);
+            Assert.Null(Player.t.parent);
+            Assert.True(Player.motor.enabled);
+            Assert.Equal(62f, Player.position.y, 0);
+            Assert.Equal(1.2f, Inspiration.InspirationLevel, 3);
+            Assert.Equal(Localization.GetTranslation("pilot_mountain"), GameManager.instance.guiDia.SpeakText.text);
+
+            // E sits at the bead bowl; no key leaves while the camera moves in; the held mouse pulls every bead
+            // toward the point under the pointer; then any key leaves.
             Warp("BeadBowlSpot");
-            System.Console.WriteLine("cand " + InteractHandler.Candidate?.name);
-            GameHost.Run("/key E", "/wait 1");
             var bowl = GameObject.Find("BeadBowl").GetComponent<BeadBowl>();
-            System.Console.WriteLine("lock " + EsInput.PlayerLock + " cam " + Player.camTrans.position + " " + Player.camTrans.forward);
+            var beads = bowl.GetComponentsInChildren<Rigidbody>();
+            var start = System.Array.ConvertAll(beads, b => b.position);
+            Assert.Equal(16, beads.Length);
+            GameHost.Run("/key E", "/key B");
+            Assert.True(EsInput.PlayerLock);
+            Assert.True(Vector3.Distance(bowl.PlayCam.position, Player.camTrans.position) < 0.01f);
             GameHost.Run("/hold 1");
-            System.Console.WriteLine("vol " + bowl.AudioSource1.volume + " bead " + bowl.transform.GetChild(bowl.transform.childCount - 1).position);
-            GameHost.Run("/key B", "/wait 2");
-            System.Console.WriteLine("lock " + EsInput.PlayerLock + " cam " + Player.camTrans.localPosition);
+            Assert.True(bowl.BowlPhys.Raycast(Player.cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, 4f));
+            for (int i = 0; i < beads.Length; i++)
+                Assert.True(Vector3.Dot(beads[i].velocity, hit.point - start[i]) > 0f);
+            Assert.True(bowl.AudioSource1.volume > 0f);
+            GameHost.Run("/key B", "/wait 1");
+            Assert.False(EsInput.PlayerLock);
+            Assert.True(Player.camTrans.localPosition.magnitude < 0.01f);
+            Assert.True(Tokens.GetBool("HasPlayedBeads"));
         }
     }
 }
