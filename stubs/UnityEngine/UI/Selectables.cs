@@ -63,7 +63,6 @@ namespace UnityEngine.UI
         [NonSerialized] bool m_Focused;
         [NonSerialized] int m_FocusFrame;
         [NonSerialized] string m_OriginalText = "";
-        [NonSerialized] int m_Caret;
 
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -79,7 +78,6 @@ namespace UnityEngine.UI
             value = value ?? "";
             if (m_Text == value) return;
             m_Text = value;
-            if (m_Caret > m_Text.Length) m_Caret = m_Text.Length;
             if (sendCallback) m_OnValueChanged.Invoke(m_Text);
         }
 
@@ -89,37 +87,27 @@ namespace UnityEngine.UI
             m_Focused = true;
             m_FocusFrame = Time.frameCount;
             m_OriginalText = m_Text;
-            m_Caret = m_Text.Length;
         }
 
         public void DeactivateInputField()
         {
             if (!m_Focused) return;
             m_Focused = false;
-            m_Caret = 0;
             m_OnEndEdit.Invoke(m_Text);
         }
 
-        public void MoveTextEnd(bool shift) { m_Caret = m_Text.Length; }
+        public void MoveTextEnd(bool shift) { }
 
         public override void OnSelect(BaseEventData eventData) { ActivateInputField(); }
         public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); }
         protected override void OnDisable() { DeactivateInputField(); }
 
-        // While focused, keys pressed after the frame it was focused in edit it: letters, digits and space type at the caret,
-        // Backspace deletes, Return ends the edit, Escape reverts and ends it.
+        // While focused, keys pressed after the frame it was focused in: Return ends the edit, Escape reverts and ends it.
         protected virtual void Update()
         {
             if (!m_Focused || Time.frameCount == m_FocusFrame) return;
             if (Input.GetKeyDown(KeyCode.Escape)) { SetText(m_OriginalText, true); DeactivateInputField(); return; }
             if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)) { DeactivateInputField(); return; }
-            bool shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
-            string typed = "";
-            for (var k = KeyCode.A; k <= KeyCode.Z; k++) if (Input.GetKeyDown(k)) typed += shift ? (char)('A' + (k - KeyCode.A)) : (char)('a' + (k - KeyCode.A));
-            for (var k = KeyCode.Alpha0; k <= KeyCode.Alpha9; k++) if (Input.GetKeyDown(k)) typed += (char)('0' + (k - KeyCode.Alpha0));
-            if (Input.GetKeyDown(KeyCode.Space)) typed += " ";
-            if (typed.Length > 0) { int c = Mathf.Min(m_Caret, m_Text.Length); m_Caret = c + typed.Length; SetText(m_Text.Insert(c, typed), true); }
-            if (Input.GetKeyDown(KeyCode.Backspace) && m_Caret > 0 && m_Text.Length > 0) { int c = Mathf.Min(m_Caret, m_Text.Length) - 1; m_Caret = c; SetText(m_Text.Remove(c, 1), true); }
         }
     }
 }
