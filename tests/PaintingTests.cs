@@ -135,7 +135,7 @@ namespace Tests
         {
             GameHost.NewGame();
             GameHost.Console("GiveItem Tent 2", "GiveItem Stick 6", "WarpToGameObject Campsite");
-            GameHost.Run("/key Tab", "/click RadialInventory", "/click Item-Tent", "/wait 1");
+            GameHost.Run("/key Tab", "/click RadialInventory", "/click Tab-everything", "/click Item-Tent", "/wait 1");
             Assert.True(Player.construction.ConstructionMode);
             Assert.True(Player.construction.CanPlace);
             GameHost.Run("/click", "/wait 1");
@@ -154,7 +154,7 @@ namespace Tests
 
             // Inside the shrine garden's no-build zone the preview refuses and a click cancels.
             GameHost.Console("WarpToGameObject ShrineGarden");
-            GameHost.Run("/key Tab", "/click RadialInventory", "/click Item-Tent", "/wait 1");
+            GameHost.Run("/key Tab", "/click RadialInventory", "/click Tab-everything", "/click Item-Tent", "/wait 1");
             Assert.False(Player.construction.CanPlace);
             GameHost.Run("/click", "/wait 1");
             Assert.False(Player.construction.ConstructionMode);
@@ -163,7 +163,7 @@ namespace Tests
 
             // A cliff face is too steep for a tent, and a wall that a flyer is pinned to.
             GameHost.Console("GiveItem AirBalloonFlyer 1", "WarpToGameObject CliffFace");
-            GameHost.Run("/key Tab", "/click RadialInventory", "/click Item-Tent", "/wait 1");
+            GameHost.Run("/key Tab", "/click RadialInventory", "/click Tab-everything", "/click Item-Tent", "/wait 1");
             Assert.False(Player.construction.CanPlace);
             GameHost.Run("/click", "/key Tab", "/click RadialInventory", "/click Tab-book", "/click Item-AirBalloonFlyer", "/wait 1");
             Assert.True(Player.construction.CanPlace);

@@ -125,7 +125,7 @@ namespace Tests
             GameHost.NewGame("Ada");
             Warp("DreamTeaBushSpot");
             var home = Player.position;
-            GameHost.Run("/key E", "/key Tab", "/click RadialInventory", "/click Item-BlueDreamTea");
+            GameHost.Run("/key E", "/key Tab", "/click RadialInventory", "/click Tab-everything", "/click Item-BlueDreamTea");
             Assert.Equal(0, Inventory.GetItem("BlueDreamTea").amount);
             Assert.True(Tokens.GetBool("is_dreaming"));
 
