@@ -46,6 +46,18 @@ namespace Start
 
         public static GameObject Asset(GameObject go) => EngineLoop.MakeAsset(go);
 
+        static GameObject interactIcon;
+
+        /// <summary>The icon every interactive shows when the player is near: a billboard over a quad, built once a scene.</summary>
+        public static GameObject InteractIcon()
+        {
+            if (interactIcon != null) return interactIcon;
+            var icon = Obj("InteractIcon");
+            icon.AddComponent<ItemIconBillboard>();
+            Add<MeshRenderer>("Quad", icon.transform);
+            return interactIcon = Asset(icon);
+        }
+
         static bool IsUi(Type t) => t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro" || t == typeof(RectTransform);
 
         /// <summary>

@@ -73,10 +73,7 @@ namespace Start
             var have = new System.Collections.Generic.HashSet<string>(sprites.sprites.Select(s => s.name));
             sprites.sprites = sprites.sprites.Concat(PromptSprites.Where(have.Add).Select(Blank)).ToArray();
 
-            var icon = Obj("InteractIcon");
-            icon.AddComponent<ItemIconBillboard>();
-            Add<MeshRenderer>("Quad", icon.transform);
-            var iconPrefab = Asset(icon);
+            var iconPrefab = InteractIcon();
 
             // The books' and letters' windows.
             var player = Object.FindObjectOfType<Inventory>();

@@ -75,7 +75,7 @@ namespace Start
             body.constraints = RigidbodyConstraints.FreezeRotation;
             go.AddComponent<Buoyancy>().waterMask = 1 << water.layer;
             var it = go.AddComponent<Interactive>();
-            it.IconPrefab = pwIcon;
+            it.IconPrefab = InteractIcon();
             it.IconPosition = new Vector3(0, 1.2f, 0);
             var raft = go.AddComponent<Raft>();
             raft.MountPosition = new Vector3(0, 1f, 0);
@@ -100,7 +100,7 @@ namespace Start
             var handle = Obj("Handle", go.transform);
             handle.transform.position = new Vector3(playerPos.x, 62.7f, playerPos.z - 2f);
             var it = handle.AddComponent<Interactive>();
-            it.IconPrefab = pwIcon;
+            it.IconPrefab = InteractIcon();
             it.IconPosition = Vector3.zero;
             go.SetActive(true);
         }
@@ -119,7 +119,7 @@ namespace Start
             balloon.InteractivePoint = Obj("BoardingPoint", go.transform, false, false);
             balloon.InteractivePoint.transform.position = new Vector3(playerPos.x, 62.7f, playerPos.z - 2f);
             var it = balloon.InteractivePoint.AddComponent<Interactive>();
-            it.IconPrefab = pwIcon;
+            it.IconPrefab = InteractIcon();
             it.IconPosition = Vector3.zero;
             balloon.MountPoint = Obj("MountPoint", go.transform).transform;
             balloon.MountPoint.localPosition = new Vector3(0, 1f, 0);
@@ -139,7 +139,7 @@ namespace Start
             quest.Helm = helm;
 
             var agent = Asset(Add<UnityEngine.AI.NavMeshAgent>("PilotAgent").gameObject);
-            var pilot = Npc("Pilot", new Vector3(playerPos.x - 2f, 61f, playerPos.z - 3f), agent, pwIcon);
+            var pilot = Npc("Pilot", new Vector3(playerPos.x - 2f, 61f, playerPos.z - 3f), agent, InteractIcon());
             var speak = pilot.gameObject.AddComponent<CanSpeak>();
             speak.NameTag = "Pilot";
             speak.Conversation = "Pilot On The Mountain";
@@ -162,7 +162,7 @@ namespace Start
             var go = Obj("BeadBowl", world, false, false);
             go.transform.position = new Vector3(playerPos.x, 61.5f, playerPos.z - 2f);
             var it = go.AddComponent<Interactive>();
-            it.IconPrefab = pwIcon;
+            it.IconPrefab = InteractIcon();
             it.IconPosition = new Vector3(0, 1.2f, 0);
             var bead = Obj("Bead");
             bead.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;

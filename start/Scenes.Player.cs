@@ -14,16 +14,9 @@ namespace Start
 {
     public static partial class Scenes
     {
-        static GameObject pwIcon;
-
         static partial void BuildPlayerWorld(Transform canvas, Transform managers)
         {
             var gm = GameManager.instance ?? Object.FindObjectOfType<GameManager>();
-
-            var icon = Obj("PlayerInteractIcon");
-            icon.AddComponent<ItemIconBillboard>();
-            Add<MeshRenderer>("Quad", icon.transform);
-            pwIcon = Asset(icon);
 
             var world = Obj("PlayerWorld").transform;
             // The door ahead of the start, past the kettle: walk two seconds (R, wait, R) and press E.
@@ -95,7 +88,7 @@ namespace Start
 
             // Every interactive the scene holds shows the same icon.
             foreach (var it in Object.FindObjectsOfType<Interactive>(true))
-                if (it.IconPrefab == null) it.IconPrefab = pwIcon;
+                if (it.IconPrefab == null) it.IconPrefab = InteractIcon();
             BuildMounts(managers, world);
         }
 
@@ -140,7 +133,7 @@ namespace Start
             go.transform.position = new Vector3(playerPos.x, 61f + height * 0.5f, playerPos.z - 2f);
             go.AddComponent<BoxCollider>().size = new Vector3(0.6f, height, 0.6f);
             var it = go.AddComponent<Interactive>();
-            it.IconPrefab = pwIcon;
+            it.IconPrefab = InteractIcon();
             it.IconPosition = new Vector3(0, 62.7f - go.transform.position.y, 0);
             return go;
         }
@@ -168,7 +161,7 @@ namespace Start
             var handle = Obj("Handle", hinge.transform);
             handle.transform.localPosition = new Vector3(0.5f, 1.2f, 0.1f);
             var it = handle.AddComponent<Interactive>();
-            it.IconPrefab = pwIcon;
+            it.IconPrefab = InteractIcon();
             it.IconPosition = new Vector3(0, 0.5f, 0);
             var door = go.AddComponent<DoorBehaviour>();
             door.Hinge = hinge.transform;
@@ -227,7 +220,7 @@ namespace Start
             go.transform.position = new Vector3(playerPos.x, 61.5f, playerPos.z - 2f);
             go.transform.forward = Vector3.back;
             var it = go.AddComponent<Interactive>();
-            it.IconPrefab = pwIcon;
+            it.IconPrefab = InteractIcon();
             it.IconPosition = new Vector3(0, 1.2f, 0);
             var bike = go.AddComponent<Bicycle>();
             bike.myInteractive = it;

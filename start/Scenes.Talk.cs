@@ -48,11 +48,7 @@ namespace Start
             quests.AddComponent<DrugQuest>();
 
             // Icon billboards the NPCs' interactives show when the player is near.
-            var icon = Obj("InteractIcon");
-            icon.AddComponent<MeshRenderer>();
-            icon.AddComponent<BoxCollider>().isTrigger = true;
-            icon.AddComponent<ItemIconBillboard>();
-            Asset(icon);
+            var icon = InteractIcon();
             var agent = Asset(Add<NavMeshAgent>("NpcAgent").gameObject);
 
             // The new game faces the player down -z: Meira stands two steps ahead, facing back, Fedir beside her.

@@ -111,20 +111,7 @@ namespace Start
             pillow.transform.localPosition = new Vector3(-2f, 0.8f, -2f);
             var interactive = pillow.AddComponent<Interactive>();
             interactive.IconPosition = Vector3.zero;
-            interactive.IconPrefab = IconPrefab();
-        }
-
-        static GameObject iconPrefab;
-
-        /// <summary>The interact icon: a billboard with a renderer and a box.</summary>
-        static GameObject IconPrefab()
-        {
-            if (iconPrefab != null) return iconPrefab;
-            var icon = Obj("InteractIcon");
-            icon.AddComponent<MeshRenderer>();
-            icon.AddComponent<BoxCollider>().isTrigger = true;
-            icon.AddComponent<ItemIconBillboard>();
-            return iconPrefab = Asset(icon);
+            interactive.IconPrefab = InteractIcon();
         }
 
         static void BuildStorms(Transform managers)
