@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using Quarirex;
 using Quarirex.SaveLoad;
 using InControl;
@@ -145,44 +144,27 @@ public partial class SaveLoadUi : MonoBehaviour
 
         saves.Sort((a, b) => SortDate(b).CompareTo(SortDate(a)));
 
-        if (instance.FileButtonPrefab == null)
-        {
-            Debug.LogError("SaveLoadUi has no FileButtonPrefab; no saves listed.");
-            return;
-        }
-        // Without a FileList the buttons go straight under this screen.
-        Transform fileList = instance.FileList != null ? instance.FileList.transform : instance.transform;
-
         float y = 0f;
         foreach (SaveFile save in saves)
         {
-            GameObject button = Instantiate(instance.FileButtonPrefab, fileList, false);
+            GameObject button = Instantiate(instance.FileButtonPrefab, instance.FileList.transform, false);
             button.SetActive(true);
 
             MultiPurposeButton fileButton = button.GetComponent<MultiPurposeButton>();
+            fileButton.purpose = MultiPurposeButton.Purpose.FileButton;
+            fileButton.stringId = save.fileName;
             string title = save.data.SaveName + "  " + save.data.GetString("SaveType");
             string details = FormatDate(save) + "  " + save.data.GetCompletionPercentage() + "%";
-            if (fileButton != null)
-            {
-                fileButton.purpose = MultiPurposeButton.Purpose.FileButton;
-                fileButton.stringId = save.fileName;
-                if (fileButton.text != null) { fileButton.text.text = title; }
-                if (fileButton.amount != null) { fileButton.amount.text = details; }
-            }
-            if (fileButton == null || fileButton.text == null)
-            {
-                Text label = button.GetComponentInChildren<Text>();
-                if (label != null) { label.text = title + "  " + details; }
-            }
+            if (fileButton.amount != null) { fileButton.amount.text = details; }
+            // Without a title text the button's own label shows both.
+            if (fileButton.text != null) { fileButton.text.text = title; }
+            else { button.GetComponentInChildren<Text>().text = title + "  " + details; }
 
             // Stacked top to bottom in list order.
             RectTransform rect = button.GetComponent<RectTransform>();
-            if (rect != null)
-            {
-                float height = rect.sizeDelta.y > 0f ? rect.sizeDelta.y : 40f;
-                rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, -y - height * 0.5f);
-                y += height;
-            }
+            float height = rect.sizeDelta.y > 0f ? rect.sizeDelta.y : 40f;
+            rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, -y - height * 0.5f);
+            y += height;
 
             instance.FileButtons.Add(button);
         }
@@ -192,10 +174,7 @@ public partial class SaveLoadUi : MonoBehaviour
     {
         try
         {
-            using (FileStream file = File.Open(path, FileMode.Open, FileAccess.Read))
-            {
-                return new BinaryFormatter().Deserialize(file) as SaveData;
-            }
+            return SaveLoad.ReadFromDisk(path);
         }
         catch (Exception e)
         {

@@ -335,7 +335,6 @@ public class SaveLoad : MonoBehaviour
         return !string.IsNullOrEmpty(GameManager.LastSave);
     }
 
-    // The following if-else-if conditions handle the extraction of saveData between .BIN and .JSON files
     public static void LoadFromDisk(string saveName)
     {
         string path = SaveDir + saveName;
@@ -345,18 +344,7 @@ public class SaveLoad : MonoBehaviour
         SaveData saveData;
         try
         {
-            if (path.Contains(".BIN"))
-            {
-                BinaryFormatter bf = new BinaryFormatter();
-                using (FileStream file = File.Open(path, FileMode.Open))
-                    saveData = (SaveData)bf.Deserialize(file);
-            }
-            else
-            {
-                string dataAsJson = File.ReadAllText(path); // obsolete
-                saveData = JsonUtility.FromJson<SaveData>(dataAsJson); // obsolete
-            }
-            if (saveData == null) throw new InvalidDataException("no save data");
+            saveData = ReadFromDisk(path);
         }
         catch (Exception e)
         {
@@ -367,6 +355,25 @@ public class SaveLoad : MonoBehaviour
         }
         GameManager.CloseMainMenu();
         Load(saveData);
+    }
+
+    // The following if-else-if conditions handle the extraction of saveData between .BIN and .JSON files
+    public static SaveData ReadFromDisk(string path)
+    {
+        SaveData saveData;
+        if (path.Contains(".BIN"))
+        {
+            BinaryFormatter bf = new BinaryFormatter();
+            using (FileStream file = File.Open(path, FileMode.Open, FileAccess.Read))
+                saveData = (SaveData)bf.Deserialize(file);
+        }
+        else
+        {
+            string dataAsJson = File.ReadAllText(path); // obsolete
+            saveData = JsonUtility.FromJson<SaveData>(dataAsJson); // obsolete
+        }
+        if (saveData == null) throw new InvalidDataException("no save data");
+        return saveData;
     }
 
     public static void Load(SaveData savedata, bool quickLoad = false) {
