@@ -22,7 +22,10 @@ public class SimpleConsole : MonoBehaviour
     public delegate void CommandFunc(string s);
 
     List<Command> Commands = new List<Command>();
-    GameObject debugHud;
+    // Static: each opening of the console makes a new one, and the "0" that undoes a "1" often
+    // comes in a later one.
+    static GameObject debugHud;
+    static GameObject fog;
 
     void Awake()
     {
@@ -803,16 +806,17 @@ public class SimpleConsole : MonoBehaviour
 
     void Fog(string s)
     {
+        // Kept once found: GameObject.Find only returns active objects, so it can't find the fog
+        // again after "Fog 0".
+        if (fog == null) fog = GameObject.Find("Fog");
         if (s == "1")
         {
-            // GameObject.Find only returns active objects, so after "Fog 0" a later "Fog 1" cannot
-            // find it again.
-            GameObject.Find("Fog").SetActive(true);
+            fog.SetActive(true);
             Log("Fog enabled", Color.green);
         }
         else if (s == "0")
         {
-            GameObject.Find("Fog").SetActive(false);
+            fog.SetActive(false);
             Log("Fog disabled", Color.green);
         }
         else

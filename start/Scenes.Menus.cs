@@ -1,5 +1,6 @@
-// What the pause and options menus, the modal window, the credits, the language choice, the feedback
-// form, the audio mixer and the music add to the "Main" scene.
+// What the pause and options menus, the modal window, the loading screen's label, the credits, the
+// language choice, the feedback form, the console's debug HUD, the audio mixer and the music add to
+// the "Main" scene.
 using System.Linq;
 using EasyFeedback;
 using Quarirex;
@@ -44,11 +45,15 @@ namespace Start
             var pause = gm.pauseMenu.transform;
             Label(Button("Resume", pause, MultiPurposeButton.Purpose.Resume), "menu_resume");
             Label(Button("Options", pause, MultiPurposeButton.Purpose.Options), "menu_options");
-            if (pause.Find("Save") == null) Label(Button("Save", pause, MultiPurposeButton.Purpose.Save), "menu_save");
+            // The saving part built the pause menu's Save and Load.
+            Label(pause.Find("Save").GetComponent<MultiPurposeButton>(), "menu_save");
+            Label(pause.Find("Load").GetComponent<MultiPurposeButton>(), "menu_load");
             Button("ReportBug", pause, MultiPurposeButton.Purpose.ReportBug);
             Label(Button("ExitToMain", pause, MultiPurposeButton.Purpose.ExitToMain), "menu_exit_to_main");
 
             BuildOptions(gm.optionsMenu);
+            gm.menu.LoadingScreen = Obj("LoadingScreen", gm.menu.transform, true, false);
+            Localized(Add<Text>("LoadingText", gm.menu.LoadingScreen.transform, true), "menu_loading");
             gm.Credits = BuildCredits(canvas);
             gm.LanguageSelect = Obj("LanguageSelect", canvas, true, false);
             foreach (var lang in new[] { "English", "German" })
@@ -57,6 +62,11 @@ namespace Start
             var feedback = Add<FeedbackForm>("FeedbackForm", canvas, true);
             feedback.Form = Obj("Form", feedback.transform, true, false);
             Add<Text>("Text", feedback.Form.transform, true).text = "Report a bug";
+
+            // The console's ShowDebugHud loads this prefab by name.
+            var hud = Add<DebugHud>("DebugHud", null, true);
+            hud.text = Add<Text>("Text", hud.transform, true);
+            Resources.StandInRegister("DebugHud", Asset(hud.gameObject));
 
             var audio = Object.FindObjectOfType<AudioManager>(true);
             audio.MasterMixer = new AudioMixer { name = "MasterMixer" };
@@ -81,11 +91,16 @@ namespace Start
         /// <summary>Gives a button's text a localization id, read each time it is shown.</summary>
         static MultiPurposeButton Label(MultiPurposeButton b, string id)
         {
-            var text = b.GetComponentInChildren<Text>(true);
-            text.font = UiFont;
-            b.text = text;
-            text.gameObject.AddComponent<LocalizeTextOnEnable>().LocalizationID = id;
+            b.text = Localized(b.GetComponentInChildren<Text>(true), id);
             return b;
+        }
+
+        /// <summary>Gives a text a localization id, read each time it is shown.</summary>
+        static Text Localized(Text text, string id)
+        {
+            text.font = UiFont;
+            text.gameObject.AddComponent<LocalizeTextOnEnable>().LocalizationID = id;
+            return text;
         }
 
         static void BuildModal(DialogueInterpreter dia)
@@ -183,6 +198,7 @@ namespace Start
         static GameObject BuildCredits(Transform canvas)
         {
             var credits = Obj("Credits", canvas, true, false);
+            Localized(Add<Text>("Title", credits.transform, true), "credits_title");
             Label(Button("CreditsBack", credits.transform, MultiPurposeButton.Purpose.CreditsBack), "menu_back");
             var ui = Obj("CreditsUI", credits.transform, true).AddComponent<CreditsUI>();
             ui.Names = Obj("Names", ui.transform, true).transform;

@@ -22,6 +22,9 @@ namespace Start
             dia.SpeakText = Add<TextMeshProUGUI>("SpeakText", dia.SpeakBox.transform, true);
             dia.NameTagBox = Obj("NameTagBox", dia.transform, true, false);
             dia.NameTagText = Add<TextMeshProUGUI>("NameTagText", dia.NameTagBox.transform, true);
+            // The tutorial prompt's key picture: the input reads its sprite's name even before a prompt sets one.
+            dia.TutorialButtonImg = Add<Image>("TutorialButtonImg", dia.transform, true);
+            dia.TutorialButtonImg.sprite = Blank("TutorialButton");
             var choice = Asset(Add<Image>("ChoiceButton", null, true).gameObject);
             Add<Text>("Text", choice.transform, true);
             choice.AddComponent<ClickUse>();

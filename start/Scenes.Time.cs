@@ -1,6 +1,6 @@
 // The "Main" scene's objects for time of day, sleep, storms and NPC schedules: the TodEvents names
 // on the day cycler's entries, a bed with its sleep window, the storms StormManager starts, a storm
-// zone, and the schedules, destinations and walking of the scheduled NPC.
+// zone, the schedules, destinations and walking of the scheduled NPC, and the pilot's regular schedule.
 using System.Collections.Generic;
 using System.Linq;
 using EsScheduler2;
@@ -184,6 +184,8 @@ namespace Start
             var manager = managers.GetComponentInChildren<ScheduleManager2>();
             manager.Schedules.Add(regular);
             manager.Schedules.Add(porch);
+            // The pilot's day after his flights (PilotQuest): back to where the scene keeps him (see PwStaySchedules).
+            manager.Schedules.Add(Schedule("Pilot Regular", (0f, "Pilot Stay")));
             // The list a scene file holds is there before Awake, which builds the lookup from it.
             manager.SendMessage("Awake");
 

@@ -171,16 +171,17 @@ namespace Start
         {
             var menu = Obj("MainMenu", canvas, true, false);
             var box = Obj("MenuBox", menu.transform, true);
-            Button("Continue", box.transform, MultiPurposeButton.Purpose.ContinueLastSave);
-            Button("NewGame", box.transform, MultiPurposeButton.Purpose.NewGame);
-            Button("LoadGame", box.transform, MultiPurposeButton.Purpose.LoadGame);
-            Button("Options", box.transform, MultiPurposeButton.Purpose.Options);
-            Button("Credits", box.transform, MultiPurposeButton.Purpose.Credits);
-            Button("Exit", box.transform, MultiPurposeButton.Purpose.Exit);
+            Label(Button("Continue", box.transform, MultiPurposeButton.Purpose.ContinueLastSave), "menu_continue");
+            Label(Button("NewGame", box.transform, MultiPurposeButton.Purpose.NewGame), "menu_new_game");
+            Label(Button("LoadGame", box.transform, MultiPurposeButton.Purpose.LoadGame), "menu_load");
+            Label(Button("Options", box.transform, MultiPurposeButton.Purpose.Options), "menu_options");
+            Label(Button("Credits", box.transform, MultiPurposeButton.Purpose.Credits), "menu_credits");
+            Label(Button("Exit", box.transform, MultiPurposeButton.Purpose.Exit), "menu_quit");
             var container = menu.AddComponent<MainMenuContainer>();
             container.MenuBox = box;
             container.NameInputField = Obj("NameInputField", menu.transform, true, false);
             var field = container.NameInputField.AddComponent<InputField>();
+            Localized(Add<Text>("Prompt", container.NameInputField.transform, true), "menu_enter_name");
             field.onEndEdit.AddListener(_ => container.ConfirmName(field));
             return container;
         }
@@ -208,9 +209,12 @@ namespace Start
             var time = Obj("Time", managers);
             var cycler = time.AddComponent<DayCycler>();
             cycler.CurrentTod = Tod("New Tod", 0f, 0f, Color.black);
+            // The world's fog, which the console's Fog command turns off and on.
+            cycler.fogVolume = Add<FogVolume>("Fog");
             cycler.TodEntries.Add(Tod("Midnight", 0f, -90f, new Color(0.05f, 0.05f, 0.15f)));
             cycler.TodEntries.Add(Tod("Sunrise", 0.25f, 0f, new Color(1f, 0.6f, 0.4f)));
             cycler.TodEntries.Add(Tod("Day", 0.35f, 45f, Color.white));
+            cycler.TodEntries.Add(Tod("Pre Eclipse", 0.55f, 50f, Color.white));
             cycler.TodEntries.Add(Tod("Late Afternoon", 0.6f, 60f, new Color(1f, 0.9f, 0.7f)));
             cycler.TodEntries.Add(Tod("Sunset End", 0.75f, 180f, new Color(0.6f, 0.3f, 0.3f)));
             cycler.TodEntries.Add(Tod("Nightfall", 0.85f, 200f, new Color(0.1f, 0.1f, 0.2f)));

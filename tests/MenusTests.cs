@@ -244,5 +244,51 @@ namespace Tests
             GameHost.Run("/click CreditsBack");
             Assert.True(GameManager.instance.mainMenu.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void TheConsoleShowsTheDebugHudAndTurnsTheFogOffAndOn()
+        {
+            GameHost.NewGame();
+            GameHost.Console("ShowDebugHud 1", "Fog 0");
+            GameHost.Run("/wait 2");
+            Assert.Contains("Day Time", Object.FindObjectOfType<DebugHud>().text.text);
+            Assert.Null(GameObject.Find("Fog"));
+            // Each opening of the console is a new one: "0" and "1" come in a later one.
+            var console = OpenConsole();
+            GameHost.Run("Fog 2");
+            Assert.Equal("Needs to be 0(false) or 1(true)", console.LogLine.text);
+            GameHost.Run("Fog 1", "ShowDebugHud 0", "/key BackQuote");
+            Assert.NotNull(GameObject.Find("Fog"));
+            Assert.Null(Object.FindObjectOfType<DebugHud>());
+        }
+
+        [Fact]
+        public void TheMenusFollowTheLanguageAndTheMainMenuTakesClicksAfterExitToMain()
+        {
+            GameHost.ToMainMenu();
+            string[] MenuLabels() => GameManager.instance.mainMenu.MenuBox.GetComponentsInChildren<MultiPurposeButton>().Select(b => b.text.text).ToArray();
+            Assert.Equal(new[] { "Continue", "New Game", "Load Game", "Options", "Credits", "Quit" }, MenuLabels());
+            GameHost.Console("SetLanguage German");
+            GameHost.Run("/click Credits");
+            Assert.Equal("Mitwirkende", GameManager.instance.Credits.transform.Find("Title").GetComponent<Text>().text);
+            GameHost.Run("/click CreditsBack");
+            Assert.Equal(new[] { "Fortsetzen", "Neues Spiel", "Spiel laden", "Optionen", "Mitwirkende", "Beenden" }, MenuLabels());
+            GameHost.Run("/click NewGame");
+            Assert.Equal("Wie heißt du?", GameManager.instance.mainMenu.NameInputField.GetComponentInChildren<Text>().text);
+            GameHost.Run("Ada", "/wait 5");
+            Assert.Equal("Lädt...", GameManager.instance.menu.LoadingScreen.GetComponentInChildren<Text>().text);
+            GameHost.Run("/wait 6", "/click", "/wait 5", "/key Escape");
+            Assert.Equal("Spiel speichern", GameObject.Find("Save").GetComponentInChildren<Text>().text);
+
+            // The tutorial prompt of the new game still shows: the clicks on the new scene's menu check its picture.
+            Assert.True(DialogueInterpreter.ShowingTutorial);
+            var log = new System.IO.StringWriter();
+            var stdout = System.Console.Out;
+            System.Console.SetOut(log);
+            try { GameHost.Run("/click ExitToMain", "/wait 12", "/click", "/wait 3", "/click"); }
+            finally { System.Console.SetOut(stdout); }
+            Assert.DoesNotContain("Exception", log.ToString());
+            Assert.True(GameManager.instance.mainMenu.gameObject.activeSelf);
+        }
     }
 }

@@ -35,10 +35,17 @@ namespace Tests
             GameHost.Run("/wait 36");
             Assert.Equal(start + 37.0 / 3600, TimeCycler.GameDaysPlayed, 0.0001);
 
-            SetTime("0.5");
-            // Half way: 0.1 of a day from Late Afternoon (0.6) and 0.15 from Dawn Apex (0.35).
-            Assert.Equal(0.5f, TimeCycler.DayTime, 2);
-            Assert.Equal("Dawn Apex", DayCycler.instance.LatestTod);
+            // Past 0.55 the day enters Pre Eclipse, which starts the ambient song when none plays.
+            SetTime("0.548");
+            GameHost.Console("StopMusic");
+            GameHost.Run("/wait 8");
+            Assert.Equal("Pre Eclipse", DayCycler.instance.LatestTod);
+            Assert.Equal("Ambient 1", MusicManager.GetCurrentSong().Name);
+
+            SetTime("0.58");
+            // 0.02 of a day from Late Afternoon (0.6) and 0.03 from Pre Eclipse (0.55).
+            Assert.Equal(0.58f, TimeCycler.DayTime, 2);
+            Assert.Equal("Pre Eclipse", DayCycler.instance.LatestTod);
             var sun = DayCycler.instance.sun.color;
             Assert.Equal(1f, sun.r, 2);
             Assert.Equal(0.94f, sun.g, 2);
@@ -208,6 +215,22 @@ namespace Tests
             float days = TimeCycler.GameDaysPlayed;
             GameHost.Run("/wait 10");
             Assert.Equal(days, TimeCycler.GameDaysPlayed);
+        }
+
+        [Fact]
+        public void ThePilotsDemoFlightLandsHimOnHisRegularSchedule()
+        {
+            GameHost.NewGame();
+            var pilot = NpcMotor.GetNpc("Pilot");
+            // The takeoff does nothing before the pilot has prepared for it.
+            GameHost.Console("InvokeEsEvent PilotQuest.DemoTakeoff");
+            Assert.False(Tokens.GetBool("took_demo_flight"));
+            GameHost.Console("InvokeEsEvent PilotQuest.PrepareForDemoTakeoff", "InvokeEsEvent PilotQuest.DemoTakeoff");
+            Assert.True(Tokens.GetBool("took_demo_flight"));
+            Assert.Equal("AirBalloon", pilot.transform.parent.name);
+            GameHost.Console("InvokeEsEvent PilotQuest.DemoLand");
+            Assert.Null(pilot.transform.parent);
+            Assert.Equal("Pilot Regular", pilot.GetSchedule());
         }
     }
 }
