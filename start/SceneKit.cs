@@ -62,8 +62,9 @@ namespace Start
 
         /// <summary>
         /// Fills the null object references of a component's serialized fields, as the scene file
-        /// would: a scene object of a game type when one exists, else a new child holding it.
-        /// GameObject fields get an inactive child (a panel the code opens).
+        /// would: a scene object of a game type of the field's name (see Make), else, when the scene
+        /// holds none of that type, a new child holding it. GameObject fields get an inactive child
+        /// (a panel the code opens).
         /// </summary>
         public static void Fill(Component c, int depth = 1)
         {
@@ -115,8 +116,12 @@ namespace Start
                 bool game = ft.Assembly != typeof(GameObject).Assembly;
                 if (game)
                 {
-                    var existing = UnityEngine.Object.FindObjectsOfType(ft, true).FirstOrDefault();
-                    if (existing != null) return existing;
+                    // One that bears the field's name, or any when the field is named after its type
+                    // (player, daycycler); with only others of the type in the scene the field stays empty.
+                    var all = UnityEngine.Object.FindObjectsOfType(ft, true);
+                    var existing = all.FirstOrDefault(o => string.Equals(o.name, name, StringComparison.OrdinalIgnoreCase))
+                        ?? all.FirstOrDefault(o => string.Equals(ft.Name, name, StringComparison.OrdinalIgnoreCase));
+                    if (existing != null || all.Length > 0) return existing;
                 }
                 var go = Obj(name, parent, ui || IsUi(ft));
                 var comp = go.GetComponent(ft) ?? go.AddComponent(ft);

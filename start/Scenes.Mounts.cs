@@ -137,6 +137,9 @@ namespace Start
             quest.airBalloon = balloon;
             quest.airBalloonTrans = go.transform;
             quest.Helm = helm;
+            // The balloon is painted as the commissions name it, and as "air_balloon_sky" once it flies.
+            quest.paintingObj = go.AddComponent<PaintingObject>();
+            quest.paintingObj.ObjectName = "air_balloon";
 
             var agent = Asset(Add<UnityEngine.AI.NavMeshAgent>("PilotAgent").gameObject);
             var pilot = Npc("Pilot", new Vector3(playerPos.x - 2f, 61f, playerPos.z - 3f), agent, InteractIcon());

@@ -158,6 +158,16 @@ namespace Start
                 b.stringId = tab;
                 return b;
             }).ToArray();
+            // The easel box: canvases and the easel (used as items, which the item list leaves out)
+            // and the paintings menu, whose label shows the paintings' count.
+            inv.EaselBox = Obj("EaselBox", inv.transform, true);
+            inv.CanvasButton = Button("CanvasButton", inv.EaselBox.transform, MultiPurposeButton.Purpose.Item);
+            inv.CanvasButton.stringId = "Canvas";
+            inv.EaselButton = Button("EaselButton", inv.EaselBox.transform, MultiPurposeButton.Purpose.Item);
+            inv.EaselButton.stringId = "Easel";
+            inv.PaintingButton = Button("PaintingButton", inv.EaselBox.transform, MultiPurposeButton.Purpose.PaintingsMenu);
+            inv.PaintingButton.stringId = "Paintings";
+            inv.PaintingButton.amount = inv.PaintingButton.GetComponentInChildren<Text>();
             inv.contextBox = Add<ContextBox>("ContextBox", inv.transform, true);
             inv.contextBox.ingredientPanels = Enumerable.Range(0, 4).Select(i => Obj("Ingredient" + i, inv.contextBox.transform, true)).ToArray();
             inv.contextBox.ingredientIcons = inv.contextBox.ingredientPanels.Select(p => Add<Image>("Icon", p.transform, true)).ToArray();
@@ -250,7 +260,9 @@ namespace Start
             // The look script turns the player and pitches the head, which holds the bob and the camera.
             head.AddComponent<SmoothMouseLook>();
             var cam = Obj("Main Camera", head.transform);
-            head.AddComponent<BobController>().camTrans = cam.transform;
+            var bob = head.AddComponent<BobController>();
+            bob.camTrans = cam.transform;
+            bob.motor = player.GetComponent<EsCharacterMotor>();
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             cam.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile = ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>();

@@ -72,6 +72,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TheEaselBoxCountsThePaintingsAndPaintsOnACanvas()
+        {
+            GameHost.NewGame();
+            OpenInventory();
+            Assert.Equal("0", InventoryUi.instance.PaintingButton.amount.text);
+            GameHost.Run("/click CanvasButton");
+            Assert.Equal("Create a Painting", DialogueInterpreter.instance.ModalTitle.text);
+            GameHost.Run("/click ModalCancel");
+            GameHost.Console("GiveItem Canvas 1", "AddInspiration 2");
+            GameHost.Run("/wait 8", "/click InspirationTutorialClose", "/click Tab-everything");
+            Assert.Equal("1", InventoryUi.instance.PaintingButton.amount.text);
+            GameHost.Run("/click CanvasButton");
+            Assert.True(EsInput.PaintMode);
+        }
+
+        [Fact]
         public void UsingAnItemDoesWhatItsKindDoes()
         {
             GameHost.NewGame();
