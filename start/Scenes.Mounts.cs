@@ -67,20 +67,27 @@ namespace Start
             box.size = new Vector3(8f, 1f, 10f);
             water.AddComponent<WaterVolume>().WATERTYPE = WaterVolume.WaterType.River;
 
-            var go = Obj("Raft", world, false, false);
+            var go = MtRaftBody("Raft", world, 1 << water.layer);
             go.transform.position = new Vector3(playerPos.x, 61.5f, playerPos.z - 2f);
+            go.SetActive(true);
+        }
+
+        /// <summary>A raft, left inactive, that floats on the given water: E mounts it there, E again leaves it (the construction's Raft too).</summary>
+        static GameObject MtRaftBody(string name, Transform parent, int waterMask)
+        {
+            var go = Obj(name, parent, false, false);
             go.AddComponent<BoxCollider>().size = new Vector3(2f, 0.4f, 2f);
             var body = go.AddComponent<Rigidbody>();
             body.mass = 100f;
             body.constraints = RigidbodyConstraints.FreezeRotation;
-            go.AddComponent<Buoyancy>().waterMask = 1 << water.layer;
+            go.AddComponent<Buoyancy>().waterMask = waterMask;
             var it = go.AddComponent<Interactive>();
             it.IconPrefab = InteractIcon();
             it.IconPosition = new Vector3(0, 1.2f, 0);
             var raft = go.AddComponent<Raft>();
             raft.MountPosition = new Vector3(0, 1f, 0);
             raft.DismountPosition = new Vector3(0, 0.5f, 2.5f);
-            go.SetActive(true);
+            return go;
         }
 
         /// <summary>A wire from the spot's handle 26 units down -z, sagging one unit, ending at standing height.</summary>

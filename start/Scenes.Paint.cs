@@ -128,8 +128,14 @@ namespace Start
             // ground a standing player looks at; nothing may be built in the shrine garden.
             PaintTerrace("Campsite", new Vector3(1180f, 61f, 1700f), terrace, 1.3f);
             var garden = PaintTerrace("ShrineGarden", new Vector3(1160f, 61f, 1700f), terrace, 1.3f);
-            // A cliff face: too steep for a tent, a wall for a flyer.
-            PaintTerrace("CliffFace", new Vector3(1140f, 61f, 1700f), terrace, 6f);
+            // A cliff face: too steep for a tent, a wall for a flyer, where a flyer put up is recorded.
+            var cliff = PaintTerrace("CliffFace", new Vector3(1140f, 61f, 1700f), terrace, 6f);
+            var flyers = Obj("CliffFaceFlyers", cliff);
+            flyers.transform.position = cliff.position + new Vector3(-2f, 3f, -9f);
+            var wall = flyers.AddComponent<BoxCollider>();
+            wall.isTrigger = true;
+            wall.size = new Vector3(8, 8, 12);
+            flyers.AddComponent<FlyerPlacementVolume>().PlaceName = "CliffFace";
             var zone = Obj("NoBuildZone", garden);
             zone.transform.position = garden.position + new Vector3(-2f, 0f, -9f);
             var box = zone.AddComponent<BoxCollider>();
@@ -137,15 +143,9 @@ namespace Start
             box.size = new Vector3(8, 6, 12);
             zone.AddComponent<NoBuildZone>().boxCol = box;
 
-            // What the player builds from items: previews are placed on terrain within reach.
+            // What the player builds from items and schematics: previews are placed on terrain within reach.
             var construction = Object.FindObjectOfType<Construction>();
-            construction.prefabs = new[] { "Tent", "Raft", "ReedBoat", "Bicycle", "AirBalloonFlyer" }.Select(n =>
-            {
-                var s = PaintMesh(n, null, 1).gameObject;
-                s.AddComponent<BoxCollider>();
-                if (n == "Tent") s.AddComponent<Tent>();
-                return Asset(s);
-            }).ToArray();
+            construction.prefabs = new[] { "Tent", "Raft", "ReedBoat", "Bicycle", "AirBalloonFlyer", "FirePit" }.Select(PaintStructure).ToArray();
             construction.mask = terrain;
 
             BuildMapAndTravel(dia, managers);
@@ -192,6 +192,54 @@ namespace Start
             Button("FastTravelCancel", travel.transform, MultiPurposeButton.Purpose.CloseCustomUI);
             FillAll(travel);
             map.FastTravelUI = Asset(travel);
+        }
+
+        /// <summary>
+        /// A structure as its game code uses it: rafts and the bicycle as the scene's own stations, a
+        /// tent whose menu sleeps or packs it up, a flyer that records its place and is taken down
+        /// again (E), a fire pit that warms.
+        /// </summary>
+        static GameObject PaintStructure(string name)
+        {
+            if (name == "Raft" || name == "ReedBoat")
+            {
+                var raft = MtRaftBody(name, null, 1 << LayerMask.NameToLayer("Water"));
+                raft.GetComponent<Raft>().KayakStyleMovement = name == "ReedBoat";
+                return PaintAsset(raft);
+            }
+            if (name == "Bicycle") return PaintAsset(PwBicycleBody(null));
+            var s = PaintMesh(name, null, 1).gameObject;
+            s.SetActive(false);
+            s.AddComponent<BoxCollider>();
+            if (name == "FirePit")
+            {
+                s.AddComponent<HeatSource>();
+                return PaintAsset(s);
+            }
+            var it = s.AddComponent<Interactive>();
+            it.IconPrefab = InteractIcon();
+            it.IconPosition = new Vector3(0, 1.2f, 0);
+            if (name == "AirBalloonFlyer")
+                s.AddComponent<AirBalloonFlyer>().text = Add<TMPro.TextMeshPro>("Name", s.transform);
+            else
+            {
+                s.AddComponent<Tent>();
+                var menu = Obj("TentMenu", null, true);
+                menu.AddComponent<CustomUi>();
+                Button("Sleep", menu.transform, MultiPurposeButton.Purpose.Sleep);
+                Button("PackTent", menu.transform, MultiPurposeButton.Purpose.PackTent);
+                Button("TentCancel", menu.transform, MultiPurposeButton.Purpose.CloseCustomUI);
+                FillAll(menu);
+                s.AddComponent<CustomUIOnInteract>().UI = Asset(menu);
+            }
+            return PaintAsset(s);
+        }
+
+        /// <summary>A prefab of an object built inactive: its copies wake, the prefab does not.</summary>
+        static GameObject PaintAsset(GameObject go)
+        {
+            Asset(go).SetActive(true);
+            return go;
         }
 
         /// <summary>A warp marker with a terrace of the given height 4 to 14 units ahead of where a warp lands.</summary>

@@ -216,9 +216,18 @@ namespace Start
         static void PwBicycle(Transform world, Vector3 playerPos)
         {
             PwSpot("Bicycle", world, playerPos);
-            var go = Obj("Bicycle", world, false, false);
+            var go = PwBicycleBody(world);
             go.transform.position = new Vector3(playerPos.x, 61.5f, playerPos.z - 2f);
             go.transform.forward = Vector3.back;
+            // The scene's own bike gives way to one the player has ridden away (rebuilt from the save).
+            go.GetComponent<Bicycle>().lowPriorityDoubleBike = true;
+            go.SetActive(true);
+        }
+
+        /// <summary>A bicycle, left inactive, with its parts and its menu (the construction's Bicycle too).</summary>
+        static GameObject PwBicycleBody(Transform parent)
+        {
+            var go = Obj("Bicycle", parent, false, false);
             var it = go.AddComponent<Interactive>();
             it.IconPrefab = InteractIcon();
             it.IconPosition = new Vector3(0, 1.2f, 0);
@@ -229,7 +238,8 @@ namespace Start
             Button("MountBike", menu.transform, MultiPurposeButton.Purpose.MountBike).gameObject.AddComponent<ClickUse>();
             Button("PackBike", menu.transform, MultiPurposeButton.Purpose.PackBike).gameObject.AddComponent<ClickUse>();
             bike.BikeMountMenu = Asset(menu);
-            go.SetActive(true);
+            FillAll(go);
+            return go;
         }
 
         /// <summary>

@@ -131,7 +131,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ATentFromTheInventoryIsPlacedRegisteredAndRebuiltOnLoad()
+        public void ATentFromTheInventoryIsPlacedRegisteredRebuiltOnLoadAndPackedUp()
         {
             GameHost.NewGame();
             GameHost.Console("GiveItem Tent 2", "GiveItem Stick 6", "WarpToGameObject Campsite");
@@ -151,6 +151,10 @@ namespace Tests
             Assert.NotNull(rebuilt);
             Assert.NotEqual(tent.GetInstanceID(), rebuilt.GetInstanceID());
             Assert.Equal(tent.transform.position, rebuilt.transform.position);
+            // Past the loading screen and walked up to (R, R), its menu packs it up.
+            GameHost.Run("/click", "/key R", "/key R", "/key E", "/click PackTent", "/wait 1");
+            Assert.Null(GameObject.Find("Tent-0"));
+            Assert.Equal(2, Inventory.GetItem("Tent").amount);
 
             // Inside the shrine garden's no-build zone the preview refuses and a click cancels.
             GameHost.Console("WarpToGameObject ShrineGarden");
@@ -158,8 +162,8 @@ namespace Tests
             Assert.False(Player.construction.CanPlace);
             GameHost.Run("/click", "/wait 1");
             Assert.False(Player.construction.ConstructionMode);
-            Assert.Equal(1, Inventory.GetItem("Tent").amount);
-            Assert.Single(ConstructionsRegistry.Registry);
+            Assert.Equal(2, Inventory.GetItem("Tent").amount);
+            Assert.Empty(ConstructionsRegistry.Registry);
 
             // A cliff face is too steep for a tent, and a wall that a flyer is pinned to.
             GameHost.Console("GiveItem AirBalloonFlyer 1", "WarpToGameObject CliffFace");
@@ -169,7 +173,35 @@ namespace Tests
             Assert.True(Player.construction.CanPlace);
             GameHost.Run("/click", "/wait 1");
             Assert.Equal(0, Inventory.GetItem("AirBalloonFlyer").amount);
-            Assert.Equal(2, ConstructionsRegistry.Registry.Count);
+            Assert.Single(ConstructionsRegistry.Registry);
+            Assert.Equal("CliffFace", AirBalloonFlyer.Placement);
+        }
+
+        [Fact]
+        public void ABicycleFirePitAndRaftThePlayerBuildsAreRiddenWarmAndBoarded()
+        {
+            GameHost.NewGame();
+            GameHost.Console("GiveItem Bicycle 1", "GiveItem Raft 1", "GiveItem Stick 4", "GiveSchematic FirePit", "WarpToGameObject Campsite");
+            // Built on the terrace, walked up to (R, R) and mounted from its menu.
+            GameHost.Run("/key Tab", "/click RadialInventory", "/click Tab-everything", "/click Item-Bicycle", "/click", "/wait 1");
+            GameHost.Run("/key R", "/key R", "/key E", "/click MountBike", "/wait 2");
+            Assert.True(Player.motor.OnBicycle);
+            Assert.StartsWith("Bicycle-", Object.FindObjectOfType<Bicycle>().name);
+            GameHost.Run("/key E");
+            Assert.False(Player.motor.OnBicycle);
+
+            // The schematic takes its sticks once the pit is placed; standing by it warms.
+            GameHost.Console("WarpToGameObject Campsite");
+            GameHost.Run("/key Tab", "/click RadialInventory", "/click Schematic3", "/click", "/wait 1", "/key R", "/key R");
+            Assert.Equal(0, Inventory.GetItem("Stick").amount);
+            Assert.StartsWith("FirePit-", Cold.NearbyHeatSources.Single().name);
+
+            // A raft built on the river (looking down, then up at it) is boarded with E.
+            GameHost.Console("WarpToGameObject River");
+            GameHost.Run("/look 0 -10", "/key Tab", "/click RadialInventory", "/click Tab-everything", "/click Item-Raft", "/click", "/wait 1");
+            GameHost.Run("/look 0 8", "/key E");
+            Assert.True(EsInput.Mounted);
+            Assert.StartsWith("Raft-", Player.t.parent.name);
         }
 
         [Fact]
