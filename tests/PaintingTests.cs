@@ -84,6 +84,9 @@ namespace Tests
             GameHost.Run("/key E");
             Assert.True(EsInput.ConvoMode);
             Assert.Null(GameObject.Find("Choice 0"));
+            // Her name tag and choice read from the localization table.
+            Assert.Equal("Art Dealer", GameManager.instance.guiDia.NameTagText.text);
+            Assert.Equal("Not yet. Goodbye.", Object.FindObjectOfType<ChoiceList.Choice>().label);
             GameHost.Run("/click Choice 1", "/wait 2");
 
             GameHost.Console("WarpToGameObject ChickenYard");
