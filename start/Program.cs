@@ -88,15 +88,20 @@ namespace Start
                     }
                     break;
                 case "/look":
+                case "/drag":
                     var look = arg.Split(' ');
                     if (look.Length == 2 && float.TryParse(look[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dx)
                         && float.TryParse(look[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dy))
                     {
+                        // A drag is the same move with the left mouse button held through it.
+                        bool drag = parts[0] == "/drag";
+                        if (drag) Input.StandInSetMouseButton(0, true);
                         Input.StandInSetAxis("Look X", dx);
                         Input.StandInSetAxis("Look Y", dy);
                         EngineLoop.Frame(FrameTime);
                         Input.StandInSetAxis("Look X", 0);
                         Input.StandInSetAxis("Look Y", 0);
+                        if (drag) Input.StandInSetMouseButton(0, false);
                     }
                     break;
                 case "/type":

@@ -55,13 +55,7 @@ namespace Tests
             GameHost.Console("AddInspiration 1");
             GameHost.Run("/wait 8", "/click InspirationTutorialClose", "/key P", "/click");
             // A mouse drag up and to the left: the frame stops at its minimum width and the screen's height.
-            Input.StandInSetAxis("Look X", -100);
-            Input.StandInSetAxis("Look Y", 100);
-            Input.StandInSetMouseButton(0, true);
-            Start.Program.RunSeconds(0.5f);
-            Input.StandInSetMouseButton(0, false);
-            Input.StandInSetAxis("Look X", 0);
-            Input.StandInSetAxis("Look Y", 0);
+            GameHost.Run("/drag -100 100");
             Assert.Equal((431, 1080), (PaintingManager.frameWidth, PaintingManager.frameHeight));
             GameHost.Run("/key E", "/wait 8");
             var p = Object.FindObjectOfType<FreshPainting>().painting;
