@@ -55,13 +55,7 @@ namespace Tests
             GameHost.Console("AddInspiration 1");
             GameHost.Run("/wait 8", "/click InspirationTutorialClose", "/key P", "/click");
             // A mouse drag up and to the left: the frame stops at its minimum width and the screen's height.
-            Input.StandInSetAxis("Look X", -100);
-            Input.StandInSetAxis("Look Y", 100);
-            Input.StandInSetMouseButton(0, true);
-            Start.Program.RunSeconds(0.5f);
-            Input.StandInSetMouseButton(0, false);
-            Input.StandInSetAxis("Look X", 0);
-            Input.StandInSetAxis("Look Y", 0);
+            GameHost.Run("/drag -100 100");
             Assert.Equal((431, 1080), (PaintingManager.frameWidth, PaintingManager.frameHeight));
             GameHost.Run("/key E", "/wait 8");
             var p = Object.FindObjectOfType<FreshPainting>().painting;
@@ -84,6 +78,9 @@ namespace Tests
             GameHost.Run("/key E");
             Assert.True(EsInput.ConvoMode);
             Assert.Null(GameObject.Find("Choice 0"));
+            // Her name tag and choice read from the localization table.
+            Assert.Equal("Art Dealer", GameManager.instance.guiDia.NameTagText.text);
+            Assert.Equal("Not yet. Goodbye.", Object.FindObjectOfType<ChoiceList.Choice>().label);
             GameHost.Run("/click Choice 1", "/wait 2");
 
             GameHost.Console("WarpToGameObject ChickenYard");
@@ -131,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ATentFromTheInventoryIsPlacedRegisteredAndRebuiltOnLoad()
+        public void ATentFromTheInventoryIsPlacedRegisteredRebuiltOnLoadAndPackedUp()
         {
             GameHost.NewGame();
             GameHost.Console("GiveItem Tent 2", "GiveItem Stick 6", "WarpToGameObject Campsite");
@@ -151,6 +148,10 @@ namespace Tests
             Assert.NotNull(rebuilt);
             Assert.NotEqual(tent.GetInstanceID(), rebuilt.GetInstanceID());
             Assert.Equal(tent.transform.position, rebuilt.transform.position);
+            // Past the loading screen and walked up to (R, R), its menu packs it up.
+            GameHost.Run("/click", "/key R", "/key R", "/key E", "/click PackTent", "/wait 1");
+            Assert.Null(GameObject.Find("Tent-0"));
+            Assert.Equal(2, Inventory.GetItem("Tent").amount);
 
             // Inside the shrine garden's no-build zone the preview refuses and a click cancels.
             GameHost.Console("WarpToGameObject ShrineGarden");
@@ -158,8 +159,8 @@ namespace Tests
             Assert.False(Player.construction.CanPlace);
             GameHost.Run("/click", "/wait 1");
             Assert.False(Player.construction.ConstructionMode);
-            Assert.Equal(1, Inventory.GetItem("Tent").amount);
-            Assert.Single(ConstructionsRegistry.Registry);
+            Assert.Equal(2, Inventory.GetItem("Tent").amount);
+            Assert.Empty(ConstructionsRegistry.Registry);
 
             // A cliff face is too steep for a tent, and a wall that a flyer is pinned to.
             GameHost.Console("GiveItem AirBalloonFlyer 1", "WarpToGameObject CliffFace");
@@ -169,7 +170,35 @@ namespace Tests
             Assert.True(Player.construction.CanPlace);
             GameHost.Run("/click", "/wait 1");
             Assert.Equal(0, Inventory.GetItem("AirBalloonFlyer").amount);
-            Assert.Equal(2, ConstructionsRegistry.Registry.Count);
+            Assert.Single(ConstructionsRegistry.Registry);
+            Assert.Equal("CliffFace", AirBalloonFlyer.Placement);
+        }
+
+        [Fact]
+        public void ABicycleFirePitAndRaftThePlayerBuildsAreRiddenWarmAndBoarded()
+        {
+            GameHost.NewGame();
+            GameHost.Console("GiveItem Bicycle 1", "GiveItem Raft 1", "GiveItem Stick 4", "GiveSchematic FirePit", "WarpToGameObject Campsite");
+            // Built on the terrace, walked up to (R, R) and mounted from its menu.
+            GameHost.Run("/key Tab", "/click RadialInventory", "/click Tab-everything", "/click Item-Bicycle", "/click", "/wait 1");
+            GameHost.Run("/key R", "/key R", "/key E", "/click MountBike", "/wait 2");
+            Assert.True(Player.motor.OnBicycle);
+            Assert.StartsWith("Bicycle-", Object.FindObjectOfType<Bicycle>().name);
+            GameHost.Run("/key E");
+            Assert.False(Player.motor.OnBicycle);
+
+            // The schematic takes its sticks once the pit is placed; standing by it warms.
+            GameHost.Console("WarpToGameObject Campsite");
+            GameHost.Run("/key Tab", "/click RadialInventory", "/click Schematic3", "/click", "/wait 1", "/key R", "/key R");
+            Assert.Equal(0, Inventory.GetItem("Stick").amount);
+            Assert.StartsWith("FirePit-", Cold.NearbyHeatSources.Single().name);
+
+            // A raft built on the river (looking down, then up at it) is boarded with E.
+            GameHost.Console("WarpToGameObject River");
+            GameHost.Run("/look 0 -10", "/key Tab", "/click RadialInventory", "/click Tab-everything", "/click Item-Raft", "/click", "/wait 1");
+            GameHost.Run("/look 0 8", "/key E");
+            Assert.True(EsInput.Mounted);
+            Assert.StartsWith("Raft-", Player.t.parent.name);
         }
 
         [Fact]
