@@ -124,9 +124,24 @@ namespace Start
             var buttons = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b is EsButton.IButton && b.isActiveAndEnabled)
                 .Select(b => "[" + b.name + Label(b) + "]");
             string screen = string.Join(" | ", texts) + Environment.NewLine + "  buttons: " + string.Join(" ", buttons);
+            string music = Music();
+            if (music != lastMusic) Console.WriteLine(lastMusic = music);
             if (screen == lastScreen) return;
             lastScreen = screen;
             Console.WriteLine("screen: " + screen);
+        }
+
+        static string lastMusic = "music: silence";
+
+        /// <summary>The line for what the speakers play: the clip of the newest playing copy of MusicManager's music
+        /// source (a cross-fade starts a new copy; footsteps and clicks are one-shots on other sources).</summary>
+        public static string Music()
+        {
+            var manager = UnityEngine.Object.FindObjectOfType<MusicManager>();
+            var playing = manager == null ? null : UnityEngine.Object.FindObjectsOfType<AudioSource>()
+                .Where(s => s.name == manager.MusicSource.name + "(Clone)" && s.isPlaying)
+                .OrderBy(s => s.GetInstanceID()).LastOrDefault();
+            return "music: " + (playing == null ? "silence" : playing.clip.name);
         }
 
         static string Label(Component button)

@@ -1,5 +1,6 @@
 using System.IO;
 using Quarirex;
+using Start;
 using UnityEngine;
 using Xunit;
 
@@ -77,6 +78,7 @@ namespace Tests
             for (int i = 0; i < 20; i++) GameHost.Run("/click Later");
             Assert.Equal("06:48", ui.Time.text);
             Assert.False(MusicManager.GetCurrentSong()?.isOverworld ?? false);
+            Assert.Equal("music: silence", Program.Music());
             GameHost.Run("/click Rest", "/wait 12", "/click", "/wait 5");
 
             Assert.Equal(1.2836, TimeCycler.GameDaysPlayed, 0.003);
@@ -85,6 +87,14 @@ namespace Tests
             Assert.True(MusicManager.GetCurrentSong().isOverworld);
             Assert.False(EsInput.PlayerLock);
             Assert.Null(Object.FindObjectOfType<SleepUi>());
+
+            // The start's music line follows the song: the morning's, a cross-fade's new one while the old fades, none.
+            Assert.Equal("music: " + MusicManager.GetCurrentSong().Name, Program.Music());
+            MusicManager.Play("Night", MusicManager.TransitionType.CrossFade, 100);
+            Assert.Equal("music: Night", Program.Music());
+            GameHost.Run("/wait 4");
+            GameHost.Console("StopMusic");
+            Assert.Equal("music: silence", Program.Music());
         }
 
         [Fact]
