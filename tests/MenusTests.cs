@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using EasyFeedback;
 using Quarirex;
@@ -215,18 +216,25 @@ namespace Tests
         }
 
         [Fact]
-        public void CraftingACanvasCountsOnSteamAndTheConsoleResetsIt()
+        public void CraftingACanvasCountsOnSteamFromTheLastLaunchAndTheConsoleResetsIt()
         {
-            GameHost.NewGame();
-            SteamUserStats.GetStat("CanvasesCrafted", out int before);
+            // Stats in memory from a test before give way to those an earlier launch left in this save folder.
+            SteamUserStats.GetStat("CanvasesCrafted", out int _);
+            GameHost.SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
+            string file = Path.Combine(GameHost.SaveFolder, "SteamUserStats.json");
+            Directory.CreateDirectory(GameHost.SaveFolder);
+            File.WriteAllText(file, "{ \"stats\": { \"CanvasesCrafted\": 41 } }");
+            Program.Boot(Program.FindDataFolder(), GameHost.SaveFolder);
+            Program.RunSeconds(18);
+            GameHost.Run("/click", "/click NewGame", "Ada", "/wait 12", "/click", "/wait 5");
             GameHost.Console("GiveAllItems");
             var schematic = InventoryUi.instance.schematicList.First(b => b.stringId == "Canvas").name;
             GameHost.Run("/key Tab", "/click RadialInventory", "/click " + schematic);
-            SteamUserStats.GetStat("CanvasesCrafted", out int after);
-            Assert.Equal(before + 1, after);
+            Assert.Contains("\"CanvasesCrafted\": 42", File.ReadAllText(file));
             GameHost.Console("ResetSteamAchievements");
             SteamUserStats.GetStat("CanvasesCrafted", out int reset);
             Assert.Equal(0, reset);
+            Assert.DoesNotContain("CanvasesCrafted", File.ReadAllText(file));
         }
 
         [Theory]

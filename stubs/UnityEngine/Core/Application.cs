@@ -13,6 +13,7 @@ namespace UnityEngine
             Application.dataPath = dataPath;
             Application.persistentDataPath = persistentDataPath;
             PlayerPrefs.Reload();
+            Steamworks.SteamUserStats.Reload();
         }
 
         public static string dataPath { get; private set; } = Path.GetFullPath("data");
