@@ -2,7 +2,7 @@
 // beside where a new game starts (the camera looks down -z there), each reached with the console's
 // WarpToGameObject <name>Spot: a door (and the plate that locks it), a stick to pick up, a dream
 // tea bush, a lever, a crate to lift, a seat, a campfire, the inn the cold sends one back to, the
-// ending door, a lute, a sunlit mirror and a bicycle; the dream's island is a prefab
+// ending door, a lute, a sunlit mirror and a bicycle; each dream tea's island is a prefab
 // DreamSequences instantiates.
 using System.Collections.Generic;
 using Quarirex;
@@ -264,29 +264,27 @@ namespace Start
         }
 
         /// <summary>
-        /// The dream tea's island (a prefab named as the tea, instantiated by DreamSequences), the
+        /// The dream teas' islands (prefabs named as the teas, instantiated by DreamSequences), the
         /// eyelids, and the area loader the dream asks for the current scene.
         /// </summary>
         static void PwDream(GameManager gm, Transform canvas, Transform managers, Transform world)
         {
             var root = Obj("BlueDreamTea");
-            var island = Obj("DreamIsland", root.transform);
-            island.transform.position = new Vector3(1400f, 400f, 1400f);
-            island.AddComponent<BoxCollider>().size = new Vector3(4f, 2f, 4f);
             var dream = Obj("Dream", root.transform, false, false);
             var tea = dream.AddComponent<BlueDreamTea>();
-            tea.Spawn = Obj("Spawn", root.transform).transform;
-            tea.Spawn.position = new Vector3(1400f, 402f, 1400f);
-            tea.Spawn.eulerAngles = new Vector3(0, 180f, 0);
+            tea.Spawn = PwIsland(root, 1400f);
             tea.MainTree = Obj("Tree", root.transform);
             tea.MainTree.transform.position = new Vector3(1400f, 401f, 1390f);
             tea.TreeMeshRenderer = tea.MainTree.AddComponent<MeshRenderer>();
             tea.TreeBrokenBottom = Obj("TreeBottom", root.transform, false, false);
             tea.TreeBrokenTop = Obj("TreeTop", root.transform, false, false).AddComponent<Rigidbody>();
             dream.SetActive(true);
-            var prefab = Asset(root);
+            // The silver dream's root holds its controller, which destroys itself at the end.
+            var silverRoot = Obj("SilverDreamTea", null, false, false);
+            silverRoot.AddComponent<SilverDreamTea>().Spawn = PwIsland(silverRoot, 1600f);
+            silverRoot.SetActive(true);
             var dreams = Add<DreamSequences>("DreamSequences", managers);
-            dreams.Dreams = new[] { prefab };
+            dreams.Dreams = new[] { Asset(root), Asset(silverRoot) };
             if (gm.DreamDeactivate == null) gm.DreamDeactivate = new[] { world.gameObject };
             // The root the dream's end turns off and on again, so that its parts re-enable.
             if (GameObject.Find("Persistent") == null) Obj("Persistent");
@@ -316,6 +314,18 @@ namespace Start
                 loader.OuterCollider = inner;
                 area.SetActive(true);
             }
+        }
+
+        /// <summary>A dream's island high over the sea and the spawn on it, facing -z.</summary>
+        static Transform PwIsland(GameObject root, float x)
+        {
+            var island = Obj("DreamIsland", root.transform);
+            island.transform.position = new Vector3(x, 400f, 1400f);
+            island.AddComponent<BoxCollider>().size = new Vector3(4f, 2f, 4f);
+            var spawn = Obj("Spawn", root.transform).transform;
+            spawn.position = new Vector3(x, 402f, 1400f);
+            spawn.eulerAngles = new Vector3(0, 180f, 0);
+            return spawn;
         }
 
         /// <summary>The inspiration meter on the hud, unless another part of the scene built one.</summary>

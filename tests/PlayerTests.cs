@@ -146,6 +146,29 @@ namespace Tests
         }
 
         [Fact]
+        public void SilverDreamTeaDropsThePlayerOnItsIslandAndFallingWakes()
+        {
+            GameHost.NewGame("Ada");
+            Warp("SilverTeaBushSpot");
+            var home = Player.position;
+            float gravity = Player.motor.movement.gravity;
+            GameHost.Run("/key E", "/key Tab", "/click RadialInventory", "/click Tab-everything", "/click Item-SilverDreamTea", "/wait 9");
+            Assert.True(SilverDreamTea.isInWorld);
+            Assert.Equal(1600f, Player.position.x, 0);
+            Assert.Equal(402f, Player.position.y, 0);
+            Assert.Equal(15f, Player.motor.movement.gravity);
+
+            GameHost.Run("/key R", "/key R", "/wait 12");
+            Assert.False(SilverDreamTea.isInWorld);
+            Assert.Null(GameObject.Find("SilverDreamTea(Clone)"));
+            Assert.Equal(home.x, Player.position.x, 0);
+            Assert.Equal(home.z, Player.position.z, 0);
+            Assert.Equal(gravity, Player.motor.movement.gravity);
+            GameHost.Run("/wait 10");
+            Assert.False(Tokens.GetBool("is_dreaming"));
+        }
+
+        [Fact]
         public void TheNightsColdSendsThePlayerToTheInn()
         {
             GameHost.NewGame("Ada");
