@@ -121,7 +121,7 @@ namespace Start
             var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text) && t.GetComponentInParent<EsButton.IButton>() == null)
                 .Select(t => t.text.Trim())
                 .Concat(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text)).Select(t => t.text.Trim()));
-            var buttons = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b is EsButton.IButton && b.isActiveAndEnabled)
+            var buttons = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b is EsButton.IButton && b.isActiveAndEnabled && b.GetComponent<Graphic>()?.raycastTarget != false)
                 .Select(b => "[" + b.name + Label(b) + "]");
             string screen = string.Join(" | ", texts) + Environment.NewLine + "  buttons: " + string.Join(" ", buttons);
             if (screen == lastScreen) return;
@@ -135,7 +135,7 @@ namespace Start
             return text == null || string.IsNullOrWhiteSpace(text.text) || text.text == button.name ? "" : ": " + text.text.Trim();
         }
 
-        /// <summary>Clicks an active UI object by name, as the EventSystem would.</summary>
+        /// <summary>Clicks an active UI object by name, as the EventSystem would (not one whose graphic takes no raycasts).</summary>
         public static bool Click(string name)
         {
             if (name == "")
@@ -147,7 +147,7 @@ namespace Start
             }
             var target = UnityEngine.Object.FindObjectsOfType<Transform>()
                 .Select(t => t.gameObject)
-                .FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+                .FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<Graphic>()?.raycastTarget != false);
             if (target == null)
             {
                 Console.WriteLine("nothing to click named " + name);

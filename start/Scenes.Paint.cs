@@ -1,8 +1,9 @@
 // The scene's part for painting, commissions, construction and the map: the painting manager's
 // prefabs and menu, the inspiration meter, a painting place and object (the chicken yard), the
-// commissions book and slots, the art dealer, a hang spot, the structures the player builds, two
-// camp terraces (one in a no-build zone), and the map with its points of interest and fast travel
-// spots. Each spot stands ahead (-z) of a marker that the console's WarpToGameObject lands beside.
+// commissions book and slots, the art dealer, hang spots, mother's memories to paint, the
+// structures the player builds, two camp terraces (one in a no-build zone), and the map with its
+// points of interest and fast travel spots. Each spot stands ahead (-z) of a marker that the
+// console's WarpToGameObject lands beside.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +17,8 @@ namespace Start
         static readonly Vector3 ChickenYard = new Vector3(1200f, 61f, 1620f);
         /// <summary>The art shop: the commissions book and the hang spot, in front of a warp to "ArtShop".</summary>
         static readonly Vector3 ArtShop = new Vector3(1230f, 61f, 1620f);
+        /// <summary>The first of mother's memories (the great tree); the others follow to +x.</summary>
+        static readonly Vector3 MomsMemories = new Vector3(1200f, 61f, 1660f);
 
         static partial void BuildPainting(Transform canvas, Transform managers)
         {
@@ -115,6 +118,9 @@ namespace Start
             // The bare wall that a hung painting covers (the spot itself holds only the painting).
             hang.DisableObject = Obj("ChickenWallBare", shop.transform);
             hang.DisableObject.transform.position = spot.transform.position;
+            // The walls mother's paintings hang on, one a memory (the menu's memory buttons name them).
+            foreach (var id in new[] { "Mom Great Tree", "Mom Tiffmoor", "Mom Mountain", "Mom Top Floor" })
+                Add<PaintingHangSpot>("HangSpot-" + id, shop.transform).SpotId = id;
             // The art dealer takes commissioned paintings (she talks through "Art Dealer" in data/Conversations),
             // 2 units ahead of a warp to "ArtCounter".
             var counter = Obj("ArtCounter", shop.transform);
@@ -123,6 +129,28 @@ namespace Start
             dealer.canBark.BarkSetId = "";
             dealer.gameObject.AddComponent<CanSpeak>().Conversation = "Art Dealer";
             dealer.GetComponent<CanSpeak>().NameTag = "Art Dealer";
+
+            // The icons of the notices for mother's paintings.
+            var sprites = Object.FindObjectOfType<Sprites>();
+            var have = new System.Collections.Generic.HashSet<string>(sprites.sprites.Select(s => s.name));
+            sprites.sprites = sprites.sprites.Concat(new[] { "mom_great_tree", "mom_tiffmoor", "mom_mountain", "mom_nava" }.Where(have.Add).Select(Blank)).ToArray();
+            // Mother's memories, each ahead (-z) of a warp to its marker: the great tree to
+            // paint, and the moor, the peak and the top floor to paint from.
+            var greatTree = Obj("GreatTree");
+            greatTree.transform.position = MomsMemories;
+            var tree = Obj("Tree", greatTree.transform);
+            tree.transform.position = MomsMemories + new Vector3(-2f, 0.5f, -4f);
+            var treeObject = tree.AddComponent<PaintingObject>();
+            treeObject.ObjectName = "greatTree";
+            treeObject.Size = 10;
+            foreach (var (name, id, x) in new[] { ("Moor", "tiffmoor", 20f), ("Peak", "peak", 40f), ("TopFloor", "top_floor", 60f) })
+            {
+                var memory = Obj(name);
+                memory.transform.position = MomsMemories + new Vector3(x, 0f, 0f);
+                var memoryPlace = memory.AddComponent<PaintingPlace>();
+                memoryPlace.Place = id;
+                memoryPlace.Size = 5;
+            }
 
             // Two camp grounds, each a flat terrace ahead (-z) of its warp marker, level with the
             // ground a standing player looks at; nothing may be built in the shrine garden.
@@ -251,6 +279,14 @@ namespace Start
             ui.SelectionArrow = Add<Image>("SelectionArrow", go.transform, true);
             ui.MomSelectText = Obj("MomSelectText", go.transform, true, false);
             ui.MemoryPaintingButtons = Obj("MemoryPaintingButtons", go.transform, true);
+            foreach (var (commission, spot) in new[] { ("greatTree", "Mom Great Tree"), ("tiffmoor", "Mom Tiffmoor"), ("peak", "Mom Mountain"), ("top_floor", "Mom Top Floor") })
+            {
+                var image = Add<Image>(spot, ui.MemoryPaintingButtons.transform, true);
+                image.gameObject.AddComponent<Flash>().Graphic = image;
+                var memory = image.gameObject.AddComponent<PaintingMenuMomMemoryButton>();
+                memory.CommissionId = commission;
+                memory.MomHangSpot = spot;
+            }
             ui.QuickCraft = (RectTransform)Obj("QuickCraft", go.transform, true).transform;
             ui.CommissionsMenuButton = (RectTransform)Button("CommissionsMenuButton", go.transform, MultiPurposeButton.Purpose.OpenCommissionsMenu).transform;
             ui.XmodeStuff = Obj("XmodeStuff", go.transform, true);

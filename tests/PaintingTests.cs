@@ -100,6 +100,23 @@ namespace Tests
         }
 
         [Fact]
+        public void APaintingOfferedAtAMemoryButtonFulfilsItAndTheFourthCompletesMothersWish()
+        {
+            Painter("WarpToGameObject TopFloor");
+            foreach (var memory in new[] { "Mom Great Tree", "Mom Tiffmoor", "Mom Mountain" })
+                Tokens.SetBool(memory + "_fulfilled", true);
+            GameHost.Run("/key P", "/click", "/key E", "/wait 8", "/key F5", "/wait 2", "/key P");
+            // A memory with no painting for it takes no click.
+            GameHost.Run("/click Mom Tiffmoor");
+            Assert.True(EsInput.PickCanvasToggle);
+            GameHost.Run("/click Mom Top Floor", "/click", "/wait 2");
+            var given = PaintingManager.Paintings.Single(p => p.wasGiven);
+            Assert.Equal("Mom Top Floor", given.HangSpot);
+            Assert.True(Tokens.GetBool("Mom Top Floor_fulfilled"));
+            Assert.True(QuestLog.Quests.Single(q => q.Title == "MomsQuestTitle").isDone);
+        }
+
+        [Fact]
         public void CommissionsCheckObjectsPlacesTimeAndAspect()
         {
             GameHost.NewGame();
