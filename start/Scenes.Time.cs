@@ -12,9 +12,10 @@ using static Start.SceneKit;
 namespace Start
 {
     /// <summary>
-    /// Stands in for the walk clip's root motion (animation art the scene lacks): while the NPC's
+    /// Stands in for every NPC's walk clip's root motion (animation art the scene lacks): while its
     /// animator has Walking on, the NPC goes forward through its CharacterController at a walking
-    /// pace (a running pace with Running on).
+    /// pace (a running pace with Running on). The turn clip's: Turn To Face turns the NPC by its
+    /// Steering Angle.
     /// </summary>
     public class WalkRootMotion : MonoBehaviour
     {
@@ -24,6 +25,11 @@ namespace Start
         {
             var animator = GetComponent<Animator>();
             var controller = GetComponent<CharacterController>();
+            if (animator.GetBool("Turn To Face"))
+            {
+                animator.ResetTrigger("Turn To Face");
+                transform.Rotate(0f, animator.GetInteger("Steering Angle"), 0f);
+            }
             if (!animator.GetBool("Walking") || !controller.enabled) return;
             float speed = animator.GetBool("Running") ? RunSpeed : WalkSpeed;
             controller.Move(transform.forward * speed * Time.deltaTime);
@@ -163,10 +169,11 @@ namespace Start
 
         static void BuildSchedules(Transform managers)
         {
+            foreach (var motor in Object.FindObjectsOfType<NpcMotor>(true))
+                motor.gameObject.AddComponent<WalkRootMotion>();
             // Meira is built with the talk objects.
             var npc = GameObject.Find("Meira")?.GetComponent<NpcMotor>();
             if (npc == null) return;
-            npc.gameObject.AddComponent<WalkRootMotion>();
             const string n = "Meira";
             var at = npc.transform.position;
 

@@ -175,6 +175,16 @@ namespace Tests
         }
 
         [Fact]
+        public void TurnAroundTurnsTheNearestNpc()
+        {
+            GameHost.NewGame();
+            GameHost.Console("WarpToGameObject Meira");
+            var facing = Npc.transform.forward;
+            GameHost.Console("TurnAround");
+            Near(-facing, Npc.transform.forward, 0.1f);
+        }
+
+        [Fact]
         public void ConsoleSchedulesAreSavedAndTheNpcFollowsAndApproaches()
         {
             GameHost.NewGame();
