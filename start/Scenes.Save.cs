@@ -1,6 +1,6 @@
 // The scene's part for saving and loading: the pause menu's Save and Load buttons, the load
 // screen's file list and back buttons, Continue greyed out without a save, and a discovery zone
-// whose entry autosaves.
+// whose entry autosaves and plays its song.
 using UnityEngine;
 using static Start.SceneKit;
 
@@ -30,7 +30,9 @@ namespace Start
             var box = zone.AddComponent<BoxCollider>();
             box.size = new Vector3(40f, 20f, 40f);
             box.isTrigger = true;
-            zone.AddComponent<DiscoveryZone>().ZoneName = "Hotspring";
+            var discovery = zone.AddComponent<DiscoveryZone>();
+            discovery.ZoneName = "Hotspring";
+            discovery.Music = "Ambience III";
         }
     }
 }

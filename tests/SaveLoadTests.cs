@@ -107,6 +107,7 @@ namespace Tests
             GameHost.Console("SaveLock 0", "WarpToGameObject Hotspring");
             Assert.True(Saved("Autosave"));
             Assert.Equal("Ada Autosave", GameManager.LastSave);
+            Assert.Equal("music: Ambience III", Program.Music());
 
             // A save that can't be read is reported and nothing of it is loaded, in the game and
             // from the main menu.
