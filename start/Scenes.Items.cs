@@ -25,19 +25,12 @@ namespace Start
     }
 
     /// <summary>
-    /// A dropped item comes to rest upright on the ground below it (the fall a physics solver would
-    /// give it).
+    /// A dropped item stands upright, its icon above it, as if a physics solver had toppled it onto
+    /// its base; its Rigidbody brings it down to the ground.
     /// </summary>
     public class Settle : MonoBehaviour
     {
-        void Start()
-        {
-            if (Physics.Raycast(transform.position, Vector3.down, out RaycastHit hit, 50f, 1 << LayerMask.NameToLayer("Terrain")))
-            {
-                transform.position = hit.point;
-                transform.rotation = Quaternion.identity;
-            }
-        }
+        void Start() { transform.rotation = Quaternion.identity; }
     }
 
     public static partial class Scenes
@@ -93,6 +86,8 @@ namespace Start
                 var go = Obj(it.nameId);
                 go.AddComponent<PickableItem>().item = it.nameId;
                 go.AddComponent<Settle>();
+                go.AddComponent<BoxCollider>();
+                go.AddComponent<Rigidbody>();
                 var spot = go.AddComponent<Interactive>();
                 spot.IconPrefab = iconPrefab;
                 spot.IconPosition = new Vector3(0f, 1.3f, 0f);

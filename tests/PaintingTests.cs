@@ -193,6 +193,10 @@ namespace Tests
             Assert.Equal(1700f, Player.position.z, 1);
             Assert.Equal(0, Inventory.GetItem("MountainwortTea").amount);
             Assert.Equal(days + 0.1f, TimeCycler.GameDaysPlayed, 3);
+            // Past the loading screen the player stands on the ground, though the spot lies on its top.
+            GameHost.Run("/wait 6", "/click", "/wait 2");
+            Assert.True(Player.motor.enabled);
+            Assert.Equal(62f, Player.position.y, 1);
         }
 
         [Fact]

@@ -60,15 +60,19 @@ namespace Tests
             GameHost.Run("/wait 1");
             Assert.True(ripe.activeSelf);
 
-            // E lifts the crate, walking carries it and a click throws it forward.
+            // E lifts the crate, walking carries it and a click throws it forward, where it comes to rest on the ground.
             Warp("CrateSpot");
             GameHost.Run("/key E");
             Assert.True(EsInput.Lifting);
             var crate = GameObject.Find("Crate").GetComponent<Rigidbody>();
-            GameHost.Run("/key R", "/click", "/key R");
+            GameHost.Run("/key R");
+            var carried = crate.position.z;
+            GameHost.Run("/click", "/key R");
             Assert.False(EsInput.Lifting);
             Assert.True(crate.useGravity);
-            Assert.True(crate.velocity.z < -1f);
+            Assert.True(crate.position.z < carried - 0.5f);
+            Assert.Equal(61f, crate.GetComponent<Collider>().bounds.min.y, 2);
+            Assert.Equal(Vector3.zero, crate.velocity);
 
             // Sitting inspires once per seat.
             Warp("SeatSpot");
@@ -249,11 +253,14 @@ namespace Tests
             GameHost.Run("/key E", "/click MountBike", "/wait 2");
             Assert.True(Player.motor.OnBicycle);
             Assert.Equal(GameObject.Find("Bicycle").transform.position.x, Player.position.x, 1);
-            GameHost.Run("/key R", "/wait 1", "/key R");
+            // Mounting puts the player's middle at the bike's, half into the ground: the controller is pushed back onto it.
+            Assert.Equal(62f, Player.position.y, 1);
+            GameHost.Run("/key R", "/wait 1");
             Assert.True(Player.motor.movement.velocity.magnitude > 3.3f);
-            GameHost.Run("/key E");
+            GameHost.Run("/key R", "/key E");
             Assert.False(Player.motor.OnBicycle);
             Assert.True(InteractHandler.instance.enabled);
+            Assert.Equal(62f, Player.position.y, 1);
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.CharacterController, CollisionFlags and ControllerColliderHit (Unity engine): Move moves the transform with a plain ground test (no walls, no solver).
+// Stand-in for UnityEngine.CharacterController, CollisionFlags and ControllerColliderHit (Unity engine): Move moves the transform with a plain ground test (Physics.Ground: it lands on a top and is pushed up out of one it has sunk into; no walls, no solver).
 using System;
 
 namespace UnityEngine
@@ -48,16 +48,8 @@ namespace UnityEngine
             Vector3 from = t.position, to = from + motion;
             var b = WorldBounds();
             float bottom = b.min.y - from.y, oldBottom = b.min.y, newBottom = to.y + bottom;
-            float ex = b.extents.x, ez = b.extents.z;
-            Collider ground = null; float top = float.NegativeInfinity;
-            foreach (var c in Physics.LiveColliders())
-            {
-                if (c == this || c.isTrigger || Physics.InHierarchy(c.transform, t)) continue;
-                var cb = c.WorldBounds();
-                if (to.x + ex <= cb.min.x || to.x - ex >= cb.max.x || to.z + ez <= cb.min.z || to.z - ez >= cb.max.z) continue;
-                float ct = cb.max.y;
-                if (oldBottom >= ct - stepOffset - skinWidth && newBottom <= ct + skinWidth && ct > top) { top = ct; ground = c; }
-            }
+            b.center += motion;
+            var ground = Physics.Ground(b, oldBottom, stepOffset, skinWidth, t, out float top);
             var flags = CollisionFlags.None;
             if (ground != null)
             {

@@ -77,6 +77,24 @@ namespace UnityEngine
             return false;
         }
 
+        // The highest collider (no trigger, none under self) under a box moved to its new place: one whose top the box's
+        // bottom came down to from at most reach above, or one it has sunk into by less than it overlaps it sideways or
+        // from below, so that the shortest way out is up (a body is pushed out of what it overlaps). No walls.
+        internal static Collider Ground(Bounds b, float oldBottom, float reach, float skin, Transform self, out float top)
+        {
+            Collider ground = null; top = float.NegativeInfinity;
+            foreach (var c in LiveColliders())
+            {
+                if (c.isTrigger || InHierarchy(c.transform, self)) continue;
+                var cb = c.WorldBounds();
+                float side = Mathf.Min(b.max.x - cb.min.x, cb.max.x - b.min.x, b.max.z - cb.min.z, cb.max.z - b.min.z);
+                float sunk = cb.max.y - b.min.y;
+                if (side <= 0f || cb.max.y <= top) continue;
+                if (oldBottom >= cb.max.y - reach - skin && sunk >= -skin || sunk > 0f && sunk < side && sunk < b.max.y - cb.min.y) { top = cb.max.y; ground = c; }
+            }
+            return ground;
+        }
+
         static bool Accept(Collider c, int mask, QueryTriggerInteraction q)
         {
             if ((mask & (1 << c.gameObject.layer)) == 0) return false;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rigidbody, RigidbodyConstraints and ForceMode (Unity engine): forces and gravity integrated into velocity and the transform on the fixed step; no solver.
+// Stand-in for UnityEngine.Rigidbody, RigidbodyConstraints and ForceMode (Unity engine): forces and gravity integrated into velocity and the transform on the fixed step, coming to rest on colliders below; no solver.
 using System;
 
 namespace UnityEngine
@@ -92,6 +92,25 @@ namespace UnityEngine
             if (v.sqrMagnitude > 0f) t.position += v * dt;
             float angle = w.magnitude * dt * Mathf.Rad2Deg;
             if (angle > 0f) t.rotation = Quaternion.AngleAxis(angle, w.normalized) * t.rotation;
+            // It comes to rest on a collider below it (Physics.Ground), and friction takes up to 0.6 of the stopped fall
+            // speed off its sliding.
+            if (v.y >= 0f || !Box(out var b) || Physics.Ground(b, b.min.y - v.y * dt, 0f, 0.01f, t, out float top) == null) return;
+            if (b.min.y < top) t.position += Vector3.up * (top - b.min.y);
+            velocity = Vector3.MoveTowards(new Vector3(v.x, 0f, v.z), Vector3.zero, -v.y * 0.6f);
+        }
+
+        // The box of its own colliders (not triggers, not a character's controller parented to it).
+        bool Box(out Bounds box)
+        {
+            box = default(Bounds);
+            bool any = false;
+            foreach (var c in GetComponentsInChildren<Collider>())
+            {
+                if (!c.Live || c.isTrigger || c is CharacterController || c.Body != this) continue;
+                if (any) box.Encapsulate(c.WorldBounds()); else box = c.WorldBounds();
+                any = true;
+            }
+            return any;
         }
     }
 }
