@@ -52,8 +52,10 @@ public class MyCharacterMotor : MonoBehaviour
 
     [NonSerialized]
     public Vector3 inputMoveDirection = Vector3.zero;
-    [NonSerialized]
-    public bool inputJump = false;
+    // A press is kept until the next step reads it: the input sets this every frame, and a frame
+    // need not have a physics step.
+    bool jumpPressed;
+    public bool inputJump { get { return jumpPressed; } set { jumpPressed |= value; } }
 
     public MotorMovement movement = new MotorMovement();
     public MotorJumping jumping = new MotorJumping();
@@ -111,6 +113,7 @@ public class MyCharacterMotor : MonoBehaviour
         Vector3 velocity = movement.velocity;
         velocity = ApplyInput(velocity, dt);
         velocity = ApplyGravityAndJumping(velocity, dt);
+        jumpPressed = false;
 
         // On the ground the step also reaches down by the step height, so walking down a slope or
         // off a small step keeps contact instead of falling in short hops.
@@ -217,7 +220,6 @@ public class MyCharacterMotor : MonoBehaviour
             {
                 velocity.y = Mathf.Sqrt(2f * Mathf.Max(0f, jumping.baseHeight) * Mathf.Max(0f, movement.gravity));
                 grounded = false;
-                inputJump = false;
             }
         }
         else

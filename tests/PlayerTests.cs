@@ -89,11 +89,16 @@ namespace Tests
         public void JumpRunFlyAndNoClip()
         {
             GameHost.NewGame("Ada");
-            Program.HandleLine("/key Space");
-            Program.RunSeconds(0.3f);
-            Assert.True(Player.position.y > 62.3f);
-            Program.RunSeconds(1f);
-            Assert.Equal(62f, Player.position.y, 1);
+            // Every press jumps, also one before a frame without a physics step (one frame in six has none at 60 frames
+            // a second): each press here falls one frame later in that cycle than the last.
+            for (int i = 0; i < 6; i++)
+            {
+                Program.HandleLine("/key Space");
+                Program.RunSeconds(0.3f);
+                Assert.True(Player.position.y > 62.3f);
+                Program.RunSeconds(1f);
+                Assert.Equal(62f, Player.position.y, 1);
+            }
 
             // Caps lock runs: autorun then reaches the running speed.
             GameHost.Run("/key CapsLock", "/key R");
