@@ -94,7 +94,8 @@ namespace Tests
             Assert.True(EsInput.Pause);
             Assert.False(EsInput.CursorLock);
             GameHost.Run("/click Options", "/click General", "/click FoV", "/key RightArrow", "/key RightArrow",
-                "/click Audio", "/click Music Volume", "/key LeftArrow");
+                "/click Audio", "/click Music Volume", "/key LeftArrow", "/click Graphics", "/click Quality", "/key LeftArrow");
+            Assert.Equal("High", GameObject.Find("Quality value").GetComponent<Text>().text);
             // The volume slider sets its mixer level as it moves.
             AudioManager.instance.MasterMixer.GetFloat("Music Volume", out float live);
             Assert.Equal(0.5f.ToAudioLevel(), live);
@@ -109,6 +110,9 @@ namespace Tests
             Assert.Equal(63f, Player.cam.fieldOfView);
             Assert.Equal(0.5f, Player.cam.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile.colorGrading.settings.basic.postExposure);
 
+            // The quality level is kept with the settings, not in memory: another save folder starts at the highest.
+            Program.Boot(Program.FindDataFolder(), GameHost.SaveFolder + "-other");
+            Assert.Equal(4, QualitySettings.GetQualityLevel());
             // A restart on the same save folder reads them back.
             Program.Boot(Program.FindDataFolder(), GameHost.SaveFolder);
             Program.RunSeconds(18);
@@ -116,6 +120,7 @@ namespace Tests
             Assert.Equal(63f, Player.cam.fieldOfView);
             AudioManager.instance.MasterMixer.GetFloat("Music Volume", out float music);
             Assert.Equal(50.ToAudioLevel(), music);
+            Assert.Equal(3, QualitySettings.GetQualityLevel());
         }
 
         [Fact]

@@ -102,10 +102,11 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int _level = 5;
-        public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
-        public static int GetQualityLevel() { return _level; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { _level = Mathf.Clamp(index, 0, names.Length - 1); }
+        // The chosen level is kept between launches, in the stand-in's PlayerPrefs; the highest until one is chosen.
+        const string Key = "UnityGraphicsQuality";
+        public static string[] names { get { return new[] { "Lowest", "Low", "Medium", "High", "Highest" }; } }
+        public static int GetQualityLevel() { return PlayerPrefs.GetInt(Key, names.Length - 1); }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { PlayerPrefs.SetInt(Key, Mathf.Clamp(index, 0, names.Length - 1)); }
         public static int vSyncCount { get; set; } = 1;
         public static float lodBias { get; set; } = 2f;
         public static float shadowDistance { get; set; } = 150f;
