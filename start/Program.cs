@@ -21,7 +21,7 @@ namespace Start
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-start");
             Echo = true;
             Boot(FindDataFolder(), save);
-            Console.WriteLine("Type a line for the focused field (/type <text> without Return), or /key <KeyCode>, /click [object name], /hold <seconds> (mouse button), /look <dx> <dy> (mouse move), /wait <seconds>.");
+            Console.WriteLine("Type a line for the focused field (/type <text> without Return), or /key <KeyCode>, /click [object name], /hold <seconds> (mouse button), /look <dx> <dy> (mouse move), /drag <dx> <dy> (move with the button held), /wait <seconds>.");
             // The logo, then the first load behind the loading screen, until it asks for a click.
             RunSeconds(18);
             ShowScreen();
