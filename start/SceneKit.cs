@@ -120,7 +120,7 @@ namespace Start
                     // (player, daycycler); with only others of the type in the scene the field stays empty.
                     var all = UnityEngine.Object.FindObjectsOfType(ft, true);
                     var existing = all.FirstOrDefault(o => string.Equals(o.name, name, StringComparison.OrdinalIgnoreCase))
-                        ?? all.FirstOrDefault(o => string.Equals(ft.Name, name, StringComparison.OrdinalIgnoreCase));
+                        ?? (string.Equals(ft.Name, name, StringComparison.OrdinalIgnoreCase) ? all.FirstOrDefault() : null);
                     if (existing != null || all.Length > 0) return existing;
                 }
                 var go = Obj(name, parent, ui || IsUi(ft));

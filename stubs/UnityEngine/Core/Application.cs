@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Application, Debug, Screen, Resolution and Cursor (Unity engine): host-set paths, console log, plain state.
 using System;
 using System.IO;
+using Newtonsoft.Json;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -14,6 +15,25 @@ namespace UnityEngine
             Application.persistentDataPath = persistentDataPath;
             PlayerPrefs.Reload();
             Steamworks.SteamUserStats.Reload();
+        }
+
+        // The stand-in's own files in the save folder (PlayerPrefs, Steam stats), as JSON: a missing or unreadable one reads null.
+        internal static T StandInRead<T>(string file, string what) where T : class
+        {
+            string path = Path.Combine(persistentDataPath, file);
+            try { return File.Exists(path) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(path)) : null; }
+            catch (Exception e) { Debug.LogWarning(what + " file unreadable: " + e.Message); return null; }
+        }
+
+        internal static bool StandInWrite(string file, object data, string what)
+        {
+            try
+            {
+                Directory.CreateDirectory(persistentDataPath);
+                File.WriteAllText(Path.Combine(persistentDataPath, file), JsonConvert.SerializeObject(data, Formatting.Indented));
+                return true;
+            }
+            catch (Exception e) { Debug.LogWarning(what + " could not be stored: " + e.Message); return false; }
         }
 
         public static string dataPath { get; private set; } = Path.GetFullPath("data");

@@ -130,19 +130,9 @@ namespace UnityEngine
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
         static Data s_Data;
-        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
         internal static void Reload() { s_Data = null; }
-        static Data D
-        {
-            get
-            {
-                if (s_Data != null) return s_Data;
-                try { s_Data = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Data>(File.ReadAllText(FilePath)) : null; }
-                catch (Exception e) { Debug.LogWarning("PlayerPrefs file unreadable: " + e.Message); }
-                return s_Data ?? (s_Data = new Data());
-            }
-        }
+        static Data D => s_Data ?? (s_Data = Application.StandInRead<Data>("PlayerPrefs.json", "PlayerPrefs") ?? new Data());
         static void Remove(string key) { D.ints.Remove(key); D.floats.Remove(key); D.strings.Remove(key); }
 
         public static void SetInt(string key, int value) { Remove(key); D.ints[key] = value; Save(); }
@@ -154,15 +144,7 @@ namespace UnityEngine
         public static bool HasKey(string key) => D.ints.ContainsKey(key) || D.floats.ContainsKey(key) || D.strings.ContainsKey(key);
         public static void DeleteKey(string key) { Remove(key); Save(); }
         public static void DeleteAll() { s_Data = new Data(); Save(); }
-        public static void Save()
-        {
-            try
-            {
-                Directory.CreateDirectory(Application.persistentDataPath);
-                File.WriteAllText(FilePath, JsonConvert.SerializeObject(D, Formatting.Indented));
-            }
-            catch (Exception e) { Debug.LogWarning("PlayerPrefs could not be saved: " + e.Message); }
-        }
+        public static void Save() { Application.StandInWrite("PlayerPrefs.json", D, "PlayerPrefs"); }
     }
 
     public static class JsonUtility
