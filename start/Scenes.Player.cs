@@ -182,6 +182,23 @@ namespace Start
             ending.ShipAnimator = Add<Animator>("Ship", go.transform);
             ending.SailingAudioSource = Add<AudioSource>("SailingSound", go.transform);
             ending.forwardByVelocity = Add<ForwardByVelocity>("ShipMotion", go.transform);
+            // The messenger, inactive until called at a spawn: he runs to the player, speaks, and his
+            // line's MessengerLeave sends him off by "Messenger Leave" (see BuildSchedules) to a spot out of sight.
+            ending.NavaSpawn = Obj("NavaSpawn", go.transform).transform;
+            ending.NavaSpawn.position = new Vector3(1192f, 61f, 1590f);
+            ending.LyndowSpawn = Obj("LyndowSpawn", go.transform).transform;
+            ending.LyndowSpawn.position = new Vector3(1290f, 61f, 1690f);
+            Destination("Messenger Away", new Vector3(1220f, 61f, 1600f), Vector3.right);
+            var messenger = Npc("Messenger", ending.NavaSpawn.position, Asset(Add<UnityEngine.AI.NavMeshAgent>("MessengerAgent").gameObject), InteractIcon());
+            messenger.Behaviour = NpcMotor.BEHAVIOUR.ApproachPlayer;
+            messenger.TaskTransitions = true;
+            // He stops 3 units short of the player (NpcMotor's arrival when approaching) and speaks from there.
+            messenger.SpeakDistance = 3.5f;
+            var speak = messenger.gameObject.AddComponent<CanSpeak>();
+            speak.NameTag = "Messenger";
+            speak.Conversation = "Messenger";
+            messenger.gameObject.SetActive(false);
+            ending.Messenger = messenger.gameObject;
             go.SetActive(true);
         }
 

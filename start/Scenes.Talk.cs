@@ -67,7 +67,7 @@ namespace Start
         }
 
         /// <summary>
-        /// An NPC body: controller, animator, voice source, a motor standing idle (a schedule may
+        /// An NPC body: controller, animator, voice source, the walk's root motion, a motor standing idle (a schedule may
         /// change that), a head bone, an interactive child at chest height and a CanBark.
         /// </summary>
         static NpcMotor Npc(string name, Vector3 position, GameObject agent, GameObject icon)
@@ -79,6 +79,7 @@ namespace Start
             go.AddComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
             go.AddComponent<Animator>();
             go.AddComponent<AudioSource>();
+            go.AddComponent<WalkRootMotion>();
             var motor = go.AddComponent<NpcMotor>();
             motor.Behaviour = NpcMotor.BEHAVIOUR.Idle;
             motor.AgentPrefab = agent;

@@ -169,8 +169,6 @@ namespace Start
 
         static void BuildSchedules(Transform managers)
         {
-            foreach (var motor in Object.FindObjectsOfType<NpcMotor>(true))
-                motor.gameObject.AddComponent<WalkRootMotion>();
             // Meira is built with the talk objects.
             var npc = GameObject.Find("Meira")?.GetComponent<NpcMotor>();
             if (npc == null) return;
@@ -193,6 +191,8 @@ namespace Start
             manager.Schedules.Add(porch);
             // The pilot's day after his flights (PilotQuest): back to where the scene keeps him (see PwStaySchedules).
             manager.Schedules.Add(Schedule("Pilot Regular", (0f, "Pilot Stay")));
+            // The ending's messenger leaves for a spot out of the player's sight (see PwEnding).
+            manager.Schedules.Add(Schedule("Messenger Leave", (0f, "Messenger Away")));
             // The list a scene file holds is there before Awake, which builds the lookup from it.
             manager.SendMessage("Awake");
 

@@ -231,9 +231,23 @@ namespace Tests
                 Tokens.SetBool(spot + "_fulfilled", true);
             Ending.OnFulfilledMothersPainting();
             Assert.Null(QuestLog.GetQuest("EndingQuestTitle"));
+            var messenger = Object.FindObjectOfType<Ending>().Messenger;
+            GameHost.Console("InvokeEsEvent Ending.CallMessengerNava");
+            Assert.False(messenger.activeSelf);
             Tokens.SetBool("Mom Top Floor_fulfilled", true);
             Ending.OnFulfilledMothersPainting();
             Assert.NotNull(QuestLog.GetQuest("EndingQuestTitle"));
+
+            // The messenger runs from his spawn to the player; his message sends him off, and out of sight he is gone.
+            GameHost.Console("InvokeEsEvent Ending.CallMessengerNava");
+            Assert.True(messenger.activeSelf);
+            Assert.True(messenger.GetComponent<NpcMotor>().Running);
+            GameHost.Run("/wait 8");
+            Assert.Equal(Localization.GetTranslation("messenger_message"), GameManager.instance.guiDia.SpeakText.text);
+            GameHost.Run("/click", "/wait 1");
+            Assert.Equal("Messenger Leave", messenger.GetComponent<NpcMotor>().GetSchedule());
+            GameHost.Run("/wait 30");
+            Assert.False(messenger.activeSelf);
 
             GameHost.Console("InvokeEsEvent Ending.StartEnding");
             Assert.True(EsInput.SaveLock);
@@ -336,6 +350,14 @@ namespace Tests
             Assert.Equal(62f, Player.position.y, 0);
             Assert.Equal(1.2f, Inspiration.InspirationLevel, 3);
             Assert.Equal(Localization.GetTranslation("pilot_mountain"), GameManager.instance.guiDia.SpeakText.text);
+            // The return flight lands the pilot back on his day, with the news of the flight.
+            GameHost.Run("/click");
+            GameHost.Console("InvokeEsEvent PilotQuest.JoyReturn");
+            GameHost.Run("/wait 23");
+            Assert.Equal(Localization.GetTranslation("pilot_returned"), GameManager.instance.guiDia.SpeakText.text);
+            GameHost.Run("/click", "/wait 1");
+            Assert.Equal("Pilot Regular", NpcMotor.GetNpc("Pilot").GetSchedule());
+            Assert.Contains("NewsAircraft", ShadianPost.NewsQueue);
 
             // E sits at the bead bowl; no key leaves while the camera moves in; the held mouse pulls every bead
             // toward the point under the pointer; then any key leaves.
