@@ -122,10 +122,11 @@ namespace Start
         static partial void BuildMenus(Transform canvas, Transform managers);
         static partial void BuildPlayerWorld(Transform canvas, Transform managers);
 
-        static MultiPurposeButton Button(string name, Transform parent, MultiPurposeButton.Purpose purpose)
+        static MultiPurposeButton Button(string name, Transform parent, MultiPurposeButton.Purpose purpose, float x = 0, float y = 0)
         {
             var b = Add<MultiPurposeButton>(name, parent, true);
             b.purpose = purpose;
+            b.rectTransform.anchoredPosition = new Vector2(x, y);
             Add<Text>("Text", b.transform, true).text = name;
             return b;
         }
@@ -149,23 +150,25 @@ namespace Start
         {
             var inv = Add<InventoryUi>("InventoryUi", canvas, true);
             inv.ItemScroller = (RectTransform)Obj("ItemScroller", inv.transform, true).transform;
+            // Each button stands at a place of its own (the game reselects by position): the items in a column,
+            // the schematics in another, the tabs in a row above, the easel box's buttons in a row below.
             // One button more than there are items: GetBottomItem reads the first unused one.
-            inv.itemList = Enumerable.Range(0, Inventory.Items.Length + 1).Select(i => Button("Item" + i, inv.ItemScroller, MultiPurposeButton.Purpose.Item)).ToArray();
-            inv.schematicList = Enumerable.Range(0, 8).Select(i => Button("Schematic" + i, inv.transform, MultiPurposeButton.Purpose.Schematic)).ToArray();
-            inv.Tabs = new[] { "consumable", "material", "equipment", "everything", "book" }.Select(tab =>
+            inv.itemList = Enumerable.Range(0, Inventory.Items.Length + 1).Select(i => Button("Item" + i, inv.ItemScroller, MultiPurposeButton.Purpose.Item, -300, -40 * i)).ToArray();
+            inv.schematicList = Enumerable.Range(0, 8).Select(i => Button("Schematic" + i, inv.transform, MultiPurposeButton.Purpose.Schematic, 200, -40 * i)).ToArray();
+            inv.Tabs = new[] { "consumable", "material", "equipment", "everything", "book" }.Select((tab, i) =>
             {
-                var b = Button("Tab-" + tab, inv.transform, MultiPurposeButton.Purpose.None);
+                var b = Button("Tab-" + tab, inv.transform, MultiPurposeButton.Purpose.None, -300 + 100 * i, 200);
                 b.stringId = tab;
                 return b;
             }).ToArray();
             // The easel box: canvases and the easel (used as items, which the item list leaves out)
             // and the paintings menu, whose label shows the paintings' count.
             inv.EaselBox = Obj("EaselBox", inv.transform, true);
-            inv.CanvasButton = Button("CanvasButton", inv.EaselBox.transform, MultiPurposeButton.Purpose.Item);
+            inv.CanvasButton = Button("CanvasButton", inv.EaselBox.transform, MultiPurposeButton.Purpose.Item, 0, -400);
             inv.CanvasButton.stringId = "Canvas";
-            inv.EaselButton = Button("EaselButton", inv.EaselBox.transform, MultiPurposeButton.Purpose.Item);
+            inv.EaselButton = Button("EaselButton", inv.EaselBox.transform, MultiPurposeButton.Purpose.Item, 100, -400);
             inv.EaselButton.stringId = "Easel";
-            inv.PaintingButton = Button("PaintingButton", inv.EaselBox.transform, MultiPurposeButton.Purpose.PaintingsMenu);
+            inv.PaintingButton = Button("PaintingButton", inv.EaselBox.transform, MultiPurposeButton.Purpose.PaintingsMenu, 200, -400);
             inv.PaintingButton.stringId = "Paintings";
             inv.PaintingButton.amount = inv.PaintingButton.GetComponentInChildren<Text>();
             inv.contextBox = Add<ContextBox>("ContextBox", inv.transform, true);

@@ -36,7 +36,7 @@ namespace Tests
         public void ASchematicButtonCraftsACanvasAndRefusesWithoutTheIngredients()
         {
             GameHost.NewGame();
-            GameHost.Console("GiveItem Boards 2", "GiveItem Fabric 1", "GiveSchematic Canvas");
+            GameHost.Console("GiveItem Boards 2", "GiveItem Fabric 1", "GiveSchematic Canvas", "GiveSchematic FishingPole");
             int canvases = Has("Canvas");
             OpenInventory();
             GameHost.Run("/click Schematic1");
@@ -46,6 +46,9 @@ namespace Tests
             GameHost.Run("/click Schematic1");
             Assert.Equal((0, 0, canvases + 1), (Has("Boards"), Has("Fabric"), Has("Canvas")));
             Assert.True(EsInput.InvToggle);
+            // The context box keeps the clicked schematic's needs (not the easel box's Canvas).
+            GameHost.Run("/click Schematic6");
+            Assert.Equal(("Fishing Pole", "0/1"), (InventoryUi.instance.contextBox.title.text, InventoryUi.instance.contextBox.ingredientLabels[0].text));
         }
 
         [Fact]
@@ -91,7 +94,7 @@ namespace Tests
         public void UsingAnItemDoesWhatItsKindDoes()
         {
             GameHost.NewGame();
-            GameHost.Console("GiveItem ScragTea 1", "GiveItem SimpleTeas 1", "GiveItem Tent 1", "GiveItem FishingPole 1");
+            GameHost.Console("GiveItem ScragTea 2", "GiveItem SimpleTeas 1", "GiveItem Tent 1", "GiveItem FishingPole 1");
             // A rod with no bait in the pack says so; with bait it asks which.
             OpenInventory();
             GameHost.Run("/click Item-FishingPole");
@@ -117,7 +120,7 @@ namespace Tests
             OpenInventory();
             GameHost.Run("/click Item-ScragTea");
             Assert.Equal("ScragTea", TeaController.ActiveTea);
-            Assert.Equal(0, Has("ScragTea"));
+            Assert.Equal((1, "Scragweed Tea"), (Has("ScragTea"), InventoryUi.instance.contextBox.title.text));
         }
 
         [Fact]
