@@ -119,13 +119,15 @@ namespace Start
         /// <summary>The start prints the screen as it changes; tests leave it off.</summary>
         public static bool Echo;
         static string lastScreen = "";
+        /// <summary>The screen line ShowScreen built last.</summary>
+        public static string LastScreen => lastScreen;
 
         /// <summary>Prints what the UI shows (the texts and the buttons one can click) when it changed.</summary>
         public static void ShowScreen()
         {
-            var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text) && t.GetComponentInParent<EsButton.IButton>() == null)
+            var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => Seen(t) && !string.IsNullOrWhiteSpace(t.text) && t.GetComponentInParent<EsButton.IButton>() == null)
                 .Select(t => t.text.Trim())
-                .Concat(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text)).Select(t => t.text.Trim()));
+                .Concat(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => Seen(t) && !string.IsNullOrWhiteSpace(t.text)).Select(t => t.text.Trim()));
             var buttons = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b is EsButton.IButton && b.isActiveAndEnabled && b.GetComponent<Graphic>()?.raycastTarget != false)
                 .Select(b => "[" + b.name + Label(b) + "]");
             string screen = string.Join(" | ", texts) + Environment.NewLine + "  buttons: " + string.Join(" ", buttons);
@@ -135,6 +137,9 @@ namespace Start
             lastScreen = screen;
             Console.WriteLine("screen: " + screen);
         }
+
+        /// <summary>A text a player sees: enabled, not faded out to clear, not under a Canvas the game turned off.</summary>
+        static bool Seen(Graphic t) => t.enabled && t.color.a > 0 && t.GetComponentInParent<Canvas>()?.enabled != false;
 
         static string lastMusic = "music: silence";
 

@@ -1,4 +1,5 @@
 using Quarirex;
+using Start;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,12 @@ namespace Tests
             Assert.False(EsInput.PlayerLock);
             Assert.True(Player.motor.enabled);
             Assert.Equal(new Vector3(1172.083f, 66.66f, 1589.911f).x, Player.position.x, 1);
+            // The first schematic's notice has faded out (6 s, then 0.5 s to clear) and leaves the screen line; the tutorial that faded in stays.
+            Program.RunSeconds(1);
+            Program.ShowScreen();
+            Assert.Equal("Received Canvas schematic", GameManager.instance.guiDia.NotifyText.text);
+            Assert.DoesNotContain("Received Canvas schematic", Program.LastScreen);
+            Assert.Contains("Interact", Program.LastScreen);
         }
 
         [Fact]
