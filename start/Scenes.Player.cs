@@ -187,7 +187,7 @@ namespace Start
             ending.NavaSpawn = Obj("NavaSpawn", go.transform).transform;
             ending.NavaSpawn.position = new Vector3(1192f, 61f, 1590f);
             ending.LyndowSpawn = Obj("LyndowSpawn", go.transform).transform;
-            ending.LyndowSpawn.position = new Vector3(1290f, 61f, 1690f);
+            ending.LyndowSpawn.position = new Vector3(1330f, 61f, 1700f);
             Destination("Messenger Away", new Vector3(1220f, 61f, 1600f), Vector3.right);
             var messenger = Npc("Messenger", ending.NavaSpawn.position, Asset(Add<UnityEngine.AI.NavMeshAgent>("MessengerAgent").gameObject), InteractIcon());
             messenger.Behaviour = NpcMotor.BEHAVIOUR.ApproachPlayer;
