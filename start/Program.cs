@@ -118,9 +118,8 @@ namespace Start
 
         /// <summary>The start prints the screen as it changes; tests leave it off.</summary>
         public static bool Echo;
-        static string lastScreen = "";
         /// <summary>The screen line ShowScreen built last.</summary>
-        public static string LastScreen => lastScreen;
+        public static string LastScreen { get; private set; } = "";
 
         /// <summary>Prints what the UI shows (the texts and the buttons one can click) when it changed.</summary>
         public static void ShowScreen()
@@ -133,8 +132,8 @@ namespace Start
             string screen = string.Join(" | ", texts) + Environment.NewLine + "  buttons: " + string.Join(" ", buttons);
             string music = Music();
             if (music != lastMusic) Console.WriteLine(lastMusic = music);
-            if (screen == lastScreen) return;
-            lastScreen = screen;
+            if (screen == LastScreen) return;
+            LastScreen = screen;
             Console.WriteLine("screen: " + screen);
         }
 

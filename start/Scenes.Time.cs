@@ -1,6 +1,7 @@
 // The "Main" scene's objects for time of day, sleep, storms and NPC schedules: the TodEvents names
 // on the day cycler's entries, a bed with its sleep window, the storms StormManager starts, a storm
-// zone, the schedules, destinations and walking of the scheduled NPC, and the pilot's regular schedule.
+// zone, the schedules, destinations and walking of the scheduled NPC, the pilot's regular schedule and
+// the ending messenger's way out.
 using System.Collections.Generic;
 using System.Linq;
 using EsScheduler2;
