@@ -192,8 +192,6 @@ namespace Start
             var messenger = Npc("Messenger", ending.NavaSpawn.position, Asset(Add<UnityEngine.AI.NavMeshAgent>("MessengerAgent").gameObject), InteractIcon());
             messenger.Behaviour = NpcMotor.BEHAVIOUR.ApproachPlayer;
             messenger.TaskTransitions = true;
-            // He stops 3 units short of the player (NpcMotor's arrival when approaching) and speaks from there.
-            messenger.SpeakDistance = 3.5f;
             var speak = messenger.gameObject.AddComponent<CanSpeak>();
             speak.NameTag = "Messenger";
             speak.Conversation = "Messenger";

@@ -82,6 +82,8 @@ namespace Start
             go.AddComponent<WalkRootMotion>();
             var motor = go.AddComponent<NpcMotor>();
             motor.Behaviour = NpcMotor.BEHAVIOUR.Idle;
+            // An NPC approaching the player stops 3 units short (NpcMotor's arrival) and speaks from there.
+            motor.SpeakDistance = 3.5f;
             motor.AgentPrefab = agent;
             motor.animator = go.GetComponent<Animator>();
             var spine = Obj("Spine", Obj("Armature", go.transform).transform).transform;

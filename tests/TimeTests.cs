@@ -225,11 +225,11 @@ namespace Tests
             GameHost.Run("/wait 25");
             Assert.InRange(Vector3.Distance(Player.position, Npc.transform.position), 1.5f, 3.5f);
 
-            // Approaching, she speaks once the player is near; the clock stands still while they talk.
-            GameHost.Console("FreezeTime 0", "ApproachPlayer");
+            // Sent to the player, who stands about ten units off, she walks up and speaks; the clock stands still while they talk.
+            GameHost.Console("FreezeTime 0", "WarpToGameObject NavaSpawn", "ApproachPlayer");
             Assert.Equal(NpcMotor.BEHAVIOUR.ApproachPlayer, Npc.Behaviour);
-            GameHost.Console("WarpToGameObject " + n);
-            GameHost.Run("/wait 5");
+            Assert.InRange(Vector3.Distance(Player.position, Npc.transform.position), 7f, 12f);
+            GameHost.Run("/wait 20");
             Assert.True(EsInput.ConvoMode);
             Assert.Equal(NpcMotor.BEHAVIOUR.Idle, Npc.Behaviour);
             float days = TimeCycler.GameDaysPlayed;
