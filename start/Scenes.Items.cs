@@ -121,7 +121,7 @@ namespace Start
 
             BuildShops(gm.guiDia);
             // Ilsa keeps the stall south-west of the start; her conversation opens the shops.
-            var ilsa = Npc("Ilsa", new Vector3(1150f, 61f, 1540f), Asset(Add<UnityEngine.AI.NavMeshAgent>("ShopAgent").gameObject), iconPrefab);
+            var ilsa = Npc("Ilsa", new Vector3(1150f, 61f, 1540f), iconPrefab);
             Obj("IlsaSpot").transform.position = ilsa.transform.position + new Vector3(2f, 0f, 2f);
             var speak = ilsa.gameObject.AddComponent<CanSpeak>();
             speak.NameTag = "Ilsa";

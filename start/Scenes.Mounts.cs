@@ -148,8 +148,7 @@ namespace Start
             quest.paintingObj = go.AddComponent<PaintingObject>();
             quest.paintingObj.ObjectName = "air_balloon";
 
-            var agent = Asset(Add<UnityEngine.AI.NavMeshAgent>("PilotAgent").gameObject);
-            var pilot = Npc("Pilot", new Vector3(playerPos.x - 2f, 61f, playerPos.z - 3f), agent, InteractIcon());
+            var pilot = Npc("Pilot", new Vector3(playerPos.x - 2f, 61f, playerPos.z - 3f), InteractIcon());
             var speak = pilot.gameObject.AddComponent<CanSpeak>();
             speak.NameTag = "Pilot";
             speak.Conversation = "Pilot On The Mountain";

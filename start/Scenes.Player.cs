@@ -189,7 +189,7 @@ namespace Start
             ending.LyndowSpawn = Obj("LyndowSpawn", go.transform).transform;
             ending.LyndowSpawn.position = new Vector3(1330f, 61f, 1700f);
             Destination("Messenger Away", new Vector3(1220f, 61f, 1600f), Vector3.right);
-            var messenger = Npc("Messenger", ending.NavaSpawn.position, Asset(Add<UnityEngine.AI.NavMeshAgent>("MessengerAgent").gameObject), InteractIcon());
+            var messenger = Npc("Messenger", ending.NavaSpawn.position, InteractIcon());
             messenger.Behaviour = NpcMotor.BEHAVIOUR.ApproachPlayer;
             messenger.TaskTransitions = true;
             var speak = messenger.gameObject.AddComponent<CanSpeak>();

@@ -52,15 +52,14 @@ namespace Start
 
             // Icon billboards the NPCs' interactives show when the player is near.
             var icon = InteractIcon();
-            var agent = Asset(Add<NavMeshAgent>("NpcAgent").gameObject);
 
             // The new game faces the player down -z: Meira stands two steps ahead, facing back, Fedir beside her.
-            var meira = Npc("Meira", new Vector3(1172f, 61f, 1588f), agent, icon);
+            var meira = Npc("Meira", new Vector3(1172f, 61f, 1588f), icon);
             var speak = meira.gameObject.AddComponent<CanSpeak>();
             speak.NameTag = "Meira";
             speak.Conversation = "Meira Hello";
             meira.canBark.BarkSetId = "Meira";
-            var fedir = Npc("Fedir", new Vector3(1174.5f, 61f, 1587f), agent, icon);
+            var fedir = Npc("Fedir", new Vector3(1174.5f, 61f, 1587f), icon);
             fedir.canBark.BarkSetId = "";
             // Fedir has nothing to say when used; his prompt comes on after a bark conversation.
             fedir.interactive.enabled = false;
@@ -68,9 +67,9 @@ namespace Start
 
         /// <summary>
         /// An NPC body: controller, animator, voice source, the walk's root motion, a motor standing idle (a schedule may
-        /// change that), a head bone, an interactive child at chest height and a CanBark.
+        /// change that) with its NavMeshAgent prefab, a head bone, an interactive child at chest height and a CanBark.
         /// </summary>
-        static NpcMotor Npc(string name, Vector3 position, GameObject agent, GameObject icon)
+        static NpcMotor Npc(string name, Vector3 position, GameObject icon)
         {
             var go = Obj(name, null, false, false);
             go.transform.position = position;
@@ -84,7 +83,7 @@ namespace Start
             motor.Behaviour = NpcMotor.BEHAVIOUR.Idle;
             // An NPC approaching the player stops 3 units short (NpcMotor's arrival) and speaks from there.
             motor.SpeakDistance = 3.5f;
-            motor.AgentPrefab = agent;
+            motor.AgentPrefab = Asset(Add<NavMeshAgent>(name + " Agent").gameObject);
             motor.animator = go.GetComponent<Animator>();
             var spine = Obj("Spine", Obj("Armature", go.transform).transform).transform;
             spine.localPosition = new Vector3(0, 1.2f, 0);
