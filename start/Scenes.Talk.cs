@@ -60,8 +60,11 @@ namespace Start
             speak.Conversation = "Meira Hello";
             meira.canBark.BarkSetId = "Meira";
             var fedir = Npc("Fedir", new Vector3(1174.5f, 61f, 1587f), icon);
+            speak = fedir.gameObject.AddComponent<CanSpeak>();
+            speak.NameTag = "Fedir";
+            speak.Conversation = "Fedir Hello";
             fedir.canBark.BarkSetId = "";
-            // Fedir has nothing to say when used; his prompt comes on after a bark conversation.
+            // Fedir's prompt comes on after a bark conversation.
             fedir.interactive.enabled = false;
         }
 
