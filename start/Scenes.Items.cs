@@ -121,11 +121,8 @@ namespace Start
 
             BuildShops(gm.guiDia);
             // Ilsa keeps the stall south-west of the start; her conversation opens the shops.
-            var ilsa = Npc("Ilsa", new Vector3(1150f, 61f, 1540f), iconPrefab);
+            var ilsa = Npc("Ilsa", new Vector3(1150f, 61f, 1540f), iconPrefab, "Ilsa Shop");
             Obj("IlsaSpot").transform.position = ilsa.transform.position + new Vector3(2f, 0f, 2f);
-            var speak = ilsa.gameObject.AddComponent<CanSpeak>();
-            speak.NameTag = "Ilsa";
-            speak.Conversation = "Ilsa Shop";
             ilsa.canBark.BarkSetId = "";
 
             BuildTrap(iconPrefab);

@@ -148,10 +148,7 @@ namespace Start
             quest.paintingObj = go.AddComponent<PaintingObject>();
             quest.paintingObj.ObjectName = "air_balloon";
 
-            var pilot = Npc("Pilot", new Vector3(playerPos.x - 2f, 61f, playerPos.z - 3f), InteractIcon());
-            var speak = pilot.gameObject.AddComponent<CanSpeak>();
-            speak.NameTag = "Pilot";
-            speak.Conversation = "Pilot On The Mountain";
+            var pilot = Npc("Pilot", new Vector3(playerPos.x - 2f, 61f, playerPos.z - 3f), InteractIcon(), "Pilot On The Mountain");
             Obj("Pilot Takeoff", helm).AddComponent<NpcDestination>();
             var schedule = ScriptableObject.CreateInstance<EsScheduler2.Schedule>();
             schedule.name = "Pilot Takeoff";

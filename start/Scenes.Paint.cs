@@ -125,10 +125,8 @@ namespace Start
             // 2 units ahead of a warp to "ArtCounter".
             var counter = Obj("ArtCounter", shop.transform);
             counter.transform.position = ArtShop + new Vector3(0f, 0f, 10f);
-            var dealer = Npc("Art Dealer", ArtShop + new Vector3(-2f, 0f, 8f), pm.IconPrefab);
+            var dealer = Npc("Art Dealer", ArtShop + new Vector3(-2f, 0f, 8f), pm.IconPrefab, "Art Dealer");
             dealer.canBark.BarkSetId = "";
-            dealer.gameObject.AddComponent<CanSpeak>().Conversation = "Art Dealer";
-            dealer.GetComponent<CanSpeak>().NameTag = "Art Dealer";
 
             // The icons of the notices for mother's paintings.
             var sprites = Object.FindObjectOfType<Sprites>();

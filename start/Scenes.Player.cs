@@ -189,12 +189,9 @@ namespace Start
             ending.LyndowSpawn = Obj("LyndowSpawn", go.transform).transform;
             ending.LyndowSpawn.position = new Vector3(1330f, 61f, 1700f);
             Destination("Messenger Away", new Vector3(1220f, 61f, 1600f), Vector3.right);
-            var messenger = Npc("Messenger", ending.NavaSpawn.position, InteractIcon());
+            var messenger = Npc("Messenger", ending.NavaSpawn.position, InteractIcon(), "Messenger");
             messenger.Behaviour = NpcMotor.BEHAVIOUR.ApproachPlayer;
             messenger.TaskTransitions = true;
-            var speak = messenger.gameObject.AddComponent<CanSpeak>();
-            speak.NameTag = "Messenger";
-            speak.Conversation = "Messenger";
             messenger.gameObject.SetActive(false);
             ending.Messenger = messenger.gameObject;
             go.SetActive(true);

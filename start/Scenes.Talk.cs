@@ -54,15 +54,9 @@ namespace Start
             var icon = InteractIcon();
 
             // The new game faces the player down -z: Meira stands two steps ahead, facing back, Fedir beside her.
-            var meira = Npc("Meira", new Vector3(1172f, 61f, 1588f), icon);
-            var speak = meira.gameObject.AddComponent<CanSpeak>();
-            speak.NameTag = "Meira";
-            speak.Conversation = "Meira Hello";
+            var meira = Npc("Meira", new Vector3(1172f, 61f, 1588f), icon, "Meira Hello");
             meira.canBark.BarkSetId = "Meira";
-            var fedir = Npc("Fedir", new Vector3(1174.5f, 61f, 1587f), icon);
-            speak = fedir.gameObject.AddComponent<CanSpeak>();
-            speak.NameTag = "Fedir";
-            speak.Conversation = "Fedir Hello";
+            var fedir = Npc("Fedir", new Vector3(1174.5f, 61f, 1587f), icon, "Fedir Hello");
             fedir.canBark.BarkSetId = "";
             // Fedir's prompt comes on after a bark conversation.
             fedir.interactive.enabled = false;
@@ -70,9 +64,10 @@ namespace Start
 
         /// <summary>
         /// An NPC body: controller, animator, voice source, the walk's root motion, a motor standing idle (a schedule may
-        /// change that) with its NavMeshAgent prefab, a head bone, an interactive child at chest height and a CanBark.
+        /// change that) with its NavMeshAgent prefab, a head bone, an interactive child at chest height, a CanBark and a
+        /// CanSpeak with the NPC's name as its name tag.
         /// </summary>
-        static NpcMotor Npc(string name, Vector3 position, GameObject icon)
+        static NpcMotor Npc(string name, Vector3 position, GameObject icon, string conversation)
         {
             var go = Obj(name, null, false, false);
             go.transform.position = position;
@@ -99,6 +94,9 @@ namespace Start
             motor.interactive.transform.localPosition = new Vector3(0, 1.2f, 0);
             motor.interactive.IconPrefab = icon;
             motor.canBark = go.AddComponent<CanBark>();
+            var speak = go.AddComponent<CanSpeak>();
+            speak.NameTag = name;
+            speak.Conversation = conversation;
             go.SetActive(true);
             return motor;
         }
