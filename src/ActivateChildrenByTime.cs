@@ -16,12 +16,15 @@ public class ActivateChildrenByTime : MonoBehaviour
 
 	private bool m_isWithin;
 
+	private bool m_applied;
+
 	private bool isWithin
 	{
 		set
 		{
-			if (m_isWithin != value)
+			if (!m_applied || m_isWithin != value)
 			{
+				m_applied = true;
 				m_isWithin = value;
 				SetActive(value);
 			}
@@ -29,7 +32,7 @@ public class ActivateChildrenByTime : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Checks every frame, but the setter toggles the children only when the state changes.
+	/// Checks every frame, but the setter toggles the children on the first check and when the state changes.
 	/// </summary>
 	private void LateUpdate()
 	{
