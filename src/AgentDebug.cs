@@ -9,8 +9,12 @@ public class AgentDebug : MonoBehaviour
 		if (component != null)
 		{
 			Gizmos.DrawSphere(component.destination, 0.3f);
-			// Throws when the path has no corners.
-			Gizmos.DrawSphere(component.path.corners[0], 0.15f);
+			// Drawn only when the path has corners.
+			Vector3[] corners = component.path.corners;
+			if (corners.Length > 0)
+			{
+				Gizmos.DrawSphere(corners[0], 0.15f);
+			}
 		}
 	}
 }
