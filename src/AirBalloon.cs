@@ -50,7 +50,7 @@ public class AirBalloon : MonoBehaviour
 		AudioManager.Play("ZipLineAttach", Quarirex.Player.position);
 		InteractivePoint.SetActive(value: false);
 		anim.SetTrigger("Joy");
-		// Smoothing is multiplied by 4 here and by 0.3 on dismount, so it does not return to its
+		// Smoothing is multiplied by 4 here and by 0.25 on dismount, so it returns to its
 		// start value. Sensitivity is halved, then doubled.
 		Quarirex.Player.mouseLook.smoothing *= 4f;
 		Quarirex.Player.mouseLook.xSensitivity *= 0.5f;
@@ -86,7 +86,7 @@ public class AirBalloon : MonoBehaviour
 		Quarirex.Player.motor.enabled = true;
 		InteractHandler.instance.enabled = true;
 		TimeCycler.OnlyUpdateWhileHeadTurns = true;
-		Quarirex.Player.mouseLook.smoothing *= 0.3f;
+		Quarirex.Player.mouseLook.smoothing *= 0.25f;
 		Quarirex.Player.mouseLook.xSensitivity *= 2f;
 		Quarirex.Player.mouseLook.ySensitivity *= 2f;
 		EsEvents.InvokeEvent("PilotQuest.LandWithPlayer");
