@@ -95,8 +95,8 @@ public class BardSong : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // Colliders with a Player component are ignored.
-        if (other.GetComponent<Quarirex.Player>() != null) return;
+        // Colliders without a Player component are ignored.
+        if (other.GetComponent<Quarirex.Player>() == null) return;
         if (TriggerType == TRIGGERTYPE.OnTriggerEnter)
         {
             StartSong();
