@@ -132,6 +132,7 @@ public class BarkManager : MonoBehaviour
         }
 
         GameObject newBark = Instantiate(instance.BarkPrefab, BarkCanvas.transform, false);
+        instance.Pool.Add(newBark);
         return newBark;
     }
 
@@ -184,7 +185,7 @@ public class BarkManager : MonoBehaviour
         barkConvo.currentStage = 0;
 
         // Hack in the quest starting here, because I'm under time constraints
-        if (barkConvo.myCanBark.npcMotor.name == "Mother" && barkConvo.other == "Fisherman")
+        if (barkConvo.myCanBark.npcMotor != null && barkConvo.myCanBark.npcMotor.name == "Mother" && barkConvo.other == "Fisherman")
         {
             QuestLog.Log("ArchitectOfLyndowQuestTitle", "ArchitectOfLyndowQuestLog4a", false);
         }
@@ -342,16 +343,26 @@ public class BarkManager : MonoBehaviour
                 data.barkUI.SetActive(false);
             }
 
+            data.barkConvo.myCanBark.barking = false;
+            Interactive mySpeakerInteractive = GetInteractive(data.barkConvo.myCanBark);
+            if (mySpeakerInteractive != null) mySpeakerInteractive.InvisibleIcon = false;
+            if (data.barkConvo.otherCanBark != null)
+            {
+                data.barkConvo.otherCanBark.barking = false;
+                Interactive otherSpeakerInteractive = GetInteractive(data.barkConvo.otherCanBark);
+                if (otherSpeakerInteractive != null) otherSpeakerInteractive.InvisibleIcon = false;
+            }
+
             if (myNpcMotor)
             {
                 myNpcMotor.canBark.barking = false;
-                myNpcMotor.interactive.InvisibleIcon = false;
+                if (myNpcMotor.interactive != null) myNpcMotor.interactive.InvisibleIcon = false;
             }
 
             if (otherNpcMotor)
             {
                 otherNpcMotor.canBark.barking = false;
-                otherNpcMotor.interactive.InvisibleIcon = false;
+                if (otherNpcMotor.interactive != null) otherNpcMotor.interactive.InvisibleIcon = false;
             }
         }
         else

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Quarirex;
 using UnityEngine;
@@ -11,7 +12,6 @@ namespace Tests
     {
         static string Line => GameManager.instance.guiDia.SpeakText.text;
         static string[] Choices => UnityEngine.Object.FindObjectsOfType<ChoiceList.Choice>().Select(c => c.name + ":" + c.label).ToArray();
-        static string[] Bubbles => BarkManager.BarkCanvas.GetComponentsInChildren<Text>(true).Select(t => t.text).ToArray();
         static string Notice => GameManager.instance.guiDia.NotifyText.text;
 
         /// <summary>A new game, and the few seconds in which Meira greets the player and talks with Fedir.</summary>
@@ -19,6 +19,23 @@ namespace Tests
         {
             GameHost.NewGame("Ada");
             GameHost.Run("/wait 3");
+        }
+
+        /// <summary>Each bubble text as it comes up; a hidden bubble is used again for a later bark.</summary>
+        class BubbleLog : MonoBehaviour
+        {
+            public readonly List<string> Shown = new List<string>();
+            readonly Dictionary<Transform, string> showing = new Dictionary<Transform, string>();
+
+            void LateUpdate()
+            {
+                foreach (Transform bubble in BarkManager.BarkCanvas.transform)
+                {
+                    string now = bubble.gameObject.activeSelf ? bubble.GetComponentInChildren<Text>(true).text : null;
+                    if (now != null && (!showing.TryGetValue(bubble, out string was) || was != now)) Shown.Add(now);
+                    showing[bubble] = now;
+                }
+            }
         }
 
         [Fact]
@@ -60,26 +77,28 @@ namespace Tests
             BarkManager.OnFinishConversation += count;
             try
             {
-                NewGameByMeira();
+                GameHost.ToMainMenu();
+                var bubbles = new GameObject("BubbleLog").AddComponent<BubbleLog>().Shown;
+                GameHost.Run("/click NewGame", "Ada", "/wait 12", "/click", "/wait 5", "/wait 3");
                 Assert.Equal(new[] { "Hello there! Come and say hello.", "Fedir, the nets are torn again.",
-                    "Again? I only mended them yesterday.", "Then the fish must be getting bigger." }, Bubbles);
+                    "Again? I only mended them yesterday.", "Then the fish must be getting bigger." }, bubbles);
                 Assert.Equal(1, finished);
                 Assert.True(Tokens.GetBool("Fedirbark_meira_fedir_03 conversation heard"));
 
                 // Past the nine seconds between barks, still within two game days: nothing again.
                 GameHost.Run("/wait 12");
-                Assert.Equal(4, Bubbles.Length);
+                Assert.Equal(4, bubbles.Count);
                 // Two game days on the greeting comes again; a heard bark talk never does.
                 TimeCycler.GameDaysPlayed += 2f;
                 GameHost.Run("/wait 2");
-                Assert.Equal(2, Bubbles.Count(b => b == "Hello there! Come and say hello."));
+                Assert.Equal(2, bubbles.Count(b => b == "Hello there! Come and say hello."));
                 Assert.Equal(1, finished);
                 // Once met, the greeting's token test fails and the twine bark's holds.
                 GameHost.Console("SetBoolToken meira_met true");
                 TimeCycler.GameDaysPlayed += 2f;
                 GameHost.Run("/wait 10");
-                Assert.Equal(2, Bubbles.Count(b => b == "Hello there! Come and say hello."));
-                Assert.Equal("Any luck finding twine?", Bubbles.Last());
+                Assert.Equal(2, bubbles.Count(b => b == "Hello there! Come and say hello."));
+                Assert.Equal("Any luck finding twine?", bubbles.Last());
             }
             finally
             {
