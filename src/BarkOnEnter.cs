@@ -24,8 +24,8 @@ public class BarkOnEnter : MonoBehaviour
             return;
         }
 
-        // RequireBoolToken must be non-empty; GetBool reads its first character.
-        if (!Tokens.GetBool(RequireBoolToken)) { 
+        // An empty RequireBoolToken skips the check; GetBool reads its first character.
+        if (!string.IsNullOrEmpty(RequireBoolToken) && !Tokens.GetBool(RequireBoolToken)) { 
             return;
         }
 
