@@ -45,6 +45,7 @@ public class BirdChildJumpingSequence : MonoBehaviour {
     }
 
     bool waitingForCheckBird = false;
+    bool readyJumpPending = false;
     /// <summary>
     /// The waitingForCheckBird flag keeps only one five-second recheck pending, so repeated loads
     /// do not stack timers. While the player has punched, the recheck keeps running even if the
@@ -60,7 +61,11 @@ public class BirdChildJumpingSequence : MonoBehaviour {
 
         if (Tokens.GetBool("BirdBoyCanFly"))
         {
-            Invoke("TryReadyJump", 5);
+            if (!readyJumpPending)
+            {
+                readyJumpPending = true;
+                Invoke("TryReadyJump", 5);
+            }
         }
         else
         {
@@ -149,6 +154,7 @@ public class BirdChildJumpingSequence : MonoBehaviour {
     public void Play()
     {
         EsInput.SaveLock = true;
+        readyJumpPending = false;
 
         Tokens.SetBool("BirdBoyCanFly", false);
 
