@@ -114,6 +114,7 @@ public class BlueDreamTea : MonoBehaviour
         instance.MainTree.SetActive(false);
         instance.TreeBrokenBottom.SetActive(true);
         instance.TreeBrokenTop.gameObject.SetActive(true);
+        instance.StartCoroutine(instance.ToppleTree());
         AudioManager.Play("TreeFall", instance.MainTree.transform.position);
         
         MusicManager.FadeOut(6);
