@@ -168,7 +168,7 @@ public class Buoyancy : MonoBehaviour
 			// and the count division in Start cannot be by zero.
 			if (list.Count == 0)
 			{
-				list.Add(bounds.center);
+				list.Add(_transform.InverseTransformPoint(bounds.center));
 			}
 			meshCollider.convex = convex;
 		}
@@ -274,7 +274,7 @@ public class Buoyancy : MonoBehaviour
 		Vector3 origin = new Vector3(x, num2, z);
 		Ray ray = new Ray(origin, Vector3.down);
 		RaycastHit raycastHit;
-		if (waterCol.Raycast(ray, out raycastHit, num2))
+		if (waterCol.Raycast(ray, out raycastHit, Mathf.Infinity))
 		{
 			Debug.DrawLine(ray.origin, raycastHit.point);
 			list.Add(raycastHit.point.y);
