@@ -28,6 +28,8 @@ public class CanBark : MonoBehaviour
         [System.NonSerialized]
         public float loiteringTimer;
         [System.NonSerialized]
+        float lastInRangeTime = -1f;
+        [System.NonSerialized]
         public Transform myHead;
         [System.NonSerialized]
         public CanBark myCanBark;
@@ -59,9 +61,14 @@ public class CanBark : MonoBehaviour
             if (Vector3.Distance(Quarirex.Player.camTrans.position,myHead.position) > distance) // Too far
             {
                 loiteringTimer = 0;
+                lastInRangeTime = -1f;
                 return;
             }
-            loiteringTimer += Time.deltaTime;
+            if (lastInRangeTime >= 0)
+            {
+                loiteringTimer += Time.time - lastInRangeTime;
+            }
+            lastInRangeTime = Time.time;
                 
             // Don't repeat yourself too soon
             var gameDays = TimeCycler.GameDaysPlayed;
@@ -252,8 +259,8 @@ public class CanBark : MonoBehaviour
 
     public void ClearBarkSet()
     {
-        BarksToPlayer.Clear();
-        BarkConversations.Clear();
+        BarksToPlayer = new List<BarkToPlayer>();
+        BarkConversations = new List<BarkConversation>();
     }
 
     // Use this for initialization
