@@ -26,9 +26,21 @@ public class CanSpeak : MonoBehaviour
 
 	private int farewellIndex;
 
+	private Transform lookLeader;
+
 	private void Awake()
 	{
 		motor = GetComponent<NpcMotor>();
+	}
+
+	private void OnDisable()
+	{
+		if (lookLeader != null)
+		{
+			Player.mouseLook.DisableMouseInput = false;
+			UnityEngine.Object.Destroy(lookLeader.gameObject);
+			lookLeader = null;
+		}
 	}
 
 	public void Speak()
@@ -117,6 +129,7 @@ public class CanSpeak : MonoBehaviour
 	{
 		float timer = 0f;
 		Transform leader = new GameObject("Head Guider").transform;
+		lookLeader = leader;
 		leader.position = Player.headTrans.position;
 		leader.rotation = Player.headTrans.rotation;
 		Player.mouseLook.DisableMouseInput = true;
@@ -136,6 +149,7 @@ public class CanSpeak : MonoBehaviour
 		}
 		Player.mouseLook.DisableMouseInput = false;
 		UnityEngine.Object.Destroy(leader.gameObject);
+		lookLeader = null;
 		yield break;
 	}
 
