@@ -82,6 +82,8 @@ public class Construction : MonoBehaviour {
 		_structureName = NameOfStructure;
 
 		ConstructionMode = true;
+		CanPlace = false;
+		PlacementPreviewMaterial.color = new Color(0.4f, 0, 0, 0.3f);
 
 		GameManager.instance.NoBuildImage.SetActive(true);
 	}
