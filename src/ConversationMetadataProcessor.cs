@@ -701,8 +701,8 @@ public static class ConversationMetadataProcessor
     public static void CycleResponse(string[] args)
     {
         // Cycles the outputs in turn: with 3 outputs the index goes 0,1,2 and then wraps to 0. The
-        // check runs before use, so an index past the count is never reset.
-        if (DialogueInterpreter.speakingMotor.CycleResponseIndex == ConversationManager.CurrentNode.Outputs.Count)
+        // check runs before use, so an index at or past the count is reset.
+        if (DialogueInterpreter.speakingMotor.CycleResponseIndex >= ConversationManager.CurrentNode.Outputs.Count)
         {
             DialogueInterpreter.speakingMotor.CycleResponseIndex = 0;
         }
