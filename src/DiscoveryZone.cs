@@ -22,6 +22,8 @@ public class DiscoveryZone : MonoBehaviour
 
     int playlistIndex;
 
+    int musicChain;
+
     bool isWithin;
 
 
@@ -167,7 +169,8 @@ public class DiscoveryZone : MonoBehaviour
 
         MusicManager.Play(song, MusicManager.TransitionType.CrossFade, -1, 0f, 0f);
         // The next song is scheduled one second after the current one ends.
-        EsInvoke.Invoke(TriggerNextSong, MusicManager.lastSongLength + 1);
+        int chain = ++musicChain;
+        EsInvoke.Invoke(() => { if (chain == musicChain) TriggerNextSong(); }, MusicManager.lastSongLength + 1);
 
         playlistIndex++;
         if (playlistIndex == AdditionalMusicPlaylist.Length + 1)
