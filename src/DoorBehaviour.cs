@@ -56,6 +56,8 @@ public class DoorBehaviour : MonoBehaviour
     private SaveStateEntry myLockState = new SaveStateEntry();
 
     private bool playSound = true;
+
+    private bool m_isOpening;
     
     /// <summary>
     /// Every write re-registers the save entry and swaps the icon on every interactive point, so
@@ -160,6 +162,7 @@ public class DoorBehaviour : MonoBehaviour
     private void OnDisable()
     {
         SaveLoad.OnLoadGame -= OnLoad;
+        m_isOpening = false;
     }
 
     
@@ -190,7 +193,7 @@ public class DoorBehaviour : MonoBehaviour
     /// </summary>
     public void TryOpenDoor(bool wasPlayer = false, float Length = 1f)
     {
-        if (isOpen)
+        if (isOpen || m_isOpening)
         {
             return;
         }
@@ -201,6 +204,7 @@ public class DoorBehaviour : MonoBehaviour
             return;
         }
         // Stops any swing or pending auto-close so two tweens never drive the hinge at once.
+        m_isOpening = true;
         base.StopAllCoroutines();
         CancelInvoke();
         
@@ -216,8 +220,7 @@ public class DoorBehaviour : MonoBehaviour
         }
 
 
-        // The layer is saved here and restored when the tween ends. The Animator path never
-        // restores it.
+        // The layer is saved here and restored when the swing ends.
         this.originalLayer = this.Hinge.gameObject.layer;
         if (!wasPlayer)
         {
@@ -278,6 +281,7 @@ public class DoorBehaviour : MonoBehaviour
             this.HingeCol.enabled = true;
         }
         this.m_isOpen = true;
+        this.m_isOpening = false;
     }
 
     /// <summary>
@@ -298,7 +302,10 @@ public class DoorBehaviour : MonoBehaviour
         {
             current.enabled = false;
         }
-        AudioManager.Play("Creak", _transform.position);
+        if (playSound)
+        {
+            AudioManager.Play("Creak", _transform.position);
+        }
 
         if (UseAnimator)
         {
@@ -400,6 +407,11 @@ public class DoorBehaviour : MonoBehaviour
     private IEnumerator FinishDoorSwing()
     {
         yield return new WaitForSeconds(2f);
+        this.Hinge.gameObject.layer = this.originalLayer;
+        if (this.SecondHinge != null)
+        {
+            this.SecondHinge.gameObject.layer = this.originalLayer;
+        }
         if (this.m_isOpen)
         {
             this.FinishCloseDoor();
