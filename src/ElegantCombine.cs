@@ -123,6 +123,7 @@ public class ElegantCombine : MonoBehaviour
 		// Combined objects are destroyed before the originals come back, so the tile never renders
 		// both at once.
 		DestroyMultipleGos(CombinedObjects.ToArray());
+		CombinedObjects.Clear();
 		foreach(GameObject deactivated in DeactivatedCombined)
 		{
 			if (deactivated != null)
@@ -184,6 +185,7 @@ public class ElegantCombine : MonoBehaviour
 			if ( !useGridController && members.Length < 1)
 			{
 				Debug.LogError("No chunk members were found. Use the chunk member component and assign renderers to the lod slots. If you don't want to use lods, use only lod0.");
+				transform.localScale = oldscale;
 				return;
 			}
 
@@ -239,11 +241,11 @@ public class ElegantCombine : MonoBehaviour
 				}
 			}
 			//begin lod structure construction
-			if (lod1cgos.Length > 0)
+			if (GetRenderers(lod1cgos).Length > 0)
 			{				
 				var lg = lodParent.AddComponent<LODGroup>();
 				LOD[] lods = new LOD[2];
-				if (lod2cgos.Length > 0)
+				if (GetRenderers(lod2cgos).Length > 0)
 				{
 					lods = new LOD[3];
 				}			
@@ -252,7 +254,7 @@ public class ElegantCombine : MonoBehaviour
 				// level.
 				lods[0].screenRelativeTransitionHeight = 1 / Lod0Ratio;
 				lods[0].renderers = GetRenderers(lod0cgos);
-				if (lod2cgos.Length == 0)
+				if (GetRenderers(lod2cgos).Length == 0)
 				{
 					// With only two levels, LOD1 lasts until the cull height instead of the
 					// Lod1Ratio height.
@@ -342,9 +344,12 @@ public class ElegantCombine : MonoBehaviour
 			BeenCombined++;
 		}
 		var combinethis = CombineLikeMaterials(GetMeshFilters(toCombineGos.ToArray()));
-		// The temporary objects are destroyed right after their meshes are merged; the combined
-		// meshes do not depend on them.
-		DestroyMultipleGos(toCombineGos.ToArray());
+		// The temporary objects are destroyed right after their meshes are merged, except those
+		// returned uncombined; the combined meshes do not depend on them.
+		var keptGos = new HashSet<GameObject>(combinethis);
+		DestroyMultipleGos(toCombineGos.FindAll(g => !keptGos.Contains(g)).ToArray());
+		// Kept objects are parented while the tile sits at the origin, so they move back with it.
+		foreach (var kept in keptGos) kept.transform.parent = transform;
 		//should we combine the meshes or leave all the submesh parts?
 		List<GameObject> returngos = new List<GameObject>();
 		if (CombineToSingleMesh)
