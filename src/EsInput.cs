@@ -486,7 +486,7 @@ public class EsInput : MonoBehaviour {
 
 		// At last, the radial menu.
 		 
-		if (InputManager.ActiveDevice.Action2.WasPressed && Player.fishingComponent.IsFishing()) {
+		if (InputManager.ActiveDevice.Action2.WasPressed && Player.fishingComponent && Player.fishingComponent.IsFishing()) {
 			// B while fishing only stops fishing and consumes the press; Tab while fishing stops
 			// it and still goes on to the menu below.
 			Player.fishingComponent.StopFishing();
@@ -662,7 +662,7 @@ public class EsInput : MonoBehaviour {
 			DialogueInterpreter.FinishShowTutorialButton ();
 		} else if (Player.construction.JustConstructed && DialogueInterpreter.instance.TutorialButtonImg.sprite.name == "xboxControllerButtonB") {
 			DialogueInterpreter.FinishShowTutorialButton ();
-		} else if (DialogueInterpreter.instance.TutorialButtonImg.sprite.name == "xboxControllerButtonA" && InputManager.ActiveDevice.Action3.WasPressed) {
+		} else if (DialogueInterpreter.instance.TutorialButtonImg.sprite.name == "xboxControllerButtonX" && InputManager.ActiveDevice.Action3.WasPressed) {
 			DialogueInterpreter.FinishShowTutorialButton ();
 		} else if (DialogueInterpreter.instance.TutorialButtonImg.sprite.name == "EButton" && Input.GetKeyDown(KeyCode.E)) {
 			DialogueInterpreter.FinishShowTutorialButton ();
