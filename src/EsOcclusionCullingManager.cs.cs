@@ -51,6 +51,7 @@ public class EsOcclusionCullingManager : MonoBehaviour {
         public Cell(Vector3 center, Vector3 size, CellCoords coordinates) {
             this.bounds.center = center;
             this.bounds.size = size;
+            this.Coordinates = coordinates;
         }
     }
 
@@ -102,7 +103,7 @@ public class EsOcclusionCullingManager : MonoBehaviour {
                 Occludees[i].isVisibleFromOcclusion = false;
             }
         }
-        PlayerCell = null;
+        m_PlayerCell = null;
     }
 
     private void OnDisable() {
@@ -122,7 +123,7 @@ public class EsOcclusionCullingManager : MonoBehaviour {
         for(int i = 0; i < Occludees.Count; i++) {
             // Only occludees the grid currently shows are screen-tested; ones the grid has hidden
             // stay hidden.
-            if (Occludees[i].isVisibleFromOcclusion) {
+            if (Occludees[i] != null && Occludees[i].isVisibleFromOcclusion) {
                 Camera cam = Quarirex.Player.cam;
                 Vector3 screenPos = cam.WorldToScreenPoint(Occludees[i].transform.position);
                 // The accepted x range reaches 92% of the screen width past each edge. At 1920
