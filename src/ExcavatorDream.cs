@@ -72,6 +72,7 @@ public class ExcavatorDream : MonoBehaviour {
             if (Vector3.Distance(crate.transform.position, BoxGetter.transform.position) > 7)
             {
                 Destroy(crate);
+                PuzzleCrates[i] = null;
             }
             else
             {
@@ -108,7 +109,7 @@ public class ExcavatorDream : MonoBehaviour {
         // are expected to still run afterwards.
         Destroy(transform.parent.gameObject);
 
-        DayCycler.instance.gameObject.SetActive(true);
+        if (DayCycler.instance != null) DayCycler.instance.gameObject.SetActive(true);
 
         EsEvents.InvokeEvent("ExcavatorsQuest.PostDream");
 
