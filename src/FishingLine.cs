@@ -113,8 +113,8 @@ public class FishingLine : MonoBehaviour
 
 		//A = start, B = end
 		float line_back_force_thresh = length * flex - length;
-		// Tension is 0 at length and 1 at length*flex; a length of zero divides by zero.
-		tension = Mathf.Clamp01((dist - length) / line_back_force_thresh);
+		// Tension is 0 at length and 1 at length*flex; with a length of zero any distance is full tension.
+		tension = length > 0f ? Mathf.Clamp01((dist - length) / line_back_force_thresh) : (dist > length ? 1f : 0f);
 
 		if (dist > length)
 		{
@@ -122,7 +122,7 @@ public class FishingLine : MonoBehaviour
 			float delta = dist - length;
 			// Correction grows with overshoot: length 20, flex 1.2, 2 over moves end back by 2/24
 			// ≈ 0.083 per physics step.
-			float elasticity_factor = 1f / (length * flex) * delta;
+			float elasticity_factor = length > 0f ? 1f / (length * flex) * delta : delta;
 			var line_backtrack_force = end_to_start.normalized * elasticity_factor;
 			end.transform.position -= line_backtrack_force;
 		}
