@@ -73,7 +73,7 @@ public class FishingLineVisuals : MonoBehaviour
 			return;
 
 		//check delta time
-		float delta_time = Time.fixedDeltaTime;
+		float delta_time = Time.deltaTime;
 		if (delta_time == 0)
 			return;
 
@@ -119,7 +119,8 @@ public class FishingLineVisuals : MonoBehaviour
 		}
 
 		//apply to material
-		material_inst.SetFloat("_LineTension", Mathf.Clamp01(1f - durability));
+		if (material_inst)
+			material_inst.SetFloat("_LineTension", Mathf.Clamp01(1f - durability));
 
 		//update line visuals
 		line_renderer.positionCount = points.Count;
