@@ -15,6 +15,7 @@ public class FishingPole : MonoBehaviour
     GameObject attached_to_slot = null;
     ShakeComponent shake_comp = null;
     ShakeHandle shake_handle = null;
+    ShakeSettings shake_settings = null;
     Animator animator = null;
 
 
@@ -163,7 +164,7 @@ public class FishingPole : MonoBehaviour
         if (!shake_comp)
         {
             shake_comp = gameObject.AddComponent<ShakeComponent>();
-            ShakeSettings settings = ScriptableObject.CreateInstance<ShakeSettings>();
+            ShakeSettings settings = shake_settings = ScriptableObject.CreateInstance<ShakeSettings>();
             settings.isInfinite = true;
             settings.fadeInTime = 0f;
             settings.fadeOutTime = 0f;
@@ -197,6 +198,11 @@ public class FishingPole : MonoBehaviour
         {
             shake_comp.RemoveShake(shake_handle);
             shake_handle = null;
+        }
+        if (shake_settings)
+        {
+            Destroy(shake_settings);
+            shake_settings = null;
         }
     }
 
