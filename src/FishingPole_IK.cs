@@ -36,7 +36,7 @@ public class FishingPole_IK : MonoBehaviour
         bone_rot_offset = Quaternion.Euler(rot_offset_euler);
         AddBoneRecursive(ref bones, transform);
         // Starts the target at the tip, so the first solve leaves the rod unbent.
-        end_pos = bones[0].transform.position;
+        end_pos = bones[0].transform.GetChild(0).position;
         total_length = GetTotalLength(ref bones);
 
         SetBoneStiffness(ref bones, stiffness_curve, total_length);
