@@ -24,13 +24,13 @@ public class FootstepManager : MonoBehaviour
 		Ray ray = new Ray(base.transform.position, Vector3.down);
 		RaycastHit hit;
 		PhysicMaterial physicMaterial = null;
+		// When the ray misses, groundPos stays at this object's position, so particles spawn there.
+		this.groundPos = base.transform.position;
 		if (Physics.Raycast(ray, out hit, 2f, this.CastMask))
 		{
 			physicMaterial = hit.collider.sharedMaterial;
+			this.groundPos = hit.point;
 		}
-		// When the ray misses, hit is default, so groundPos becomes the world origin and particles
-		// spawn there.
-		this.groundPos = hit.point;
 		if (physicMaterial == null)
 		{
 			return this.DefaultFootstep;
