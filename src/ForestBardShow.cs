@@ -39,6 +39,7 @@ public class ForestBardShow : MonoBehaviour
                 vasu.interactive.enabled = true;
                 Tokens.SetBool("interupted_forest_bard", true);
                 Show1.gameObject.SetActive(false);
+                vasu.LookAtPlayerIfNear = true;
                 yield break;
             }
             yield return null;
@@ -49,7 +50,7 @@ public class ForestBardShow : MonoBehaviour
         Tokens.SetBool("heard_forest_bard_song", true);
         vasu.RefreshSchedule();
         Show1.gameObject.SetActive(false);
-        // Looking at the player is turned back on only on normal completion, not on the early-exit
+        // Looking at the player is turned back on at normal completion, as on the early-exit
         // path.
         vasu.LookAtPlayerIfNear = true;
 
