@@ -6,7 +6,7 @@ public class FreshPainting : MonoBehaviour
 	public Quarirex.Painting painting;
 
 	/// <summary>
-	/// Runs before each save, so paintings left lying around are still added to the collection.
+	/// Adds every painting left lying around to the collection.
 	/// </summary>
 	public static void GatherPaintings()
 	{
@@ -37,15 +37,15 @@ public class FreshPainting : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each enabled painting subscribes separately, so one save calls GatherPaintings once per
-	/// subscriber.
+	/// Each enabled painting subscribes itself, so one save adds each painting left lying around
+	/// to the collection once.
 	/// </summary>
 	void OnEnable()
 	{
-		SaveLoad.OnSaveGame += GatherPaintings;
+		SaveLoad.OnSaveGame += OnInteract;
 	}
 	void OnDisable()
 	{
-		SaveLoad.OnSaveGame -= GatherPaintings;
+		SaveLoad.OnSaveGame -= OnInteract;
 	}
 }
