@@ -166,6 +166,10 @@ public class GameManager : MonoBehaviour {
         postFX.profile = profile;
 
         // Created only once and kept across scene loads.
+        if (fishingManager == null)
+        {
+            fishingManager = FindObjectOfType<AFishingManager>();
+        }
         if (fishingManagerPrefab != null && fishingManager == null)
         {
             fishingManager = Instantiate(fishingManagerPrefab, Vector3.zero, Quaternion.identity);
