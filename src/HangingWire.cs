@@ -9,6 +9,8 @@ public class HangingWire : MonoBehaviour {
 
     public float thickness = 0.07f;
 
+    private Mesh wireMesh;
+
     /// <summary>
     /// World-space point. Hump adds sag down to Sag along the run, with no sag at either end.
     /// </summary>
@@ -46,7 +48,7 @@ public class HangingWire : MonoBehaviour {
             var dir = (e - s).normalized;
             // For a vertical segment dir is parallel to up, the cross product is zero and the ring
             // collapses.
-            var up = Vector3.Cross(dir, Vector3.up);
+            var up = Vector3.Cross(dir, Vector3.up).normalized;
             var right = Vector3.Cross(dir, -up);
 
             var ul = (-right + -up) * thickness;
@@ -108,6 +110,12 @@ public class HangingWire : MonoBehaviour {
         // Cleared first so the MeshFilter sees a new reference when the mesh is replaced.
         GetComponent<MeshFilter>().sharedMesh = null;
         GetComponent<MeshFilter>().sharedMesh = mesh;
+        if (wireMesh != null)
+        {
+            if (Application.isPlaying) Destroy(wireMesh);
+            else DestroyImmediate(wireMesh);
+        }
+        wireMesh = mesh;
     }
 
     void OnValidate()
