@@ -249,7 +249,8 @@ public class Hex : MonoBehaviour {
 
 	void Update ()
 	{
-		if (Player.camTrans == null) {
+		playerCamTrans = Player.camTrans;
+		if (playerCamTrans == null) {
 			return;
 		}
 
