@@ -193,7 +193,7 @@ public class HotSpringQuest : MonoBehaviour
         if (Tokens.GetBool("melek_packing_timer_ticking"))
         {
             //if more than a day has passed, AND melek is loaded
-            if (TimeCycler.GameDaysPlayed > Mathf.Floor(MelekPackingStartTime + 0.65f))
+            if (TimeCycler.GameDaysPlayed - MelekPackingStartTime > 1f)
             {
                 // The swap waits until ShadeCity is loaded, so the timer keeps ticking until then.
                 if (SceneManager.GetSceneByName("ShadeCity").isLoaded)
