@@ -92,7 +92,8 @@ public class Inspiration : MonoBehaviour
         toEulerRot.z += spin;
 
         initialFillColor = Fill.color;
-        initialAdditionalFillColor = AdditionalFill.color;
+        if (AdditionalFill != null)
+            initialAdditionalFillColor = AdditionalFill.color;
     }
 
     private void Update()
@@ -274,7 +275,7 @@ public class Inspiration : MonoBehaviour
             {
                 instance.Fill.color = Mathfx.HumpHermitePlateau(initialFillColor, InspiringColor, timer / dur);
                 if(instance.AdditionalFill != null)
-                    instance.AdditionalFill.color = Mathfx.HumpHermitePlateau(initialFillColor, InspiringColor, timer / dur);
+                    instance.AdditionalFill.color = Mathfx.HumpHermitePlateau(initialAdditionalFillColor, InspiringColor, timer / dur);
             }
             
             SetUiAmount(lerpingAmount);
