@@ -219,10 +219,11 @@ public class Interactive : MonoBehaviour
         if (!GameManager.instance.player.gameObject.activeInHierarchy) {
             return;
         }
-        // Lifting, a lock or being mounted destroys the icon and resets entered, but this skips
-        // the list removal that OnPlayerExit does.
+        // Lifting, a lock or being mounted destroys the icon, leaves the handler's list and resets
+        // entered.
         if (EsInput.Lifting || InteractHandler.InteractionLock || EsInput.Mounted)
         {
+            InteractHandler.EnteredInteractives.Remove(this);
             if (ico != null)
             {
                 Destroy(ico.gameObject);
