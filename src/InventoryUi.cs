@@ -352,9 +352,9 @@ public class InventoryUi : MonoBehaviour
 	// return the object that is closest to scroller bottom 
 	public static MultiPurposeButton GetBottomItem()
 	{
-		// Returns the first unused button past the last shown item, so itemList needs at least one
-		// more button than can be filled, or this indexes out of range when full.
-		return instance.itemList[itemListCount];
+		// Returns the first unused button past the last shown item, or the last button when every
+		// button is filled.
+		return instance.itemList[Mathf.Min(itemListCount, instance.itemList.Length - 1)];
 	}
 
 	public static MultiPurposeButton GetTopItem()
@@ -371,8 +371,8 @@ public class InventoryUi : MonoBehaviour
 		float bottomDiff = bottom.GetWorldLowestY() - mask.GetWorldLowestY(); // check if it's past the bottom
 		float topDiff = top.GetWorldHighestY() - mask.GetWorldHighestY(); // check if it is above the top
 
-		// True when both the list's top and the slot past its end lie within the mask, so no
-		// scrolling is needed.
+		// True when both the list's top and the slot past its end (the last slot when full) lie
+		// within the mask, so no scrolling is needed.
 		return bottomDiff >= 0 && topDiff <= 0; 
 	}
 
