@@ -147,7 +147,9 @@ public class InvisibleWall : MonoBehaviour {
 			Gizmos.DrawMesh (generatedMesh);
 
 			Gizmos.color = new Color (0.3f, 0f, 0f, 0.6f);
-			Gizmos.DrawMesh ( GetFlippedNormals (generatedMesh) );
+			Mesh flippedMesh = GetFlippedNormals (generatedMesh);
+			Gizmos.DrawMesh ( flippedMesh );
+			DestroyImmediate (flippedMesh);
 				
 		}
 
