@@ -25,6 +25,12 @@ public class ItemIconBillboard : MonoBehaviour {
 
 	}
 
+	void OnDestroy () {
+		if (_mat != null) {
+			Destroy(_mat);
+		}
+	}
+
 	void Update () {
 		// Turn to face camera
 		transform.forward = Camera.main.transform.forward;
