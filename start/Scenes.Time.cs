@@ -72,7 +72,7 @@ namespace Start
             var names = new Dictionary<string, string> { { "Midnight", "Night Eclipse End" }, { "Sunrise", "Dawn Start" }, { "Day", "Dawn Apex" } };
             foreach (var tod in cycler.TodEntries)
                 if (names.TryGetValue(tod.name, out string name)) tod.name = name;
-            // The first entry's name holds from the last entry on, so the last one sits just before midnight.
+            // The night eclipse starts just before midnight, with the first entry's values; the first entry's name takes over at 0.
             var first = cycler.TodEntries[0];
             cycler.TodEntries.Add(new TimeOfDay("Night Eclipse Start", 0.99f, first.TodValues));
         }

@@ -61,12 +61,16 @@ namespace Tests
             try
             {
                 SetTime("0.995");
-                Assert.Equal(1, midnights);
+                // Just before midnight the entry just passed is the last one; the midnight event waits for 0.
+                Assert.Equal("Night Eclipse Start", DayCycler.instance.LatestTod);
+                Assert.Equal(0, midnights);
                 Assert.True(events.Moon.enabled && events.PlanetLight.enabled && !events.Sun.enabled);
                 GameHost.Console("FreezeTime 1");
                 start = TimeCycler.GameDaysPlayed;
                 GameHost.Run("/wait 5");
                 Assert.Equal(start, TimeCycler.GameDaysPlayed);
+                SetTime("0.001");
+                Assert.Equal(1, midnights);
             }
             finally
             {

@@ -147,13 +147,13 @@ public class DayCycler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Expects TodEntries sorted by time; a match at index 0 would read index -1, and a time past
+    /// Expects TodEntries sorted by time; a match at index 0 wraps to the last entry, and a time past
     /// every entry leaves LatestTod unchanged.
     /// </summary>
     public void InitLatestTod() {
         for (int i = 0; i < TodEntries.Count; i++) {
             if (CurrentTod.time < TodEntries[i].time) {
-                LatestTod = TodEntries[i - 1].name;
+                LatestTod = TodEntries[i == 0 ? TodEntries.Count - 1 : i - 1].name;
                 break;
             }
         }
@@ -260,9 +260,9 @@ public class DayCycler : MonoBehaviour {
             tod2 = TodEntries[index];
         }
 
-        // LatestTod is the earlier of the two by time, so across midnight it names the wrapped
-        // entry.
-        if (tod.time < tod2.time) { LatestTod = tod.name; }
+        // LatestTod is the earlier of the two by time, counting across midnight when the pair
+        // wraps.
+        if ((tod.time < tod2.time) != (loopedForwards || loopedBackwards)) { LatestTod = tod.name; }
         else { LatestTod = tod2.name; }
 
         float ratio;
@@ -343,6 +343,7 @@ public class DayCycler : MonoBehaviour {
     }
 
     public void ClearAllDictionaries() { 
+        CurrentTod.ClearDictionary();
         foreach(TimeOfDay tod in TodEntries) {
             tod.ClearDictionary();
         }
