@@ -136,8 +136,8 @@ public class Liftable : MonoBehaviour {
 			}
 
 			Vector3 localTarget = Vector3.forward * HoldDistance;
-			// Height offset is given in world up and converted to the object's local axes.
-			localTarget += _transform.InverseTransformVector(Vector3.up * HoldHeightOffset);
+			// Height offset is given in world up and converted to the parent's local axes.
+			localTarget += _transform.parent.InverseTransformVector(Vector3.up * HoldHeightOffset);
 			_transform.localPosition =  Vector3.Lerp(_transform.localPosition, localTarget, Time.deltaTime * seekSpeed);
 
 		} else {
