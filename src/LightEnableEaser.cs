@@ -3,7 +3,7 @@ using UnityEngine;
 public class LightEnableEaser : MonoBehaviour {
 
 	Light m_Light;
-	float timeSinceEnable;
+	float timeSinceEnable = Mathf.Infinity;
 	public float targetIntensity = 2;
 	float lerpLength = 10;
 
