@@ -18,7 +18,7 @@ public class LocalFogController : MonoBehaviour {
 			if (value == true) {
 				// Both tweens share one name so entering or leaving replaces the tween in
 				// progress.
-				TweenManager.Tween("local fog", this, f => Fog.Visibility = f, Fog.Visibility, Visibility, 5f );
+				TweenManager.Tween("local fog", this, f => Fog.Visibility = f, Mathf.Min(Fog.Visibility, InfiniteVisibility - 110), Visibility, 5f );
 			} else {
 				TweenManager.Tween("local fog", this, f => Fog.Visibility = f, Fog.Visibility, InfiniteVisibility, 5f );
 			}
