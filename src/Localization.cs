@@ -117,6 +117,7 @@ public class Localization : MonoBehaviour
 
 		//Generate Dictionary
 		List<Translation> translations = new List<Translation>();
+		List<int> lineNumbers = new List<int>();
 
 		int line = 0;
 		foreach (string l in tsv.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None))
@@ -128,6 +129,7 @@ public class Localization : MonoBehaviour
 				continue;
             }
 			string[] kvp = l.Split('\t');
+			lineNumbers.Add(line);
 			if (OSX)
 			{
 				translations.Add(new Translation(kvp[0], kvp.Skip(2).Take(5).ToArray()));
@@ -143,10 +145,13 @@ public class Localization : MonoBehaviour
 		if (translations.Count == 0)
 			translations = ImportedTranslations;
 
+		int index = 0;
 		foreach (Translation t in translations)
 		{
+			int tLine = index < lineNumbers.Count ? lineNumbers[index] : index + 1;
+			index++;
 			if (TranslationDictionary.ContainsKey(t.ID))
-				Debug.LogError("Line " + line + ": " + t.ID + " is a duplicate ID");
+				Debug.LogError("Line " + tLine + ": " + t.ID + " is a duplicate ID");
 			else
 			{
 				TranslationDictionary.Add(t.ID, t.texts);
