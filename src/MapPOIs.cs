@@ -54,10 +54,11 @@ public class MapPOIs : MonoBehaviour
 		{
 			POI poi = POIs[i];
 
-			// Only logs; the next line still dereferences iconObject and will throw.
+			// Logs and skips a POI that has no icon object.
 			if(poi.iconObject == null)
 			{
 				Debug.LogError(poi.Id + " didn't find an icon object");
+				continue;
 			}
 
 			// Converts the icon's world position to screen space every frame so buttons track the
