@@ -45,9 +45,8 @@ public class ModifyTodWhileNear : MonoBehaviour {
 
         float dist = Vector3.Distance(Quarirex.Player.position, transform.position);
 
-        // Gives 0 at MinDist or closer and maxFactor at MaxDist; e.g. 25 of 20 to 30 gives 0.35.
-        // Clamp01 caps values beyond MaxDist at 1.
-        float factor = dist.Remap(MinDist, MaxDist, 0, maxFactor);
+        // Gives maxFactor at MinDist or closer and 0 at MaxDist or farther; e.g. 25 of 20 to 30 gives 0.35.
+        float factor = dist.RemapClamped(MinDist, MaxDist, maxFactor, 0);
         factor = Mathf.Clamp01(factor);
 
         // Reference comparison: this object claims the global modifiers each frame.
