@@ -149,8 +149,8 @@ public class MusicManager : MonoBehaviour
 
 	public static void Stop()
 	{
-		// Only the AudioSource component is destroyed; its GameObject stays in the scene.
-		UnityEngine.Object.Destroy(MusicManager.MusicSourceInstance.GetComponent<AudioSource>());
+		// The whole music GameObject is destroyed, not only its AudioSource.
+		UnityEngine.Object.Destroy(MusicManager.MusicSourceInstance);
 		MusicManager.CreateNewMusicSource();
 	}
 
@@ -159,15 +159,16 @@ public class MusicManager : MonoBehaviour
 		AudioSource source = MusicManager.MusicSourceInstance.GetComponent<AudioSource>();
 		source.volume = 0f;
 		MusicManager.PlayCurrent();
+		float targetVolume = MusicManager.CurrentSong.Volume;
 		float timer = 0f;
 		// Uses unscaled time so fades still progress while the game is paused.
 		while (timer < duration)
 		{
-			source.volume = timer / duration;
+			source.volume = targetVolume * (timer / duration);
 			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
-		source.volume = 1f;
+		source.volume = targetVolume;
 		yield break;
 	}
 
@@ -184,7 +185,7 @@ public class MusicManager : MonoBehaviour
 			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
-		UnityEngine.Object.Destroy(source);
+		UnityEngine.Object.Destroy(source.gameObject);
 		yield break;
 	}
 
