@@ -35,12 +35,12 @@ public class NpcDestination : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes by name, so destroying a duplicate also drops the first registered entry with that
-    /// name.
+    /// Removes by name, only when the registered entry is this destination.
     /// </summary>
     void OnDestroy()
     {
-        Destinations.Remove( gameObject.name );
+        if (Destinations.TryGetValue(gameObject.name, out var registered) && registered == this)
+            Destinations.Remove( gameObject.name );
     }
     
     /// <summary>
@@ -89,6 +89,11 @@ public class NpcDestination : MonoBehaviour
     void OnDepart(NpcMotor motor)
     {
         this.motor = null;
+
+        if (!string.IsNullOrEmpty(MecanimTrigger))
+        {
+            motor.animator.SetBool(MecanimTrigger, false);
+        }
         
         // Assumes the motor has both a CharacterController and a CapsuleCollider.
         motor.GetComponent<CharacterController>().enabled = true;
