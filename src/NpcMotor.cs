@@ -371,9 +371,9 @@ public class NpcMotor : MonoBehaviour {
         else if (Behaviour == BEHAVIOUR.ApproachPlayer) ApproachPlayerUpdate();
 
         // Slows the agent as it gets ahead of the npc. For example, 1 unit ahead gives 5 - 3 = 2,
-        // and 1.3 times that is 2.6. Far enough ahead gives a negative value.
+        // and 1.3 times that is 2.6. Far enough ahead gives a negative value, held at 0.
         float speed = 5 - (agent.nextPosition - transform.position).sqrMagnitude*3;
-        agent.speed = Mathf.Min(speed * 1.3f);
+        agent.speed = Mathf.Max(speed * 1.3f, 0f);
 
         if (charController.enabled) {
             // Keeps the npc pressed onto the ground each frame.
@@ -423,10 +423,15 @@ public class NpcMotor : MonoBehaviour {
             var newTask = schedule.GetCurrentTask();
             if (task == newTask) return;
 
+            if (newTask.destination == null) {
+                InitializeFromSchedule();
+                return;
+            }
+
 		    DisengageDestinationStates();
 
 		    task = newTask;
-		    // A task with no destination throws here.
+		    // A task with no destination is handled above as dormant.
 		    WalkTo(task.destination.position);
             
         } else {
@@ -566,6 +571,7 @@ public class NpcMotor : MonoBehaviour {
 	}
 	// pass in null to restore the default from NavTarget
 	void EyeLookFunc(Transform target){
+		if(eyeMat==null) return;
 		if(target==null){
             eyeMat.SetTextureOffset ("_Diffuse", Vector2.zero);
             eyeMat.SetTextureOffset("_Normal", Vector2.zero);
