@@ -27,6 +27,7 @@ public class OldTowerQuest : MonoBehaviour {
     void Start () {
         // Guards the call made through OnLoadGame after this object has been destroyed.
         if (this == null) { return; }
+        CancelInvoke();
         if (Tokens.GetBool("architect_will_suicide"))
         {
             // Restarts the saved pending checks, since InvokeRepeating does not survive a reload.
@@ -43,6 +44,7 @@ public class OldTowerQuest : MonoBehaviour {
         InvokeRepeating("PeriodicCheckForDelivery", 1f, 1f);
         // Start reruns on each load to rearm checks; OnDisable and BurryTheDead remove this
         // handler.
+        SaveLoad.OnLoadGame -= Start;
         SaveLoad.OnLoadGame += Start;
     }
     void OnDisable()
@@ -196,7 +198,7 @@ public class OldTowerQuest : MonoBehaviour {
         NpcMotor fisherman = GameObject.Find("Fisherman").GetComponent<NpcMotor>();
         artist.canBark.BarkSetId = "Return of Azad";
         artist.canBark.RetrieveBarkSet();
-        artist.TeleportNpc(AzadReturnConvoTrans.position + forwardDifference, fisherman.HeadBone.position);
+        artist.TeleportNpc(AzadReturnConvoTrans.position + forwardDifference, AzadReturnConvoTrans.position - forwardDifference + (fisherman.HeadBone.position - fisherman.transform.position));
         artist.Behaviour = NpcMotor.BEHAVIOUR.Idle;
         fisherman.TeleportNpc(AzadReturnConvoTrans.position - forwardDifference, artist.HeadBone.position);
         fisherman.Behaviour = NpcMotor.BEHAVIOUR.Idle;
