@@ -233,6 +233,12 @@ public class OptionsMenu : MonoBehaviour
 
 	bool stickHeld;
 
+	void OnDisable()
+	{
+		// Deactivation stops HoldStick mid-loop, so the flag is cleared here.
+		stickHeld = false;
+	}
+
 	/// <summary>
 	/// Steps the slider once right away. After half a second it steps again each time more than
 	/// 0.04 s has passed, and it stops when the stick is back within ±0.1 and the d-pad is
