@@ -413,8 +413,8 @@ public class PaintingManager : MonoBehaviour
         }
         else
         {
-            // The mother branch returns early, so the DoF reset, Inspiration.Hide and the close
-            // sound below are skipped on this path.
+            // The mother branch returns early, so it runs the DoF reset, Inspiration.Hide, the close
+            // sound and the cursor relock itself before returning.
             if (instance.momOffering)
             {
                 LastPaintingGiven.HangSpot = PaintingMenuMomMemoryButton.lastMomHangSpotClicked;
@@ -453,6 +453,13 @@ public class PaintingManager : MonoBehaviour
 
                 Tokens.SetBool(fulfilled_name, true);
                 Ending.OnFulfilledMothersPainting();
+                Player.cam.GetComponent<DofSelect>().Select(null);
+                Inspiration.Hide();
+                AudioManager.Play("Menu_Close");
+                if (unlockCursor)
+                {
+                    EsInput.CursorLock = true;
+                }
                 return;
             }
             else if (DialogueInterpreter.speakingMotor == null)
@@ -619,6 +626,7 @@ public class PaintingManager : MonoBehaviour
         newPainting.width = newTex.width;
         newPainting.height = newTex.height;
         newPainting.Image = newTex.EncodeToJPG();
+        Destroy(newTex);
 
         List<string> paintingPlaces = new List<string>();
 
@@ -930,6 +938,7 @@ public class PaintingManager : MonoBehaviour
         test_poss[2] = Player.camTrans.position + -Player.t.right;
 
         Vector3 closest_pos = Vector3.zero;
+        bool hitFound = false;
 
         for (int i = 0; i < 3; i++)
         {
@@ -937,15 +946,16 @@ public class PaintingManager : MonoBehaviour
             if (Physics.Raycast(test_poss[i], Vector3.down, out hit, 100, EaselDropMask))
             {
                 closest_pos = hit.point;
+                hitFound = true;
             }
 
-            // If no ray hits, closest_pos stays at the origin or at an earlier hit, so the height
-            // check below decides the fallback.
-            if (Mathf.Abs(closest_pos.y - Player.position.y) < 2.5f)
+            // If no ray hits, hitFound stays false or closest_pos keeps an earlier hit, so the
+            // height check below decides the fallback.
+            if (hitFound && Mathf.Abs(closest_pos.y - Player.position.y) < 2.5f)
                 break;
         }
 
-        if (Mathf.Abs(closest_pos.y - Player.position.y) < 2.5f)
+        if (hitFound && Mathf.Abs(closest_pos.y - Player.position.y) < 2.5f)
         {
             easelTransform.position = closest_pos;
         }
