@@ -156,7 +156,6 @@ public class PilotQuest : MonoBehaviour {
         EsInput.SaveLock = true;
         airBalloon.Mount();
         QuestState = QUESTSTATE.JoyReturn;
-        EsInput.SaveLock = false;
         
         EsInvoke.ScaledInvoke(CheckSkipTutorial, 5f);
     }
