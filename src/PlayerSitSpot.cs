@@ -16,7 +16,7 @@ public class PlayerSitSpot : MonoBehaviour
     void Update()
     {
         // Exit input is only polled once the move into the spot has finished and set isSitting.
-        if (!isSitting)
+        if (!isSitting || IsInvoking("Finish"))
         {
             return;
         }
@@ -68,6 +68,9 @@ public class PlayerSitSpot : MonoBehaviour
         // second move before the first ends would leave them out of step.
         EsInput.isPlayingInstrument = !EsInput.isPlayingInstrument;
         isSitting = !isSitting;
+
+        if (!isSitting)
+            yield break;
 
         string leaveText = Localization.GetTranslation("leavetut");
         if (!EsInput.Xmode)
