@@ -29,9 +29,9 @@ public class PlayerWind : MonoBehaviour
             move = Mathf.Lerp(lastMove, 0, Time.deltaTime);
         }
 
-        // The move value is a distance per frame, passed straight to Move along the zone's forward
+        // The move value is a speed, scaled by frame time and passed to Move along the zone's forward
         // axis.
-        Player.charController.Move(transform.forward * move);
+        Player.charController.Move(transform.forward * move * Time.deltaTime);
 
         lastMove = move;
     }
