@@ -179,6 +179,8 @@ public class Raft : MonoBehaviour
 
     void OnEnable()
     {
+        Raft.Rafts[gameObject.name] = this;
+
         if (Anchored)
             GetComponent<Buoyancy>().FlowEffect = 0;
         else
