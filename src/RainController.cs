@@ -10,6 +10,7 @@ public class RainController : MonoBehaviour
     public ParticleSystem[] RainEmitters;
 
     float m_EmissionRate;
+    bool m_EmissionRateSet;
     Transform[] RainEmitterTransforms;
 
     public float EmissionRate
@@ -20,7 +21,7 @@ public class RainController : MonoBehaviour
         }
         set
         {
-            if (value == m_EmissionRate) return;
+            if (m_EmissionRateSet && value == m_EmissionRate) return;
 
             for (int i = 0; i < RainEmitters.Length; i++)
             {
@@ -30,6 +31,7 @@ public class RainController : MonoBehaviour
             }
 
             m_EmissionRate = value;
+            m_EmissionRateSet = true;
         }
     }
 
