@@ -74,9 +74,11 @@ public static class SequenceManager
 
         foreach (string a in savedArmed)
         {
-            // An id in the save that no sequence registered gets null here, and the Arm call then
-            // fails.
-            GetSequence(a).Arm();
+            // An id in the save that no sequence registered gets null here, and is then
+            // skipped.
+            ISequence sequence = GetSequence(a);
+            if (sequence != null)
+                sequence.Arm();
         }
 
     }
