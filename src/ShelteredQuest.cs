@@ -83,12 +83,13 @@ public class ShelteredQuest : MonoBehaviour {
     private void PlaceRope() {
         // The ropePlaced guard keeps a second event from consuming another rope and restarting the
         // cutscene.
-        if(Inventory.GetItem("Rope").amount > 0 && !ropePlaced) {
+        var ropeItem = Inventory.GetItem("Rope");
+        if(ropeItem != null && ropeItem.amount > 0 && !ropePlaced) {
             Inventory.RemoveItem("Rope");
             ropeBeam.enabled = false;
             ropeGroup.SetActive(true);
-            // Only the z component of the quaternion is reused, not an Euler angle.
-            ropePhysGroup.transform.rotation = Quaternion.Euler(90f, 0f, ropePhysGroup.transform.rotation.z);
+            // Only the z Euler angle of the current rotation is reused.
+            ropePhysGroup.transform.rotation = Quaternion.Euler(90f, 0f, ropePhysGroup.transform.rotation.eulerAngles.z);
             ropePlaced = true;
             EsInput.PlayerLock = true;
             //SCREEN BLACK
