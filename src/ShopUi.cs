@@ -31,6 +31,7 @@ public class ShopUi : MonoBehaviour
         for (int i = 0; i < BuyButtons.Length; i++)
         {
             Item item = Inventory.GetItem(BuyButtons[i].stringId);
+            bool owned = false;
             if (BuyButtons[i].purpose == MultiPurposeButton.Purpose.Purchase || BuyButtons[i].purpose == MultiPurposeButton.Purpose.PurchaseMarkedUp)
             {
                 var price = item.worth;
@@ -44,7 +45,7 @@ public class ShopUi : MonoBehaviour
                 {
                     // An owned item (amount at least 1) is greyed out and cannot be bought again.
                     OwnedGreyouts[i].SetActive(item.amount >= 1);
-                    BuyButtons[i].enabled = !OwnedGreyouts[i].activeSelf;
+                    owned = OwnedGreyouts[i].activeSelf;
                 }
                 // Find throws if the parent has no "cost" child, so every purchase button needs
                 // one.
@@ -60,9 +61,8 @@ public class ShopUi : MonoBehaviour
                 RemainingAmounts[i].text = item.amount.ToString();
             }
 
-            // This runs last, so it overrides the owned check above: an owned but affordable item
-            // ends up enabled again.
-            BuyButtons[i].enabled = !BuyGreyouts[i].activeSelf;
+            // This runs last and combines the price greyout with the owned check above.
+            BuyButtons[i].enabled = !BuyGreyouts[i].activeSelf && !owned;
         }
     }
 
