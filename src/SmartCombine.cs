@@ -103,6 +103,8 @@ static public class SmartCombine
 		}
 
 		combineObject.GetComponent<MeshFilter>().sharedMesh = new Mesh();
+		// This mesh is only an intermediate, so it always uses UInt32 and the final merge picks the format.
+		combineObject.GetComponent<MeshFilter>().sharedMesh.indexFormat = IndexFormat.UInt32;
 		combineObject.GetComponent<MeshFilter>().sharedMesh.CombineMeshes( combine );
 
 		// All filters in the group share this material, so taking it from the first one is enough.
