@@ -30,7 +30,7 @@ public class SpawnRipples : MonoBehaviour
     private void Update()
     {
         if (Time.time - last_time_ripple < time_between_ripples) { return; }
-        if (Physics.Raycast(transform.position + Vector3.up * (max_dist+0.01f), Vector3.down, out hit_info, max_dist, layer_mask, QueryTriggerInteraction.Collide))
+        if (Physics.Raycast(transform.position + Vector3.up * (max_dist+0.01f), Vector3.down, out hit_info, max_dist+0.01f, layer_mask, QueryTriggerInteraction.Collide))
         {
             SpawnRipple(hit_info.point);
             last_time_ripple = Time.time;
