@@ -75,7 +75,7 @@ public class StateStack<T> where T : StateBase
             ExecuteCommand(commands[i]);
         }
 
-        // Commands queued while executing, such as the pop in AddStateInternal, are in the list
+        // Commands queued while executing are in the list
         // already and run in this same loop, then all are cleared.
         commands.Clear();
 
@@ -128,13 +128,13 @@ public class StateStack<T> where T : StateBase
         }
 
         // The outgoing top is suspended, or removed when flagged removeOnSuspend; in that case
-        // OnExit runs now and the queued pop runs OnExit again later.
+        // it is taken off the stack at once and OnExit runs now.
         if (state)
         {
             // stop remove next time
             if (state.removeOnSuspend)
             {
-                PopState(state);
+                stateStack.Remove(state);
                 state.OnExit();
             }
             else
