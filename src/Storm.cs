@@ -154,6 +154,7 @@ public class Storm : MonoBehaviour
 
     public void EndStorm()
     {
+        CancelInvoke("StartStorm");
         if (!InProgress) return;
 
         float lerpTime = Instant ? .1f : lerpDuration;
