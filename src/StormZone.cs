@@ -33,6 +33,7 @@ public class StormZone : MonoBehaviour {
   void Update () {
 		isWithin = Vector3.Distance(Quarirex.Player.position, this.transform.position)<Distance;
 		if(queueEnd&&(TimeCycler.GameDaysPlayed - timeOfLastStart)>0.03f){
+			queueEnd = false;
 			StormManager.EndAllStorms();		
 		}
   }
