@@ -86,7 +86,7 @@ public class SuperHex : MonoBehaviour
 		{
 			num += hex.BasePoint.y;
 		}
-		if( num > 0f )
+		if( this.Hexes.Count > 0 )
 		{
 			base.transform.position = new Vector3( base.transform.position.x, num / ( float )this.Hexes.Count, base.transform.position.z );
 		}
