@@ -19,7 +19,7 @@ public class ThinkOnEnter : MonoBehaviour
 
 	void OnTriggerEnter(Collider col)
 	{
-		if (col.tag == "Player" && !thunk)
+		if (col.tag == "Player" && !thunk && !IsInvoking("ThinkThought"))
 			Invoke("ThinkThought", Delay);
 	}
 }
