@@ -44,19 +44,21 @@ public class VerminStealingQuest_Kaelen : MonoBehaviour {
         if (barkConvo.conversation.Count > 0 && barkConvo.conversation[0] == "VerminStealingTalk1" && !Tokens.GetBool("q_vermin_conversation_overheard")) {
             Tokens.SetBool("q_vermin_conversation_overheard", true);
             QuestLog.Log("VerminStealingQuestTitle", "VerminStealingQuestLog6", false);
-            // This is a squared distance, so distToAlertNPCs of 5 means about 2.24 units.
+            // This is a squared distance, so it is compared with the squared alert distance.
             float distance = (kaelen.transform.position - GameManager.instance.player.GetComponent<CharacterController>().transform.position).sqrMagnitude;
-            if (distance <= distToAlertNPCs) {
+            if (distance <= distToAlertNPCs * distToAlertNPCs) {
                 Tokens.SetBool("q_vermin_npcs_alerted", true);
                 Debug.Log("Alerted NPCs " + distance);
             } else {
                 Debug.Log("Didn't alert NPCs " + distance);
             }
         }
-        // Runs for every finished conversation, not only the vermin one.
-        kaelen.DisengageDestinationStates();
-        kaelen.SetSchedule("Kaelen Storm Off");
-        kaelen.RefreshSchedule();
+        // Runs only when the vermin conversation finishes.
+        if (barkConvo.conversation.Count > 0 && barkConvo.conversation[0] == "VerminStealingTalk1") {
+            kaelen.DisengageDestinationStates();
+            kaelen.SetSchedule("Kaelen Storm Off");
+            kaelen.RefreshSchedule();
+        }
     }
 
 }
