@@ -57,7 +57,7 @@ public class WaterCubemapManager : MonoBehaviour
     }
 
     public void RefreshCubemaps(bool useCachedTrans = true) {
-        // The steps below need at least two probes, since both picks are dereferenced.
+        // The steps below need at least one probe; with no second probe the first one fills both slots.
         if (Probes.Count == 0) return;
  
         EsCubemapProbe firstClosestProbe;
@@ -84,6 +84,10 @@ public class WaterCubemapManager : MonoBehaviour
         }
         else {
             secondClosestProbe = GetClosest(leftoverProbes, false);
+        }
+
+        if (secondClosestProbe == null) {
+            secondClosestProbe = firstClosestProbe;
         }
 
         Vector3 firstPos, secondPos;
