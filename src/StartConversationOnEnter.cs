@@ -17,7 +17,7 @@ public class StartConversationOnEnter : MonoBehaviour {
             // conversation repeats on every entry.
             if(DoOnlyOnce && !string.IsNullOrEmpty(DoOnlyOnceToken) && Tokens.GetBool(DoOnlyOnceToken)) { return; }
 
-            if(Tokens.GetBool(RequireBoolToken)) {
+            if(string.IsNullOrEmpty(RequireBoolToken) || Tokens.GetBool(RequireBoolToken)) {
                 var npc = NpcMotor.GetNpc(NpcName);
                 if(npc != null) {
                     npc.canBark.BarkSetId = BarkSet;

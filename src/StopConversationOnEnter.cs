@@ -7,11 +7,11 @@ public class StopConversationOnEnter : MonoBehaviour {
     public string RequireBoolToken;
 
     /// <summary>
-    /// Only player colliders that also pass the required token stop the named bark set.
+    /// Only player colliders that also pass the required token, if one is set, stop the named bark set.
     /// </summary>
     private void OnTriggerEnter(Collider col) {
         if(col.GetComponent<Player>() != null) {
-            if(Tokens.GetBool(RequireBoolToken)) {
+            if(string.IsNullOrEmpty(RequireBoolToken) || Tokens.GetBool(RequireBoolToken)) {
                 BarkManager.StopConversation(BarkSet);
             }
 
