@@ -77,6 +77,7 @@ public class EsOcclusionCullingManager : MonoBehaviour {
 
             //Set all of our visible occludees in the player cell to visible
             for(int i = 0; i < value.VisibleOccludees.Length; i++) {
+                if (value.VisibleOccludees[i] == null) continue;
                 value.VisibleOccludees[i].SetVisible(true);
                 value.VisibleOccludees[i].isVisibleFromOcclusion = true;
             }
@@ -84,6 +85,7 @@ public class EsOcclusionCullingManager : MonoBehaviour {
             //Then set objects that are no longer visible to false
             if (m_PlayerCell != null) {
                 for(int i = 0; i < m_PlayerCell.VisibleOccludees.Length; i++) {
+                    if (m_PlayerCell.VisibleOccludees[i] == null) continue;
                     //stop objects that JUST turned on from disappearing
                     if (EsOccludee.GlobalEnable && !m_PlayerCell.VisibleOccludees[i].JustBecameVisible) {
                         m_PlayerCell.VisibleOccludees[i].SetVisible(false);
