@@ -36,6 +36,7 @@ public class MapPOIs : MonoBehaviour
 			POI poi = POIs[i]; 
 
 			poi.iconObject = MapPOIIconObjectContainer.GetPOIbject(poi.Id); 
+			if(poi.iconObject == null) { poi.Button.gameObject.SetActive(false); continue; }
 
 			// A POI is visible only when its bool token is set, and its button follows the icon's
 			// visibility.
