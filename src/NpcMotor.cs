@@ -484,6 +484,10 @@ public class NpcMotor : MonoBehaviour {
 		// Only reapplies when the destination is held by a different motor.
 		if(Behaviour==BEHAVIOUR.FollowSchedule && task.destination!=null && task.destination.motor!=this){
             Task newTask = schedule.GetCurrentTask();
+            if (newTask.destination == null) {
+                InitializeFromSchedule();
+                return;
+            }
             DisengageDestinationStates();
             task = newTask;
             
