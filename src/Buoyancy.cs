@@ -313,7 +313,7 @@ public class Buoyancy : MonoBehaviour
 		t = sqrMagnitude / (sqrMagnitude + sqrMagnitude2);
 		Vector3 dir = Vector3.Lerp(closest.dir, second.dir, t);
 		float num = Mathf.Lerp(closest.speed, second.speed, t);
-		if (FlowTowardPlayer && !Player.fishingComponent.IsFishing())
+		if (FlowTowardPlayer && !(Player.fishingComponent && Player.fishingComponent.IsFishing()))
 		{
 			_rigidBody.AddForce(dir * num * FlowEffect * _rigidBody.mass);
 		}

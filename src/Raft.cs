@@ -135,7 +135,7 @@ public class Raft : MonoBehaviour
 
         if (!force && Physics.Raycast(Player.position + Vector3.up * 100, Vector3.down, 200, DeepWaters, QueryTriggerInteraction.Ignore))
         {
-            if (!EsInput.InvToggle && !Player.fishingComponent.IsFishing() && !EsInput.ModalToggle && !EsInput.PaintingMenuToggle && !EsInput.PaintMode)
+            if (!EsInput.InvToggle && !(Player.fishingComponent && Player.fishingComponent.IsFishing()) && !EsInput.ModalToggle && !EsInput.PaintingMenuToggle && !EsInput.PaintMode)
             {
                 DialogueInterpreter.Think(Localization.GetTranslation("wtertoodpds"));
             }
@@ -219,7 +219,7 @@ public class Raft : MonoBehaviour
         {
             if (Input.GetButtonDown("Accept") || Input.GetKeyDown(KeyCode.E))
             {
-                if (!Quarirex.Player.fishingComponent.IsFishing())
+                if (!(Quarirex.Player.fishingComponent && Quarirex.Player.fishingComponent.IsFishing()))
                 {
                     Dismount();
                 }
