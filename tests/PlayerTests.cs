@@ -152,6 +152,10 @@ namespace Tests
             GameHost.Run("/wait 10");
             Assert.False(Tokens.GetBool("is_dreaming"));
             Assert.Equal(0.75f, Inspiration.InspirationLevel, 3);
+            // The dream switched the rafts off and on again; a boarded raft is still the mounted one.
+            Warp("RaftSpot");
+            GameHost.Run("/click InspirationTutorialClose", "/key E");
+            Assert.Same(GameObject.Find("Raft").GetComponent<Raft>(), Raft.GetPlayerMountedRaft());
         }
 
         [Fact]
@@ -339,6 +343,7 @@ namespace Tests
             GameHost.Run("/key E");
             Assert.False(EsInput.Mounted);
             GameHost.Console("InvokeEsEvent PilotQuest.PrepareForJoyTakeoff", "InvokeEsEvent PilotQuest.JoyTakeoff");
+            float smoothing = Player.mouseLook.smoothing;
             GameHost.Run("/key E", "/wait 3");
             Assert.True(EsInput.Mounted);
             Assert.Equal("MountPoint", Player.t.parent.name);
@@ -348,11 +353,13 @@ namespace Tests
             Assert.Null(Player.t.parent);
             Assert.True(Player.motor.enabled);
             Assert.Equal(62f, Player.position.y, 0);
+            Assert.Equal(smoothing, Player.mouseLook.smoothing, 3);
             Assert.Equal(1.2f, Inspiration.InspirationLevel, 3);
             Assert.Equal(Localization.GetTranslation("pilot_mountain"), GameManager.instance.guiDia.SpeakText.text);
             // The return flight lands the pilot back on his day, with the news of the flight.
             GameHost.Run("/click");
             GameHost.Console("InvokeEsEvent PilotQuest.JoyReturn");
+            Assert.True(EsInput.SaveLock);
             GameHost.Run("/wait 23");
             Assert.Equal(Localization.GetTranslation("pilot_returned"), GameManager.instance.guiDia.SpeakText.text);
             GameHost.Run("/click", "/wait 1");
