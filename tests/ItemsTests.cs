@@ -173,10 +173,10 @@ namespace Tests
             Assert.Equal("5", GameObject.Find("OneGlowstoneShop(Clone)/Glowstones").GetComponent<UnityEngine.UI.Text>().text);
             GameHost.Run("/click Close");
 
-            // Gear is marked up by four, and an owned rod is not sold twice.
-            GameHost.Console("GiveItem Glowstones 45");
+            // Gear is marked up by four, and an owned rod is not sold twice, though the money would do.
+            GameHost.Console("GiveItem Glowstones 95");
             GameHost.Run("/key E", "/click", "/click Choice 1", "/click Buy-FishingPole", "/click Buy-FishingPole");
-            Assert.Equal((1, 6), (Has("FishingPole"), Has("Glowstones")));
+            Assert.Equal((1, 56), (Has("FishingPole"), Has("Glowstones")));
         }
 
         [Fact]
