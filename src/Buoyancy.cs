@@ -124,12 +124,12 @@ public class Buoyancy : MonoBehaviour
 		// The object's volume is taken as mass over density. For example, mass 250 at density 500
 		// gives 0.5 cubic units, which is 4905 N of lift at gravity 9.81, split evenly over the
 		// voxels.
-		float num = _rigidBody.mass / density;
+		float volume = _rigidBody.mass / density;
 		// Welding must happen before the per-voxel force is computed, because that force divides
 		// by the final voxel count.
 		WeldPoints(voxels, voxelsLimit);
-		float num2 = 1000f * Mathf.Abs(Physics.gravity.y) * num;
-		localArchimedesForce = new Vector3(0f, num2, 0f) / (float)voxels.Count;
+		float lift = 1000f * Mathf.Abs(Physics.gravity.y) * volume;
+		localArchimedesForce = new Vector3(0f, lift, 0f) / (float)voxels.Count;
 	}
 
 	/// <summary>
@@ -156,10 +156,10 @@ public class Buoyancy : MonoBehaviour
 						float x = bounds.min.x + bounds.size.x / (float)slicesPerAxis * (0.5f + (float)i);
 						float y = bounds.min.y + bounds.size.y / (float)slicesPerAxis * (0.5f + (float)j);
 						float z = bounds.min.z + bounds.size.z / (float)slicesPerAxis * (0.5f + (float)k);
-						Vector3 vector = _transform.InverseTransformPoint(new Vector3(x, y, z));
-						if (PointIsInsideMeshCollider(meshCollider, vector))
+						Vector3 point = _transform.InverseTransformPoint(new Vector3(x, y, z));
+						if (PointIsInsideMeshCollider(meshCollider, point))
 						{
-							list.Add(vector);
+							list.Add(point);
 						}
 					}
 				}
@@ -203,10 +203,10 @@ public class Buoyancy : MonoBehaviour
 		{
 			Vector3.down,
 		};
-		foreach (Vector3 vector in array)
+		foreach (Vector3 direction in array)
 		{
 			RaycastHit raycastHit;
-			if (!c.Raycast(new Ray(p - vector * 1000f, vector), out raycastHit, 1000f))
+			if (!c.Raycast(new Ray(p - direction * 1000f, direction), out raycastHit, 1000f))
 			{
 				return false;
 			}
@@ -216,24 +216,24 @@ public class Buoyancy : MonoBehaviour
 
 	private static void FindClosestPoints(IList<Vector3> list, out int firstIndex, out int secondIndex)
 	{
-		float num = float.MaxValue;
-		float num2 = float.MinValue;
+		float minDistance = float.MaxValue;
+		float maxDistance = float.MinValue;
 		firstIndex = 0;
 		secondIndex = 1;
 		for (int i = 0; i < list.Count - 1; i++)
 		{
 			for (int j = i + 1; j < list.Count; j++)
 			{
-				float num3 = Vector3.Distance(list[i], list[j]);
-				if (num3 < num)
+				float distance = Vector3.Distance(list[i], list[j]);
+				if (distance < minDistance)
 				{
-					num = num3;
+					minDistance = distance;
 					firstIndex = i;
 					secondIndex = j;
 				}
-				if (num3 > num2)
+				if (distance > maxDistance)
 				{
-					num2 = num3;
+					maxDistance = distance;
 				}
 			}
 		}
@@ -269,9 +269,9 @@ public class Buoyancy : MonoBehaviour
 	private float GetWaterLevel(float x, float z, Collider waterCol)
 	{
 		List<float> list = new List<float>();
-		float num = 50f;
-		float num2 = waterCol.transform.position.y + num;
-		Vector3 origin = new Vector3(x, num2, z);
+		float castHeight = 50f;
+		float originY = waterCol.transform.position.y + castHeight;
+		Vector3 origin = new Vector3(x, originY, z);
 		Ray ray = new Ray(origin, Vector3.down);
 		RaycastHit raycastHit;
 		if (waterCol.Raycast(ray, out raycastHit, Mathf.Infinity))
@@ -312,10 +312,10 @@ public class Buoyancy : MonoBehaviour
 		// when the object is near it.
 		t = sqrMagnitude / (sqrMagnitude + sqrMagnitude2);
 		Vector3 dir = Vector3.Lerp(closest.dir, second.dir, t);
-		float num = Mathf.Lerp(closest.speed, second.speed, t);
+		float speed = Mathf.Lerp(closest.speed, second.speed, t);
 		if (FlowTowardPlayer && !(Player.fishingComponent && Player.fishingComponent.IsFishing()))
 		{
-			_rigidBody.AddForce(dir * num * FlowEffect * _rigidBody.mass);
+			_rigidBody.AddForce(dir * speed * FlowEffect * _rigidBody.mass);
 		}
 	}
 
@@ -328,34 +328,34 @@ public class Buoyancy : MonoBehaviour
 			return;
 		}
 		forces.Clear();
-		foreach (Vector3 vector in voxels)
+		foreach (Vector3 voxel in voxels)
 		{
-			Vector3 vector2 = _transform.TransformPoint(vector);
-			float waterLevel = GetWaterLevel(vector2.x, vector2.z, nearbyWater);
-			if (vector2.y - voxelHalfHeight < waterLevel)
+			Vector3 worldPoint = _transform.TransformPoint(voxel);
+			float waterLevel = GetWaterLevel(worldPoint.x, worldPoint.z, nearbyWater);
+			if (worldPoint.y - voxelHalfHeight < waterLevel)
 			{
 
 				// The submerged fraction is clamped to the range 0 to 1. A voxel centre level with
 				// the surface gives 0.5, and one a full voxel height below gives 1.
-				float num = (waterLevel - vector2.y) / (2f * voxelHalfHeight) + 0.5f;
-				if (num > 1f)
+				float submerged = (waterLevel - worldPoint.y) / (2f * voxelHalfHeight) + 0.5f;
+				if (submerged > 1f)
 				{
-					num = 1f;
+					submerged = 1f;
 				}
-				else if (num < 0f)
+				else if (submerged < 0f)
 				{
-					num = 0f;
+					submerged = 0f;
 				}
-				Vector3 pointVelocity = _rigidBody.GetPointVelocity(vector2);
+				Vector3 pointVelocity = _rigidBody.GetPointVelocity(worldPoint);
 				// A damping force proportional to point velocity and mass, using the 0.06 factor
 				// that DAMPFER names.
-				Vector3 vector3 = -pointVelocity * 0.06f * _rigidBody.mass;
-				Vector3 vector4 = vector3 + Mathf.Sqrt(num) * localArchimedesForce;
-				_rigidBody.AddForceAtPosition(vector4, vector2);
+				Vector3 damping = -pointVelocity * 0.06f * _rigidBody.mass;
+				Vector3 force = damping + Mathf.Sqrt(submerged) * localArchimedesForce;
+				_rigidBody.AddForceAtPosition(force, worldPoint);
 				forces.Add(new Vector3[]
 				{
-					vector2,
-					vector4
+					worldPoint,
+					force
 				});
 			}
 		}
@@ -400,9 +400,9 @@ public class Buoyancy : MonoBehaviour
 			return;
 		}
 		Gizmos.color = Color.yellow;
-		foreach (Vector3 vector in voxels)
+		foreach (Vector3 voxel in voxels)
 		{
-			Gizmos.DrawCube(transform.TransformPoint(vector), new Vector3(0.05f, 0.05f, 0.05f));
+			Gizmos.DrawCube(transform.TransformPoint(voxel), new Vector3(0.05f, 0.05f, 0.05f));
 		}
 		Gizmos.color = Color.cyan;
 		foreach (Vector3[] array in forces)
