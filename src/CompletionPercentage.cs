@@ -24,10 +24,10 @@ public class CompletionPercentage : MonoBehaviour
 	/// </summary>
 	public static int ToPercentage(int completedQuests, int discoveredLocations)
 	{
-		float num = (float)completedQuests / 37f;
-		float num2 = (float)discoveredLocations / 42f;
-		float num3 = (num + num2) * 0.5f;
-		return Mathf.RoundToInt(num3 * 100f);
+		float questShare = (float)completedQuests / 37f;
+		float locationShare = (float)discoveredLocations / 42f;
+		float share = (questShare + locationShare) * 0.5f;
+		return Mathf.RoundToInt(share * 100f);
 	}
 
 	private void Awake()
