@@ -37,8 +37,8 @@ public class CapeBehaviour : MonoBehaviour
 		Vector3 eulerAngles = new Vector3(-3f, -180f, 180f);
 		eulerAngles.y += charTrans.eulerAngles.y;
 		_transform.eulerAngles = eulerAngles;
-		float num = charController.velocity.sqrMagnitude;
-		smoothedVelocity = Mathf.Lerp(smoothedVelocity, num, Time.deltaTime * 3f);
+		float sqrSpeed = charController.velocity.sqrMagnitude;
+		smoothedVelocity = Mathf.Lerp(smoothedVelocity, sqrSpeed, Time.deltaTime * 3f);
 		_transform.RotateAround(_transform.transform.position, charTrans.right, smoothedVelocity * speedEffect);
 		Vector3 localEulerAngles = _capeMiddleTrans.localEulerAngles;
 		// Flap amplitude grows with squared speed. The lower segment samples the noise 15 units
