@@ -10,14 +10,14 @@ public class ChangeWalkSpeedWhenNear : MonoBehaviour
 
 	private void Update()
 	{
-		float num = Vector3.Distance(Player.position, base.transform.position);
-		if (num > Distance)
+		float distance = Vector3.Distance(Player.position, base.transform.position);
+		if (distance > Distance)
 		{
 			return;
 		}
 		// The speed multiplier is 1 at the edge and reaches WalkSpeedMultiplier at the centre. It
 		// is not restored once the player is outside the distance.
-		Player.motor.SpeedMultiplier = Mathf.Lerp(1f, WalkSpeedMultiplier, 1f - num / Distance);
+		Player.motor.SpeedMultiplier = Mathf.Lerp(1f, WalkSpeedMultiplier, 1f - distance / Distance);
 	}
 
 	private void OnDrawGizmosSelected()
