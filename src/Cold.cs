@@ -66,12 +66,12 @@ public class Cold : MonoBehaviour
 		}
 		// Reaching full cold from 0 takes FreezeDuration seconds. Any warmth condition reverses
 		// the rate instead of stopping it.
-		float num = Time.deltaTime / FreezeDuration;
+		float rate = Time.deltaTime / FreezeDuration;
 		if (TimeCycler.DayTime.Between(0.2f, 0.8f) || AudioManager.isIndoors || Inventory.GetItem("Coat").amount > 0 || TeaController.ActiveTea == "MeadowspiceMead" || NearbyHeatSources.Count > 0)
 		{
-			num = -num;
+			rate = -rate;
 		}
-		Coldness += num;
+		Coldness += rate;
 		// The respawning flag keeps the death routine from triggering again while the 5 s respawn
 		// is pending.
 		if (Coldness > 1f && !respawning)
