@@ -140,10 +140,10 @@ public class CanSpeak : MonoBehaviour
 			timer += Time.deltaTime;
 			Vector3 position = DialogueInterpreter.speakingMotor.HeadBone.position + Vector3.up * -0.2f;
 			Quaternion to = Quaternion.LookRotation(position - leader.position);
-			float num = Mathfx.HumpHermite(0f, 2f, timer / duration);
+			float ease = Mathfx.HumpHermite(0f, 2f, timer / duration);
 			// The turn rate scales with the remaining angle, so large gaps close faster.
 			float angle = Quaternion.Angle(leader.rotation, to) * 0.01f;
-			leader.rotation = Quaternion.Slerp(leader.rotation, to, num * angle * Time.deltaTime);
+			leader.rotation = Quaternion.Slerp(leader.rotation, to, ease * angle * Time.deltaTime);
 			Player.mouseLook.SetFacing(leader.eulerAngles.x, leader.eulerAngles.y, true);
 			yield return null;
 		}
