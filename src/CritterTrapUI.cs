@@ -49,13 +49,13 @@ public class CritterTrapUI : MonoBehaviour
 		}
 		// Buttons are filled from index 0, one per consumable, so BaitItems needs at least as many
 		// entries as there are consumables.
-		int num = 0;
+		int slot = 0;
 		foreach (Item item in this.GetConsumables())
 		{
-			this.BaitItems[num].icon.sprite = Sprites.GetSprite(item.sprite);
-			this.BaitItems[num].icon.gameObject.SetActive(true);
-			this.BaitItems[num].stringId = item.nameId;
-			num++;
+			this.BaitItems[slot].icon.sprite = Sprites.GetSprite(item.sprite);
+			this.BaitItems[slot].icon.gameObject.SetActive(true);
+			this.BaitItems[slot].stringId = item.nameId;
+			slot++;
 		}
 	}
 
