@@ -81,14 +81,14 @@ public class SuperHex : MonoBehaviour
 
 	public void SettleAvgHexY()
 	{
-		float num = 0f;
+		float sumY = 0f;
 		foreach( Hex hex in this.Hexes )
 		{
-			num += hex.BasePoint.y;
+			sumY += hex.BasePoint.y;
 		}
 		if( this.Hexes.Count > 0 )
 		{
-			base.transform.position = new Vector3( base.transform.position.x, num / ( float )this.Hexes.Count, base.transform.position.z );
+			base.transform.position = new Vector3( base.transform.position.x, sumY / ( float )this.Hexes.Count, base.transform.position.z );
 		}
 	}
 
