@@ -42,10 +42,10 @@ public class ActivateChildrenByTime : MonoBehaviour
 	private void SetActive(bool isWithin)
 	{
 		// In DeactivateWhileWithin mode the active flag is inverted.
-		bool flag = ((Mode != ActivationMode.ActivateWhileWithin) ? (!isWithin) : isWithin);
+		bool active = ((Mode != ActivationMode.ActivateWhileWithin) ? (!isWithin) : isWithin);
 		for (int i = 0; i < base.transform.childCount; i++)
 		{
-			base.transform.GetChild(i).gameObject.SetActive(flag);
+			base.transform.GetChild(i).gameObject.SetActive(active);
 		}
 	}
 }
