@@ -43,19 +43,19 @@ public class AirBalloonFlyer : MonoBehaviour
 	/// </summary>
 	private void OnPlayerConstruct()
 	{
-		bool flag = false;
+		bool placed = false;
 		FlyerPlacementVolume[] array = Object.FindObjectsOfType<FlyerPlacementVolume>();
 		foreach (FlyerPlacementVolume flyerPlacementVolume in array)
 		{
 			if (flyerPlacementVolume.boxCol.IsPointInBox(base.transform.position))
 			{
 				Placement = flyerPlacementVolume.PlaceName;
-				flag = true;
+				placed = true;
 				QuestLog.Log("PilotQuestTitle", "PilotQuestLog3a");
 				break;
 			}
 		}
-		if (!flag)
+		if (!placed)
 		{
 			Placement = null;
 		}
