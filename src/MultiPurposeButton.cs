@@ -618,19 +618,19 @@ public class MultiPurposeButton : MonoBehaviour, IPointerEnterHandler, IPointerE
 
 	private void DepositTea()
 	{
-		Item item = Inventory.GetItem("SilverDreamTea");
-		Item item2 = Inventory.GetItem("BlueDreamTea");
+		Item silverTea = Inventory.GetItem("SilverDreamTea");
+		Item blueTea = Inventory.GetItem("BlueDreamTea");
 		string str = Localization.GetTranslation("removed") + " ";
 		// Each tea is reported and zeroed separately. A tea with zero amount gives no notice and
 		// no remove event.
-		if (item.amount > 0) {
-			DialogueInterpreter.Notify(string.Concat(new object[] { str, item.amount, " ", Localization.GetTranslation(item.nameId) }), item.sprite, "Grab");
-			item.amount = 0;
+		if (silverTea.amount > 0) {
+			DialogueInterpreter.Notify(string.Concat(new object[] { str, silverTea.amount, " ", Localization.GetTranslation(silverTea.nameId) }), silverTea.sprite, "Grab");
+			silverTea.amount = 0;
 			Inventory.InvokeRemoveItemEvent();
 		}
-		if (item2.amount > 0) {
-			DialogueInterpreter.Notify(string.Concat(new object[] { str, item2.amount, " ", Localization.GetTranslation(item2.nameId) }), item2.sprite, "Grab");
-			item2.amount = 0;
+		if (blueTea.amount > 0) {
+			DialogueInterpreter.Notify(string.Concat(new object[] { str, blueTea.amount, " ", Localization.GetTranslation(blueTea.nameId) }), blueTea.sprite, "Grab");
+			blueTea.amount = 0;
 			Inventory.InvokeRemoveItemEvent();
 		}
 		UnityEngine.Object.Destroy(base.GetComponentInParent<CustomUi>().gameObject);
@@ -685,11 +685,11 @@ public class MultiPurposeButton : MonoBehaviour, IPointerEnterHandler, IPointerE
 		// per-title token. The token is set only after the current value was read, so a failed
 		// read leaves it unset for a later try.
 		if (SteamManager.Initialized) {
-			int num = 0;
+			int commissionCount = 0;
 			string token = string.Concat(commission.TitleId, "_c_turned_in");
-			if (!Tokens.GetBool(token) && SteamUserStats.GetStat("GalleryCommissions", out num)) {
-				num++;
-				SteamUserStats.SetStat("GalleryCommissions", num);
+			if (!Tokens.GetBool(token) && SteamUserStats.GetStat("GalleryCommissions", out commissionCount)) {
+				commissionCount++;
+				SteamUserStats.SetStat("GalleryCommissions", commissionCount);
 				SteamUserStats.StoreStats();
 				Tokens.SetBool(token, true);
 			}
