@@ -122,11 +122,11 @@ public class DreamSequences : MonoBehaviour
         }
 
 
-        foreach (GameObject gameObject2 in instance.Dreams)
+        foreach (GameObject dream in instance.Dreams)
         {
-            if (( gameObject2 != null ) && ( gameObject2.name == instance.dreamName ))
+            if (( dream != null ) && ( dream.name == instance.dreamName ))
             {
-                instance.InstantiatedDreamObject = Instantiate(gameObject2);
+                instance.InstantiatedDreamObject = Instantiate(dream);
                 break;
             }
         }
