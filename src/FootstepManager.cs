@@ -73,17 +73,17 @@ public class FootstepManager : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = pos;
+		Vector3 spawnPos = pos;
 		if (predictiveVel)
 		{
 			// Offsets the dust 0.35 seconds ahead along the current velocity so it lands where the
 			// player is moving.
-			vector += Player.charController.velocity * 0.35f;
+			spawnPos += Player.charController.velocity * 0.35f;
 		}
 		this._timeSinceLastParticle = 0f;
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(particle);
-		gameObject.transform.eulerAngles = this.fxStartEuler;
-		gameObject.transform.position = vector + Vector3.up * 0.1f;
+		GameObject effect = UnityEngine.Object.Instantiate<GameObject>(particle);
+		effect.transform.eulerAngles = this.fxStartEuler;
+		effect.transform.position = spawnPos + Vector3.up * 0.1f;
 	}
 
 	private void Update()
