@@ -519,12 +519,12 @@ public class PaintingManager : MonoBehaviour
         {
             var titleMessage = Localization.GetTranslation("paintover");
             var bodyMessage = Localization.GetTranslation("chsentopnt");
-            var text2 = Localization.GetTranslation("okay");
-            var text1 = Localization.GetTranslation("canceltut");
+            var okayText = Localization.GetTranslation("okay");
+            var cancelText = Localization.GetTranslation("canceltut");
             // Cancel leaves paint mode but keeps PaintOverCandidate, which EnterPaintMode does not
             // reset. The next CreatePainting would paint over that painting unless PickCanvas runs
             // again first.
-            DialogueInterpreter.OpenModalWindow(titleMessage, bodyMessage, 24, text2, text1, null, () =>
+            DialogueInterpreter.OpenModalWindow(titleMessage, bodyMessage, 24, okayText, cancelText, null, () =>
             {
                 ExitPaintMode();
             }
