@@ -128,7 +128,7 @@ public class Buoyancy : MonoBehaviour
 		// Welding must happen before the per-voxel force is computed, because that force divides
 		// by the final voxel count.
 		WeldPoints(voxels, voxelsLimit);
-		float lift = 1000f * Mathf.Abs(Physics.gravity.y) * volume;
+		float lift = WATER_DENSITY * Mathf.Abs(Physics.gravity.y) * volume;
 		localArchimedesForce = new Vector3(0f, lift, 0f) / (float)voxels.Count;
 	}
 
@@ -347,9 +347,8 @@ public class Buoyancy : MonoBehaviour
 					submerged = 0f;
 				}
 				Vector3 pointVelocity = _rigidBody.GetPointVelocity(worldPoint);
-				// A damping force proportional to point velocity and mass, using the 0.06 factor
-				// that DAMPFER names.
-				Vector3 damping = -pointVelocity * 0.06f * _rigidBody.mass;
+				// A damping force proportional to point velocity and mass, scaled by DAMPFER.
+				Vector3 damping = -pointVelocity * DAMPFER * _rigidBody.mass;
 				Vector3 force = damping + Mathf.Sqrt(submerged) * localArchimedesForce;
 				_rigidBody.AddForceAtPosition(force, worldPoint);
 				forces.Add(new Vector3[]

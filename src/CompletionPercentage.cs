@@ -24,8 +24,8 @@ public class CompletionPercentage : MonoBehaviour
 	/// </summary>
 	public static int ToPercentage(int completedQuests, int discoveredLocations)
 	{
-		float questShare = (float)completedQuests / 37f;
-		float locationShare = (float)discoveredLocations / 42f;
+		float questShare = (float)completedQuests / TotalQuests;
+		float locationShare = (float)discoveredLocations / TotalLocations;
 		float share = (questShare + locationShare) * 0.5f;
 		return Mathf.RoundToInt(share * 100f);
 	}

@@ -32,7 +32,7 @@ class PelmeTor
         // The dot product of two unit quaternions is the cosine of half the angle between them.
         // Taking the absolute value treats q and -q as the same rotation, and Min keeps Acos from
         // seeing rounding above 1. A dot of 0.7071 gives 45°, doubled to 90°.
-        return Mathf.Acos(Mathf.Min(Mathf.Abs(noseDot), 1.0f)) * 2.0f * 57.29578f;
+        return Mathf.Acos(Mathf.Min(Mathf.Abs(noseDot), 1.0f)) * 2.0f * Mathf.Rad2Deg;
     }
 
     public static GameObject GetClosest(Vector3 pos, GameObject[] gos)
