@@ -111,7 +111,7 @@ public class Buoyancy : MonoBehaviour
 		}
 		// The smallest bounds extent divided by twice the slice count. For example, a smallest
 		// side of 1 with 2 slices gives a half height of 0.25.
-		voxelHalfHeight /= 2f * (float)slicesPerAxis;
+		voxelHalfHeight /= 2f * slicesPerAxis;
 		if (_rigidBody == null)
 		{
 			_rigidBody = gameObject.AddComponent<Rigidbody>();
@@ -129,7 +129,7 @@ public class Buoyancy : MonoBehaviour
 		// by the final voxel count.
 		WeldPoints(voxels, voxelsLimit);
 		float lift = WATER_DENSITY * Mathf.Abs(Physics.gravity.y) * volume;
-		localArchimedesForce = new Vector3(0f, lift, 0f) / (float)voxels.Count;
+		localArchimedesForce = new Vector3(0f, lift, 0f) / voxels.Count;
 	}
 
 	/// <summary>
@@ -153,9 +153,9 @@ public class Buoyancy : MonoBehaviour
 				{
 					for (int k = 0; k < slicesPerAxis; k++)
 					{
-						float x = bounds.min.x + bounds.size.x / (float)slicesPerAxis * (0.5f + (float)i);
-						float y = bounds.min.y + bounds.size.y / (float)slicesPerAxis * (0.5f + (float)j);
-						float z = bounds.min.z + bounds.size.z / (float)slicesPerAxis * (0.5f + (float)k);
+						float x = bounds.min.x + bounds.size.x / slicesPerAxis * (0.5f + i);
+						float y = bounds.min.y + bounds.size.y / slicesPerAxis * (0.5f + j);
+						float z = bounds.min.z + bounds.size.z / slicesPerAxis * (0.5f + k);
 						Vector3 point = _transform.InverseTransformPoint(new Vector3(x, y, z));
 						if (PointIsInsideMeshCollider(meshCollider, point))
 						{
@@ -181,9 +181,9 @@ public class Buoyancy : MonoBehaviour
 				{
 					for (int n = 0; n < slicesPerAxis; n++)
 					{
-						float x2 = bounds2.min.x + bounds2.size.x / (float)slicesPerAxis * (0.5f + (float)l);
-						float y2 = bounds2.min.y + bounds2.size.y / (float)slicesPerAxis * (0.5f + (float)m);
-						float z2 = bounds2.min.z + bounds2.size.z / (float)slicesPerAxis * (0.5f + (float)n);
+						float x2 = bounds2.min.x + bounds2.size.x / slicesPerAxis * (0.5f + l);
+						float y2 = bounds2.min.y + bounds2.size.y / slicesPerAxis * (0.5f + m);
+						float z2 = bounds2.min.z + bounds2.size.z / slicesPerAxis * (0.5f + n);
 						Vector3 item = _transform.InverseTransformPoint(new Vector3(x2, y2, z2));
 						list.Add(item);
 					}

@@ -56,7 +56,7 @@ public class Construction : MonoBehaviour {
 
 		// The preview is a separate copy; PlaceStructure instantiates a fresh prefab, so the
 		// preview materials never reach the placed structure.
-		Structure = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+		Structure = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
 		var structureCol = Structure.GetComponent<Collider>();
 		if(structureCol != null) {
@@ -179,8 +179,7 @@ public class Construction : MonoBehaviour {
 		Placer.transform.forward = -hit.normal;
 
 		// Only surfaces within 5 degrees of vertical count as walls, e.g. 88 passes and 80 fails.
-		var canPlace = normalDif > 85 && normalDif < 95;
-		return canPlace;
+		return normalDif > 85 && normalDif < 95;
 	}
 
 	bool FlatGroundCheck(RaycastHit hit) {
@@ -192,8 +191,7 @@ public class Construction : MonoBehaviour {
 		Placer.transform.rotation = killBalloonRotation;
 
 		// Ground steeper than 20 degrees is rejected.
-		var canPlace = normalDif < FlatThreshold;
-		return canPlace;
+		return normalDif < FlatThreshold;
 	}
 
 	bool IsInNoBuildZone(Vector3 pos) {
@@ -216,7 +214,7 @@ public class Construction : MonoBehaviour {
 			return;
 		}
 
-		var newStructure = (GameObject)Instantiate(GetPrefab(_structureName));
+		var newStructure = Instantiate(GetPrefab(_structureName));
 		if(fromItems) {
 			Inventory.GetItem(_structureName).amount--;
 		}

@@ -593,7 +593,7 @@ public static class ConversationMetadataProcessor
     
     public static void ShowKidPainting(string[] args)
     {
-        DialogueInterpreter.instance.kidPainting = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("KidPainting1") as GameObject);
+        DialogueInterpreter.instance.kidPainting = UnityEngine.Object.Instantiate(Resources.Load("KidPainting1") as GameObject);
         DialogueInterpreter.instance.kidPainting.transform.position = Quarirex.Player.camTrans.position +
                                                                       Quarirex.Player.camTrans.forward * 0.65f;
         DialogueInterpreter.instance.kidPainting.transform.forward = Quarirex.Player.camTrans.forward * -1;

@@ -50,7 +50,7 @@ public class CritterTrap : MonoBehaviour {
 	}
 
 	void OnInteract() {
-		var trapUI = (GameObject)DialogueInterpreter.OpenCustomWindow(TrapUIPrefab);
+		var trapUI = DialogueInterpreter.OpenCustomWindow(TrapUIPrefab);
 	}
 
 	public BoxCollider TrapZone;

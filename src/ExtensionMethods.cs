@@ -43,8 +43,7 @@ public static class ExtensionMethods
     public static int ZeroOneFlip(this int x)
     {
         // Any nonzero input, including negatives, gives 0, and only 0 gives 1.
-        int m = x == 0 ? 1 : 0;
-        return m;
+        return x == 0 ? 1 : 0;
     }
 
     public static Texture2D BlurredCopy(this Texture2D source, int width, int height)
@@ -433,8 +432,7 @@ public static class ExtensionMethods
         {
             // Get the closest point
             Vector3 proj = AB * dot;
-            Vector3 result = a + proj;
-            return result;
+            return a + proj;
         }
     }
     

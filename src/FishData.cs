@@ -74,7 +74,7 @@ public class FishData : ScriptableObject
 
     public Fish CreateFish(FishingArea area)
     {
-        GameObject fish_visual = (GameObject) GameObject.Instantiate(fish_visual_prefab);
+        GameObject fish_visual = GameObject.Instantiate(fish_visual_prefab);
         Fish fish = fish_visual.AddComponent<Fish>();
         fish.Initialize(this, area);
 

@@ -115,11 +115,11 @@ public class HexGrid : MonoBehaviour {
 			// magenta as children per Spacing rise.
 			if (numChildren < 3)
 				Gizmos.color = Color.blue;
-			else if (Mathf.RoundToInt ((float)numChildren / Spacing) > 3)
+			else if (Mathf.RoundToInt (numChildren / Spacing) > 3)
 				Gizmos.color = new Color (1,0,1);
-			else if (Mathf.RoundToInt ((float)numChildren / Spacing) > 2)
+			else if (Mathf.RoundToInt (numChildren / Spacing) > 2)
 				Gizmos.color = Color.red;
-			else if (Mathf.RoundToInt ((float)numChildren / Spacing) > 1)
+			else if (Mathf.RoundToInt (numChildren / Spacing) > 1)
 				Gizmos.color = Color.yellow;
 			else 
 				Gizmos.color = Color.green;

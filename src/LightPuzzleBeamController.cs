@@ -43,7 +43,7 @@ public class LightPuzzleBeamController : MonoBehaviour {
 	void Start () {
 		beamMat = LightBeam.GetComponent<Renderer>().material;
 		if (MirrorRenderer != null) {
-			mirrorMat = MirrorRenderer.materials[(int)MirrorSubmatIndex];
+			mirrorMat = MirrorRenderer.materials[MirrorSubmatIndex];
 		}
 
 		RaycastHit hit;

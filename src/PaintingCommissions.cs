@@ -125,8 +125,7 @@ public class PaintingCommissions : MonoBehaviour {
             hue_delta *= 3;
             float s_delta = Mathf.Abs(s1 - s2);
             float v_delta = Mathf.Abs(v1 - v2);
-            float retVal = (hue_delta + s_delta + v_delta) / 3;
-            return retVal;
+            return (hue_delta + s_delta + v_delta) / 3;
         }
     }
     public enum MenuType { StoreBook, PlayerLog, TurnIn }

@@ -758,7 +758,7 @@ public class PaintingManager : MonoBehaviour
 
         ResetDimensions();
 
-        paintingFrameInstance = (GameObject)Instantiate(instance.PaintingFramePrefab);
+        paintingFrameInstance = Instantiate(instance.PaintingFramePrefab);
         instance.UpdatePaintingFrame();
         Transform frame = paintingFrameInstance.transform;
         frame.parent = Player.cam.transform.parent;
@@ -845,7 +845,7 @@ public class PaintingManager : MonoBehaviour
             }
 
             offset.x = paintingPopulationSpacing * finished_counter;
-            GameObject go = (GameObject)Instantiate(instance.CanvasPrefab, paintingMenuTrans.transform);
+            GameObject go = Instantiate(instance.CanvasPrefab, paintingMenuTrans.transform);
 
             // Only the first slot gets the canvas count. This relies on the blank entry being
             // inserted at index 0 and not having been given.

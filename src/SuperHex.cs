@@ -88,7 +88,7 @@ public class SuperHex : MonoBehaviour
 		}
 		if( this.Hexes.Count > 0 )
 		{
-			base.transform.position = new Vector3( base.transform.position.x, sumY / ( float )this.Hexes.Count, base.transform.position.z );
+			base.transform.position = new Vector3( base.transform.position.x, sumY / this.Hexes.Count, base.transform.position.z );
 		}
 	}
 
