@@ -13,7 +13,7 @@ public class Interactive : MonoBehaviour
     /// <summary>
     /// Default interact range, used whenever customDistance is 0.
     /// </summary>
-    const float bomb = 9.5f;
+    const float DefaultDistance = 9.5f;
     public GameObject IconPrefab;
     public float GlobalHeightOffset = 0f;
     [HideInInspector]
@@ -21,7 +21,7 @@ public class Interactive : MonoBehaviour
     /// <summary>
     /// Static, so changing it changes the range of every interactive without a custom distance.
     /// </summary>
-    public static float Distance = bomb;
+    public static float Distance = DefaultDistance;
     [NonSerialized]
     public Transform _transform;
 
