@@ -98,7 +98,7 @@ namespace Start
 
             BuildPlayer();
             BuildWorld();
-            // What each job's objects add to the scene (one file each).
+            // What each area's objects add to the scene (one file each).
             BuildSaveLoad(ct, managers);
             BuildTalk(ct, managers);
             BuildItems(ct, managers);
