@@ -343,6 +343,7 @@ public class BarkManager : MonoBehaviour
                 data.barkUI.SetActive(false);
             }
 
+            // Undoes what the stopped HoldBark set, on the conversation's own speakers, engaged or not.
             data.barkConvo.myCanBark.barking = false;
             Interactive mySpeakerInteractive = GetInteractive(data.barkConvo.myCanBark);
             if (mySpeakerInteractive != null) mySpeakerInteractive.InvisibleIcon = false;
@@ -351,18 +352,6 @@ public class BarkManager : MonoBehaviour
                 data.barkConvo.otherCanBark.barking = false;
                 Interactive otherSpeakerInteractive = GetInteractive(data.barkConvo.otherCanBark);
                 if (otherSpeakerInteractive != null) otherSpeakerInteractive.InvisibleIcon = false;
-            }
-
-            if (myNpcMotor)
-            {
-                myNpcMotor.canBark.barking = false;
-                if (myNpcMotor.interactive != null) myNpcMotor.interactive.InvisibleIcon = false;
-            }
-
-            if (otherNpcMotor)
-            {
-                otherNpcMotor.canBark.barking = false;
-                if (otherNpcMotor.interactive != null) otherNpcMotor.interactive.InvisibleIcon = false;
             }
         }
         else

@@ -53,10 +53,6 @@ public class Raft : MonoBehaviour
     void Awake()
     {
         _rigidbody = GetComponent<Rigidbody>();
-
-        // Keyed by the object's name, the name RaftDestination.NameOfRaftObject gives; a later
-        // raft of the same name replaces an earlier one.
-        Raft.Rafts[gameObject.name] = this;
     }
 
     public void Mount()
@@ -179,6 +175,8 @@ public class Raft : MonoBehaviour
 
     void OnEnable()
     {
+        // Keyed by the object's name, the name RaftDestination.NameOfRaftObject gives; a later
+        // raft of the same name replaces an earlier one. OnDisable takes it out again.
         Raft.Rafts[gameObject.name] = this;
 
         if (Anchored)
