@@ -216,6 +216,7 @@ public class TeaController : MonoBehaviour {
 		// Evaluate modifiers
 		modifyLut.contribution = targetLutContrb;		
 		modifyBloom.bloom.intensity = targetBloomIntensity;
+		modifyBloom.lensDirt.intensity = targetDirtIntensity;
 		modifyVignette.color = targetVignetteColor;
 		modifyVignette.intensity = targetVignetteIntensity;
 		
@@ -228,6 +229,7 @@ public class TeaController : MonoBehaviour {
     if(tea == null) {
 			modifyBloom.lensDirt.texture = null;
 			modifyBloom.lensDirt.intensity = 0;
+			pp.profile.bloom.settings = modifyBloom;
 			pp.profile.userLut.enabled = false;
     }
 	}

@@ -137,15 +137,22 @@ namespace Tests
             GameHost.Run("/click Ingredient-Roots", "/click Brew", "/click Close");
             Assert.Equal((0, 0, 1), (Has("BadWeed"), Has("Roots"), Has("MysteryBlend")));
 
-            var look = Camera.main.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile.userLut;
+            var profile = Camera.main.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile;
+            var look = profile.userLut;
+            // A tea's lens dirt ends at its own intensity and is gone once the tea clears.
+            var blend = Object.FindObjectOfType<TeaController>().Teas.First(t => t.Name == "MysteryBlend");
+            (blend.DirtTexture, blend.DirtIntensity) = (new Texture2D(4, 4), 0.5f);
             OpenInventory();
             GameHost.Run("/click Item-MysteryBlend", "/key Tab", "/wait 3");
             Assert.Equal("MysteryBlend", TeaController.ActiveTea);
             Assert.True(look.enabled);
             Assert.Equal(1f, look.settings.contribution);
+            Assert.Equal(0.5f, profile.bloom.settings.lensDirt.intensity);
             GameHost.Run("/wait 180");
             Assert.Null(TeaController.ActiveTea);
             Assert.Equal(0f, look.settings.contribution);
+            Assert.Null(profile.bloom.settings.lensDirt.texture);
+            Assert.Equal(0f, profile.bloom.settings.lensDirt.intensity);
 
             GameHost.Console("GiveItem ScragTea 1");
             OpenInventory();
