@@ -258,8 +258,8 @@ public class Localization : MonoBehaviour
 
 	/// <summary>
 	/// Only English restores the English font, and only on text whose current font name contains
-	/// "Phil". Russian UI Text keeps a "Phil" font. The 0.9 shrink multiplies the current size, so
-	/// repeated calls keep shrinking it.
+	/// "Phil". Russian UI Text keeps a "Phil" font. The 0.9 shrink is made only when the Russian font
+	/// is first set, so repeated calls keep the size.
 	/// </summary>
 	public static void ReplaceFont(Text text, TMPro.TextMeshProUGUI textMesh, TMPro.TextMeshPro threeDTextMesh = null, bool scaleFontSmallerForRussian = false)
 	{
@@ -281,10 +281,10 @@ public class Localization : MonoBehaviour
 
 			else if (lang == "Russian" && !text.font.name.Contains("Phil"))
 			{
-				text.font = instance.RussianFont;
-
-				if (scaleFontSmallerForRussian)
+				if (scaleFontSmallerForRussian && text.font != instance.RussianFont)
 					text.fontSize = Mathf.RoundToInt(text.fontSize * 0.9f);
+
+				text.font = instance.RussianFont;
 			}
 		}
 
@@ -304,10 +304,10 @@ public class Localization : MonoBehaviour
 
 			else if (lang == "Russian")
 			{
-				textMesh.font = instance.RussianTextMeshFont;
-
-				if (scaleFontSmallerForRussian)
+				if (scaleFontSmallerForRussian && textMesh.font != instance.RussianTextMeshFont)
 					textMesh.fontSize = Mathf.RoundToInt(textMesh.fontSize * 0.9f);
+
+				textMesh.font = instance.RussianTextMeshFont;
 			}
 		}
 
@@ -327,10 +327,10 @@ public class Localization : MonoBehaviour
 
 			else if (lang == "Russian")
 			{
-				threeDTextMesh.font = instance.RussianTextMeshFont;
-
-				if (scaleFontSmallerForRussian)
+				if (scaleFontSmallerForRussian && threeDTextMesh.font != instance.RussianTextMeshFont)
 					threeDTextMesh.fontSize = Mathf.RoundToInt(threeDTextMesh.fontSize * 0.9f);
+
+				threeDTextMesh.font = instance.RussianTextMeshFont;
 			}
 		}
 	}
