@@ -164,11 +164,8 @@ public class CubemapManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// The Color constructor takes values from 0 to 1, so 255 gives a tint far above white.
-	/// </summary>
 	[SerializeField]
-	private Color _ambSpecTint = new Color( 255, 255, 255 );
+	private Color _ambSpecTint = new Color( 1, 1, 1 );
 	public Color AmbSpecTint
 	{
 		get
